@@ -1,0 +1,65 @@
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocuments
+{
+    class OCRAuthentication
+    {
+        private static string grantType = "client_credentials";
+        private static string clientId = "YOUR_CLIENT_ID";
+        private static string clientSecret = "YOUR_CLIENT_SECRET";
+        private static string scope = "api://YOUR_API_APP_ID/.default";
+
+        private AuthenticationToken _cachedToken;
+
+        public async Task<AuthenticationToken> GetToken(bool overideCache=false)
+        {
+            if(_cachedToken !=null && _cachedToken.ExpiresIn !=0 && !overideCache)
+            {
+                return _cachedToken;
+            }
+
+            using (var httpClientHandler = new HttpClientHandler())
+            {
+                using (var client = new HttpClient(httpClientHandler))
+                {
+                    var values = new Dictionary<string, string>
+                    {
+                        { "grant_type", grantType},
+                        { "client_id",clientId},
+                        { "client_secret",clientSecret},
+                        {"scope",scope}
+                    };
+
+                    try
+                    {
+                        var response = await client.PostAsync("https://login.microsoftonline.com/YOUR_TENANT_ID/oauth2/v2.0/token", new FormUrlEncodedContent(values));
+
+                        if (response.StatusCode == HttpStatusCode.OK)
+                        {
+                            var authToken = JsonConvert.DeserializeObject<AuthenticationToken>(await response.Content.ReadAsStringAsync());
+                            _cachedToken = authToken;
+
+                            return authToken;
+                        }
+                    }
+                    catch(HttpRequestException requestException)
+                    {
+                        return null;
+                    }
+                    catch (Exception ex)
+                    {
+                        throw new OCRException(ex.StackTrace, ex);
+                    }
+
+                    return null;
+                }
+            }
+        }
+    }
+}

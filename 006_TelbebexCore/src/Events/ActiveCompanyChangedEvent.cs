@@ -1,0 +1,10 @@
+using Telbebex.Prism.Events;
+
+namespace Telbebex.Core.Events
+{
+	/// <summary>
+	/// Published when the active company changes; the payload is untyped.
+	/// </summary>
+	public class ActiveCompanyChangedEvent : CompositePresentationEvent<object>
+	{ }
+}
