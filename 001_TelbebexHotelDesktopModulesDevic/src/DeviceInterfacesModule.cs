@@ -3,7 +3,7 @@ using Telbebex.Framework.Core.ViewModels;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Modularity;
 
 namespace Telbebex.Hotel.Desktop.Modules.DeviceInterfaces

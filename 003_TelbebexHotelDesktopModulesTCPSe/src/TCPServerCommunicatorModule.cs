@@ -1,6 +1,6 @@
 #region
 
-using Telbebex.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Modularity;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;

@@ -19,7 +19,7 @@ using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.View;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
 using Telbebex.Prism.Commands;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Modularity;
 using System;
 using System.Linq;

@@ -4,7 +4,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces.ViewModels;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.DeviceInterfaces.Services
 {

@@ -1,7 +1,7 @@
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.ViewModels;
 using Telbebex.Hotel.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Presentation.Commands;
 
 namespace Telbebex.Hotel.Desktop.Modules.DeviceInterfaces.ViewModels

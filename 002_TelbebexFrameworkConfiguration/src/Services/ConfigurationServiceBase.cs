@@ -22,7 +22,9 @@ using Telbebex.Framework.Core.Common;
 using Telbebex.Framework.Core.Interfaces.Common;
 using Telbebex.Framework.Core.Interfaces.DatabaseServices;
 using Telbebex.Framework.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Resolution;
 
 namespace Telbebex.Framework.Configuration.Services
 {

@@ -12,7 +12,8 @@ using Telbebex.Framework.Core.Common;
 using Telbebex.Framework.Core.Interfaces.DatabaseServices;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.ViewModels;
-using Telbebex.Unity;
+using Unity;
+using Unity.Resolution;
 
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Win32;

@@ -10,7 +10,7 @@ using Telbebex.Framework.Core.Interfaces.Common;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.Interfaces.UI;
 using Telbebex.Framework.Core.ViewModels;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Framework.Configuration.ViewModels
 {

@@ -13,7 +13,7 @@ using Telbebex.Framework.Core.Interfaces.Common;
 using Telbebex.Framework.Core.Interfaces.DatabaseServices;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.ViewModels;
-using Telbebex.Unity;
+using Unity;
 
 using Microsoft.Practices.Composite.Presentation.Commands;
 

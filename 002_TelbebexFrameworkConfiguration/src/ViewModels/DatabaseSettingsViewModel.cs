@@ -27,7 +27,8 @@ namespace Telbebex.Framework.Configuration.ViewModels
     using Telbebex.Framework.Core.Interfaces.UI;
     using Telbebex.Framework.Core.ViewModels;
     using Telbebex.Prism.Events;
-    using Telbebex.Unity;
+    using Unity;
+using Unity.Resolution;
 
     using Microsoft.Practices.Composite.Presentation.Commands;
 

@@ -7,7 +7,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
     using Telbebex.Framework.Core.Interfaces.Services;
     using Telbebex.Framework.Core.Interfaces.UI;
     using Telbebex.Framework.Core.ViewModels;
-    using Telbebex.Unity;
+    using Unity;
     using Microsoft.Practices.Composite.Presentation.Commands;
     using System;
     using System.Threading;

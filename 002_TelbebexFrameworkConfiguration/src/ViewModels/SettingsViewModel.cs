@@ -8,7 +8,7 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.ComponentModel;
 using Telbebex.Framework.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Prism.Events;
 using Telbebex.Framework.Core.Events;
 using Telbebex.Core.Infrastructure;

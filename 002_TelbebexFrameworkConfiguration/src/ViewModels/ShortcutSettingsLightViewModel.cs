@@ -4,7 +4,7 @@ using System.Windows.Input;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Framework.Core.Helpers.ShortcutKeys;
 using Telbebex.Framework.Core.Interfaces.Helpers;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Framework.Core.Common;
 
 namespace Telbebex.Framework.Configuration.ViewModels

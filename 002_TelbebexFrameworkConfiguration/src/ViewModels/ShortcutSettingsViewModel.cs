@@ -9,7 +9,7 @@ using Telbebex.Framework.Core.Interfaces.Helpers;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.ViewModels;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
 {
     using Telbebex.Core.ViewModels.Users;
     using Telbebex.Framework.Core.ViewModels;
-    using Telbebex.Unity;
+    using Unity;
 
     /// <summary>
     /// Page hosting the login form; it passes itself to the form as the page to close.

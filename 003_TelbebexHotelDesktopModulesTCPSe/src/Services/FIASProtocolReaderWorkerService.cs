@@ -2,7 +2,7 @@ using Telbebex.Core.Interfaces.Common;
 using Telbebex.Framework.Core.Interfaces.Model;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASReaderServices;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

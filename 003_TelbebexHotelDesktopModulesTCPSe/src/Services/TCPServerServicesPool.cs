@@ -1,7 +1,7 @@
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Framework.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

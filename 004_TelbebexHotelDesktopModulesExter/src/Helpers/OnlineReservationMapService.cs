@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 {

@@ -10,7 +10,7 @@ using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 {

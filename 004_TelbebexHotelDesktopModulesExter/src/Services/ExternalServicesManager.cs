@@ -4,7 +4,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Core.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.View.Partial;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
-using Telbebex.Unity;
+using Unity;
 using System.Threading.Tasks;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services

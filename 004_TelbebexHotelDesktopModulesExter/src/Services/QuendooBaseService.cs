@@ -1,4 +1,4 @@
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using System;
 

@@ -12,7 +12,7 @@ using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo.MessageTypes.Images;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.AdditionalDTOs;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
 using Telbebex.Hotel.Core.Interfaces.DatabaseServices;

@@ -15,7 +15,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.View;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using Telbebex.Prism.Events;
 using System;

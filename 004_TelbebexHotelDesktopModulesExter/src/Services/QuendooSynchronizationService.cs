@@ -4,7 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 
 using Telbebex.Hotel.Core.Interfaces.Services;

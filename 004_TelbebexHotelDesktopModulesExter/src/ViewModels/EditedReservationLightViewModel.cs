@@ -1,5 +1,5 @@
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
 {

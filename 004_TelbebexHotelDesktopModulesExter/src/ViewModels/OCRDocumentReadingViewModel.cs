@@ -10,7 +10,7 @@ using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocument
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
 using Telbebex.Prism.Commands;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.IO;

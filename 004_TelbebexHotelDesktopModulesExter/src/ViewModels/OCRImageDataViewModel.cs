@@ -4,7 +4,7 @@ using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocument
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.IO;
 using System.Threading.Tasks;

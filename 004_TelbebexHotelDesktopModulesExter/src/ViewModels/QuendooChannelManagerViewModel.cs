@@ -20,7 +20,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
     using Telbebex.Hotel.Core.Interfaces.Services;
     using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
     using Telbebex.Prism.Commands;
-    using Telbebex.Unity;
+    using Unity;
 
     /// <summary>
     /// Class representing the model for the QuendooChannelManagerView

@@ -5,7 +5,7 @@ using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 using System.Web.Http;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.WebApi.Models;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers;
 

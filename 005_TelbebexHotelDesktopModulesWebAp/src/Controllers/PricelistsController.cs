@@ -2,7 +2,7 @@ using Telbebex.Hotel.Core.Interfaces;
 using Telbebex.Hotel.Core.Interfaces.DataTransferObjects;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.WebApi.Models;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -20,7 +20,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
     using Telbebex.Hotel.Desktop.Modules.WebApi.Interfaces;
     using Telbebex.Hotel.Desktop.Modules.WebApi.Models;
     using Telbebex.Hotel.Desktop.Modules.WebApi.Models.OperationOutputModels;
-    using Telbebex.Unity;
+    using Unity;
 
     #endregion
 

@@ -17,7 +17,7 @@ using Telbebex.Hotel.Desktop.Modules.WebApi.Models;
 using Telbebex.Hotel.Desktop.Modules.WebApi.Models.InputModels;
 using Telbebex.Hotel.Desktop.Modules.WebApi.Models.SpaOperationsModels;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 {

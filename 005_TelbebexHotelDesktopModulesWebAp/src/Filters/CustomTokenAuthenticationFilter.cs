@@ -9,7 +9,7 @@ using System.Web.Http;
 using System.Web.Http.Controllers;
 using System.Web.Http.Filters;
 using System.Web.Http.Results;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.WebApi.Filters;
 

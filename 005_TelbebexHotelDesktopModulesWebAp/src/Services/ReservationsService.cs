@@ -2,7 +2,7 @@ using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.WebApi.Interfaces;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

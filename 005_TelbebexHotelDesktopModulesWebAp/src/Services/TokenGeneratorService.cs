@@ -2,7 +2,7 @@ using Telbebex.Core.Cryptography;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Framework.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Threading.Tasks;
 using Telbebex.Core.Common;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Telbebex.Core.Interfaces.Common;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.ViewModels.PriceRules;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.Common
 {

@@ -5,7 +5,7 @@ namespace Telbebex.Core.Common
     using System.Linq;
     using Telbebex.Core.Interfaces.Common;
     using Telbebex.Core.ViewModels.PriceRules;
-    using Telbebex.Unity;
+    using Unity;
 
     public class PriceRuleOperationFactoryBase : IPriceRuleOperationFactoryBase
     {

@@ -1,5 +1,5 @@
 using Telbebex.Core.Interfaces.Helpers;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.ComponentModel;
 using System.Threading;

@@ -2,7 +2,7 @@ using Telbebex.Core.Events;
 using Telbebex.Core.Interfaces.Helpers;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Telbebex.Core.Services

@@ -7,7 +7,7 @@ using Telbebex.Core.Interfaces.Helpers;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.ViewModels.PriceRules;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

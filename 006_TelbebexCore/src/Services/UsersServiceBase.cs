@@ -4,7 +4,7 @@ using Telbebex.Core.Interfaces.Helpers;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using System.Threading.Tasks;
 
 namespace Telbebex.Core.Services

@@ -5,7 +5,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Validation;
 using Telbebex.Core.ViewModels.Nomenclatures;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Interfaces.Model;
 
 namespace Telbebex.Core.ViewModels

@@ -1,7 +1,7 @@
 using Telbebex.Core.Common;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.ViewModels.Nomenclatures;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Interfaces.Model;
 
 namespace Telbebex.Core.ViewModels

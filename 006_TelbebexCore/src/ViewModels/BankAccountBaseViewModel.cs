@@ -2,7 +2,7 @@ using Telbebex.Core.Common;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Validation;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using Telbebex.Core.Interfaces.Model;

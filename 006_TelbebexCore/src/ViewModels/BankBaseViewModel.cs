@@ -1,7 +1,7 @@
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Validation;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Linq;
 using Telbebex.Core.Interfaces.Model;

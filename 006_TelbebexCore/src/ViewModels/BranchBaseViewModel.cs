@@ -8,7 +8,7 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Validation;
 using Telbebex.Core.ViewModels.Nomenclatures;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

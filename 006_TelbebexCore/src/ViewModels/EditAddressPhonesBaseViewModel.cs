@@ -1,4 +1,4 @@
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.ViewModels.Nomenclatures;

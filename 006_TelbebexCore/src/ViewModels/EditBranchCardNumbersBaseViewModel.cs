@@ -1,6 +1,6 @@
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.ViewModels.Nomenclatures;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 
 namespace Telbebex.Core.ViewModels

@@ -8,7 +8,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Commands;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

@@ -4,7 +4,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.ViewModels.Shared;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

@@ -12,7 +12,7 @@ using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Commands;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

@@ -7,7 +7,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Validation;
 using Telbebex.Core.ViewModels.Nomenclatures;
 using Telbebex.Core.ViewModels.Shared.DataHelpers;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

@@ -1,6 +1,6 @@
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels
 {

@@ -9,7 +9,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASReaderServices.BaseServices;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASReaderServices
 {

@@ -4,7 +4,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASReaderServices.BaseServices;
 using Telbebex.Core.Infrastructure;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.AdditionalCustomProtocols;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 

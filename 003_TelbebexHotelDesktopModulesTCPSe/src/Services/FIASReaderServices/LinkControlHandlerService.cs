@@ -1,5 +1,5 @@
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Threading.Tasks;
 using Type = System.Type;

@@ -3,7 +3,7 @@ using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASReaderServices.BaseServices;
-using Telbebex.Unity;
+using Unity;
 using System.Linq;
 using System.Threading.Tasks;
 

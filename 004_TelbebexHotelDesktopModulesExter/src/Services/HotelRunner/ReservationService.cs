@@ -25,7 +25,7 @@ using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.View;
 using Telbebex.Framework.Core.Interfaces.Services;

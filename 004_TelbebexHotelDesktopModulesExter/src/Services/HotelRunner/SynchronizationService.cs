@@ -5,7 +5,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.HotelRunner;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.RoomsAndRoomTypes;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

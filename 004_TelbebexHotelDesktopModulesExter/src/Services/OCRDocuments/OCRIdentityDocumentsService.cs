@@ -1,6 +1,6 @@
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.Sendera;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

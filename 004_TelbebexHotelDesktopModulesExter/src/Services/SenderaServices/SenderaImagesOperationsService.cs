@@ -2,7 +2,7 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.Sendera;
-using Telbebex.Unity;
+using Unity;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.SignalR.Client;

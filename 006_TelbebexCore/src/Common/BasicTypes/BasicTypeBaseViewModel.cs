@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Commands;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.Common.BasicTypes
 {

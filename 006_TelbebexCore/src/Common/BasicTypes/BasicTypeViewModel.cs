@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Validation;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.Common.BasicTypes
 {

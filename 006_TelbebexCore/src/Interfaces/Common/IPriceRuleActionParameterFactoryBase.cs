@@ -1,6 +1,6 @@
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.ViewModels.PriceRules;
-using Telbebex.Unity;
+using Unity;
 using System;
 
 namespace Telbebex.Core.Interfaces.Common

@@ -1,5 +1,5 @@
 using Telbebex.Core.ViewModels.PriceRules;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Companies
 {

@@ -6,7 +6,7 @@ using Telbebex.Core.Helpers;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Commands;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;

@@ -3,7 +3,7 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.ViewModels.Shared;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Companies
 {

@@ -7,7 +7,7 @@ using Telbebex.Core.Models;
 using Telbebex.Core.Validation;
 using Telbebex.Core.ViewModels.Nomenclatures;
 using Telbebex.Core.ViewModels.Shared.DataHelpers;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Linq;
 

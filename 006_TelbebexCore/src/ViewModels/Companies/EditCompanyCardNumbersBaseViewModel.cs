@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;

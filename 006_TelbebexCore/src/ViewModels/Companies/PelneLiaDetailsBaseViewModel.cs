@@ -1,7 +1,7 @@
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Companies
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Common;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Telbebex.Core.Validation;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Nomenclatures
 {

@@ -7,7 +7,7 @@ using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Commands;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Nomenclatures
 {

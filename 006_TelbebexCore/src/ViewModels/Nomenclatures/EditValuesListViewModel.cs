@@ -3,7 +3,7 @@ using Telbebex.Prism.Commands;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Nomenclatures
 {

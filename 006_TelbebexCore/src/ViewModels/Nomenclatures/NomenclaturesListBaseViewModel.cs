@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Telbebex.Core.Common;
 using Telbebex.Core.Events;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Helpers;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;

@@ -1,4 +1,4 @@
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Helpers;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Validation;

@@ -5,7 +5,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Validation;
 using Telbebex.Core.Common;
 using Telbebex.Core.Infrastructure;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Interfaces.Common;
 
 namespace Telbebex.Core.ViewModels.PriceRules

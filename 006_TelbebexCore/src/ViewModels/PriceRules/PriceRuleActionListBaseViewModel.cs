@@ -6,7 +6,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Helpers;
 using Telbebex.Core.Validation;
 using Telbebex.Core.Common;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.PriceRules
 {

@@ -3,7 +3,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Validation;
 using Telbebex.Core.Common;
 using Telbebex.Core.Interfaces.Model;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.PriceRules
 {

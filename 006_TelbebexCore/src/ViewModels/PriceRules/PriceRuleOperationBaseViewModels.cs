@@ -6,7 +6,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
     using Telbebex.Core.Infrastructure;
     using Telbebex.Core.Interfaces.Helpers;
     using Telbebex.Core.Validation;
-    using Telbebex.Unity;
+    using Unity;
     using System;
     using System.Collections.Generic;
     using System.Globalization;
@@ -626,7 +626,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
         /// </summary>
         /// <param name="container">The container with registered types.</param>
         /// <param name="operationInitalizer">The operation initializer information.</param>
-        public void Init(Telbebex.Unity.IUnityContainer container, PriceRuleOperationInitalizer operationInitalizer)
+        public void Init(Unity.IUnityContainer container, PriceRuleOperationInitalizer operationInitalizer)
         {
             this.Container = container;
             this.initalizer = operationInitalizer;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Interfaces.Common;
 using Telbebex.Core.Interfaces.Model;
 

@@ -8,7 +8,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
     using Telbebex.Core.Interfaces.Services;
     using Telbebex.Core.Validation;
     using Telbebex.Prism.Commands;
-    using Telbebex.Unity;
+    using Unity;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel;
@@ -68,7 +68,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
         /// <param name="priceRulesHelper">A <see cref="IPriceRulesHelper"/> object.</param>
         /// <param name="isException">A flag that determines whether the price rule belongs to the list of exceptions or not.</param>
         public PriceRuleOperationsListBaseViewModel(
-            Telbebex.Unity.IUnityContainer container,
+            Unity.IUnityContainer container,
             IPriceRule priceRule,
             IPriceRulesHelper priceRulesHelper,
             bool isException) :

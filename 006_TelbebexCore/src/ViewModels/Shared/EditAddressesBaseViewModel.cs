@@ -9,7 +9,7 @@ namespace Telbebex.Core.ViewModels.Shared
     using Telbebex.Core.Interfaces.UI;
     using Telbebex.Core.Validation;
     using Telbebex.Prism.Commands;
-    using Telbebex.Unity;
+    using Unity;
 
     /// <summary>
     /// Represents base view model for the edit addresses.

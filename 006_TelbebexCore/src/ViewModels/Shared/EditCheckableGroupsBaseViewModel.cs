@@ -12,7 +12,7 @@ namespace Telbebex.Core.ViewModels.Shared
     using Telbebex.Core.Interfaces.UI;
     using Telbebex.Core.Validation;
     using Telbebex.Prism.Events;
-    using Telbebex.Unity;
+    using Unity;
 
     /// <summary>
     /// Represents the base class for editing checkable group data context.

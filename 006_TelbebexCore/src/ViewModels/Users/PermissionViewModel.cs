@@ -3,7 +3,7 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.ViewModels.Users;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

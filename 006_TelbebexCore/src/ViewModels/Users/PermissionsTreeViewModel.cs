@@ -5,7 +5,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.Validation;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 

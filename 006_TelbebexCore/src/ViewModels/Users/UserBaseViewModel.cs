@@ -5,7 +5,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.Validation;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 

@@ -8,7 +8,7 @@ namespace Telbebex.Core.ViewModels.Users
     using Telbebex.Core.Interfaces.Model;
     using Telbebex.Core.Interfaces.Services;
     using Telbebex.Core.Interfaces.UI;
-    using Telbebex.Unity;
+    using Unity;
 
     /// <summary>
     /// Represents the viewmodel for a user treeview item.

@@ -11,7 +11,7 @@ using Telbebex.Core.Validation;
 using Telbebex.Core.ViewModels.Companies;
 using Telbebex.Prism.Commands;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,5 +1,5 @@
 using Telbebex.Hotel.Core.Interfaces.Services;
-using Telbebex.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

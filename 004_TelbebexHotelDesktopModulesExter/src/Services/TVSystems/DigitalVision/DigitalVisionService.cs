@@ -10,7 +10,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.TVSystem;
 using Telbebex.Prism.Events;
-using Telbebex.Unity;
+using Unity;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.ViewModels.Nomenclatures;
-using Telbebex.Unity;
+using Unity;
 
 namespace Telbebex.Core.ViewModels.Shared.DataHelpers
 {

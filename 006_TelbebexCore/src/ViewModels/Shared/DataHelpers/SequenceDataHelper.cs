@@ -1,4 +1,4 @@
-using Telbebex.Unity;
+using Unity;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Validation;
