@@ -1,4 +1,9 @@
 using System.Text;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Modes;
+using Org.BouncyCastle.Crypto.Paddings;
+using Org.BouncyCastle.Crypto.Parameters;
 
 namespace Telbebex.Core.Cryptography
 {
@@ -30,7 +35,7 @@ namespace Telbebex.Core.Cryptography
 			private readonly IBlockCipher blockCipher;
 			private byte[] iv = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
 			private PaddedBufferedBlockCipher cipher;
-			private IBlockCipherPadding padding;
+			private Org.BouncyCastle.Crypto.Paddings.IBlockCipherPadding padding;
 
 			public CryptographyHelper(IBlockCipher blockCipher, Encoding encoding)
 			{
@@ -38,7 +43,7 @@ namespace Telbebex.Core.Cryptography
 				this.encoding = encoding;
 			}
 
-			public void SetPadding(IBlockCipherPadding p)
+			public void SetPadding(Org.BouncyCastle.Crypto.Paddings.IBlockCipherPadding p)
 			{
 				if (p != null)
 				{

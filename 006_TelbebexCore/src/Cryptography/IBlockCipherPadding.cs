@@ -1,3 +1,5 @@
+using Org.BouncyCastle.Crypto;
+
 namespace Telbebex.Core.Cryptography
 {
     /// <summary>

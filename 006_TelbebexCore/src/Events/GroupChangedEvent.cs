@@ -11,15 +11,6 @@ namespace Telbebex.Core.Events
 	where TGroup : class, IGroupBase
 	{ }
 
-	public enum GroupChangeType
-	{
-		Edited,
-		Added,
-		Deleted,
-		DeleteCheckedGroupCollection,
-		Selected
-	}
-
 	public class GroupChangedEventArgs<TGroup>
 	where TGroup : class, IGroupBase
 	{

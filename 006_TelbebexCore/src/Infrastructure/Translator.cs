@@ -7,7 +7,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
-using Telbebex.Hotel.Desktop.Resources;
 
 namespace Telbebex.Core.Infrastructure
 {

@@ -1,7 +1,7 @@
 namespace Telbebex.Core.Interfaces.Services
 {
     using System.Threading.Tasks;
-    using Common;
+    using Telbebex.Core.Common;
     using Model;
 
     /// <summary>

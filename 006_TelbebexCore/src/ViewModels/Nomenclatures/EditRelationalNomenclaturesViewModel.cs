@@ -1,4 +1,3 @@
-using Telbebex.Core.Enumerations;
 using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.DatabaseServices;

@@ -434,7 +434,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
         protected virtual PriceRuleOperationsListBaseViewModel CreateOperationListBaseViewModel()
         {
             // For a new rule this passes a null model, so the lists start empty.
-            return new PriceRuleOperationsListBaseViewModel(this.Container, this.priceRule, this.priceRulesHelper, isExceptionList: false);
+            return new PriceRuleOperationsListBaseViewModel(this.Container, this.priceRule, this.priceRulesHelper, isException: false);
         }
 
         /// <summary>
@@ -443,7 +443,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
         /// <returns>New list view model</returns>
         protected virtual PriceRuleOperationsListBaseViewModel CreateExceptionListBaseViewModel()
         {
-            return new PriceRuleOperationsListBaseViewModel(this.Container, this.priceRule, this.priceRulesHelper, isExceptionList: true);
+            return new PriceRuleOperationsListBaseViewModel(this.Container, this.priceRule, this.priceRulesHelper, isException: true);
         }
 
         /// <summary>

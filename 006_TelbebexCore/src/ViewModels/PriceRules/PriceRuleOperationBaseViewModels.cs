@@ -216,7 +216,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
             {
                 var operatorSymbols = this.Container.Resolve<IOperatorSymbols>();
 
-                var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.Value ?
+                var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.None ?
                     string.Empty : operatorSymbols.GetSimpleExpressionSymbol(this.priceRuleOperand.Element);
 
                 if (this.logicalOperand == null ||
@@ -684,7 +684,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
             {
                 var operatorSymbols = this.Container.Resolve<IOperatorSymbols>();
 
-                var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.Value ?
+                var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.None ?
                     string.Empty : operatorSymbols.GetSimpleExpressionSymbol(this.priceRuleOperand.Element);
 
                 if (this.logicalOperand == null ||
@@ -787,7 +787,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
             }
 
             var operatorSymbols = this.Container.Resolve<IOperatorSymbols>();
-            var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.Value ?
+            var strOperand = this.priceRuleOperand == null || this.priceRuleOperand.Element == OperatorType.None ?
                 string.Empty : operatorSymbols.GetSimpleExpressionSymbol(this.priceRuleOperand.Element);
 
             // The last operation in the chain ends the script, so it writes no connector and never

@@ -2,7 +2,6 @@ using Telbebex.Core.Common;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
-using Telbebex.Core.Interfaces.Model.Entities;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Interfaces.UI;
 using Telbebex.Core.Validation;

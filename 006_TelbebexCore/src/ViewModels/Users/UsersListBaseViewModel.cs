@@ -1,5 +1,4 @@
 using Telbebex.Core.Common;
-using Telbebex.Core.Components.Environment;
 using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces;
@@ -361,7 +360,7 @@ namespace Telbebex.Core.ViewModels.Users
             {
                 Container.Resolve<IEventAggregator>().GetEvent<ActiveUserInfoChangedEvent>().Publish(new UserInfo { Name = UsersService.ActiveUser.Name });
 
-                Container.Resolve<IUsersService>().OpenLoginWindow(terminalUserAutoLogin:true);
+                Container.Resolve<IUsersService>().OpenLoginWindow(enforceLogin:true);
             }
         }
 

@@ -1,0 +1,12 @@
+namespace Telbebex.Core.Interfaces.DatabaseServices
+{
+  using Telbebex.Core.Interfaces.Model;
+  using Telbebex.Core.Interfaces.Services;
+
+  /// <summary>
+  /// Nomenclature service of IBranchCardNumber.
+  /// </summary>
+  public interface IBranchCardNumbersDatabaseService : INomenclatureService<IBranchCardNumber>
+    {
+    }
+}
