@@ -211,8 +211,8 @@ namespace Telbebex.Core.Common.ExpressionEvaluator
                 return dateLeft != dateRight;
             }
 
-            // Two values that are neither numbers nor dates also give false here.
-            return false;
+            // Two values that are neither numbers nor dates differ when they are not equal.
+            return !(bool)CalculateEqual(leftSide, rightSide);
         }
 
         private object CalculateAnd(object leftSide, object rightSide)

@@ -75,7 +75,7 @@ namespace Telbebex.Core.Common.ExpressionEvaluator
 		/// </summary>
 		public object CalculateValue(IExpressionContext expressionContext)
 		{
-			var values = this.Select(e => e.GetValue(expressionContext));
+			var values = this.Select(e => e.GetValue(expressionContext)).ToList();
 			var conditionResult = values.FirstOrDefault(r => r is bool);
 			if (conditionResult != null)
 			{
