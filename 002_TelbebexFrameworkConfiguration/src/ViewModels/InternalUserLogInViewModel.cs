@@ -110,7 +110,8 @@ namespace Telbebex.Framework.Configuration.ViewModels
         {
             string message;
 
-            LoginError loginResult = this.UsersService.ValidateLogIn(this.SelectedUser, this.Password, out message);
+            var user = this.SelectedUser;
+            LoginError loginResult = this.UsersService.ValidateLogIn(ref user, this.Password, out message);
 
             if (loginResult == LoginError.NoError)
             {
@@ -132,7 +133,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
                     message, Translator.GetString("strProductName"), MessageBoxButton.OK, MessageBoxImage.Hand);
 
                 // Empty password if wrong pass.
-                if (loginResult == LoginError.WrongPassword)
+                if (loginResult == LoginError.PasswordOrUserIncorrect)
                 {
                     // Only a wrong password clears the field and counts; other failures keep both.
                     this.Password = string.Empty;

@@ -17,6 +17,7 @@ using System.Windows;
 using System.Windows.Data;
 using Telbebex.Framework.Core.Helpers;
 using Telbebex.Core.Validation;
+using Telbebex.Core.Common;
 using Telbebex.Framework.Core.Common;
 using Telbebex.Framework.Core.ViewModels;
 

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Telbebex.Framework.Core.Controls
+{
+    /// <summary>
+    /// A text box for filter text.
+    /// </summary>
+    public class FilterTextBox : TextBox
+    {
+    }
+}

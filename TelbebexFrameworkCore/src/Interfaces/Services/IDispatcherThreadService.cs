@@ -1,0 +1,13 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Telbebex.Framework.Core.Interfaces.Services
+{
+    /// <summary>
+    /// Runs work on the user interface thread.
+    /// </summary>
+    public interface IDispatcherThreadService
+    {
+        Task InvokeAsync(Action action);
+    }
+}
