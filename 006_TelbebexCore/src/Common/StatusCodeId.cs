@@ -23,6 +23,16 @@ namespace Telbebex.Core.Common
         /// <summary>
         /// Used when object is invalid
         /// </summary>
-        Denied = 4
+        Denied = 4,
+
+        /// <summary>
+        /// Used when object is added and not yet confirmed
+        /// </summary>
+        New = 5,
+
+        /// <summary>
+        /// The name the hotel readers use for Current
+        /// </summary>
+        Confirmed = Current
     }
 }

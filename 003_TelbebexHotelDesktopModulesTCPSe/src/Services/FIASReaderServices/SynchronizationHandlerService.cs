@@ -4,7 +4,6 @@ using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
-using Telbebex.Hotel.Core.Model;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Interfaces;
 using Unity;

@@ -53,7 +53,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
             return Convert.ToInt32(v);
         }
 
-        protected async Task<Core.Interfaces.Model.IRoom> ConvertNumberToRoom(string value)
+        protected async Task<Telbebex.Hotel.Core.Interfaces.Model.IRoom> ConvertNumberToRoom(string value)
         {
             var roomDataService = _container.Resolve<IRoomsDatabaseService>();
             // Loads every room and filters in memory; returns null when no room number matches

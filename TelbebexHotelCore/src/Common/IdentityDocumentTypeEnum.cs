@@ -1,0 +1,18 @@
+namespace Telbebex.Hotel.Core.Common
+{
+    /// <summary>
+    /// Kinds of identity documents.
+    /// </summary>
+    public enum IdentityDocumentTypeEnum
+    {
+        /// <summary>
+        /// A guest's own document, recorded by the FIAS check-in reader.
+        /// </summary>
+        Passport = 0,
+
+        /// <summary>
+        /// The name the TANG reader gives to <see cref="Passport"/>.
+        /// </summary>
+        CUSTOMER = Passport
+    }
+}

@@ -1,0 +1,18 @@
+namespace Telbebex.Hotel.Core.Common
+{
+    /// <summary>
+    /// Whether a room can take a stay for a period.
+    /// </summary>
+    public enum RoomAvailabilityType
+    {
+        /// <summary>
+        /// No other stay overlaps the period.
+        /// </summary>
+        Available = 0,
+
+        /// <summary>
+        /// The name the FIAS check-in reader gives to <see cref="Available"/>.
+        /// </summary>
+        Free = Available
+    }
+}

@@ -1,0 +1,9 @@
+namespace Telbebex.Hotel.Core.Interfaces.Model
+{
+    /// <summary>
+    /// A group of operations booked together.
+    /// </summary>
+    public interface IOperationGroup
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Telbebex.Hotel.Core.Interfaces.Model
+{
+    /// <summary>
+    /// The state of an operation; Identifier holds an OperationStateType value.
+    /// </summary>
+    public interface IOperationState
+    {
+        int Identifier { get; set; }
+    }
+}

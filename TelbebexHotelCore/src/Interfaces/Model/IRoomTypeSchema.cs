@@ -1,0 +1,10 @@
+namespace Telbebex.Hotel.Core.Interfaces.Model
+{
+    /// <summary>
+    /// The schema of a room type.
+    /// </summary>
+    public interface IRoomTypeSchema
+    {
+        int MaxNumberOfPeople { get; set; }
+    }
+}
