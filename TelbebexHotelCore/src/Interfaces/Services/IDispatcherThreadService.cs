@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace Telbebex.Framework.Core.Interfaces.Services
+namespace Telbebex.Hotel.Core.Interfaces.Services
 {
     /// <summary>
     /// Runs work on the user interface thread.
