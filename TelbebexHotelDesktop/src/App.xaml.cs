@@ -1,0 +1,26 @@
+using System.Windows;
+using Telbebex.Core.Interfaces.Services;
+using Unity;
+
+namespace Telbebex.Hotel.Desktop
+{
+    /// <summary>
+    /// The program's start: runs the Bootstrapper, shows the Shell and asks for the user's log-in.
+    /// </summary>
+    public partial class App : Application
+    {
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            var bootstrapper = new Bootstrapper();
+            bootstrapper.Run();
+
+            Shell shell = bootstrapper.CreateShell();
+            this.MainWindow = shell;
+            shell.Show();
+
+            bootstrapper.Container.Resolve<IUsersService>().Login();
+        }
+    }
+}

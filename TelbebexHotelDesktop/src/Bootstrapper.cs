@@ -1,0 +1,94 @@
+using Microsoft.Practices.Composite.Modularity;
+using Telbebex.Core.Interfaces.DatabaseServices;
+using Telbebex.Core.Infrastructure;
+using Telbebex.Framework.Core.Interfaces.Common;
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Core.DatabaseServices;
+using Telbebex.Hotel.Core.DataContext;
+using Telbebex.Hotel.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop.Common;
+using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces;
+using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator;
+using Telbebex.Hotel.Desktop.Services;
+using Telbebex.Prism.Events;
+using Telbebex.Stubs.InMemoryData;
+using Unity;
+using Unity.Lifetime;
+
+namespace Telbebex.Hotel.Desktop
+{
+    /// <summary>
+    /// Creates the container, registers the shell and the program's services, then creates and
+    /// initializes the modules in order.
+    /// </summary>
+    public class Bootstrapper
+    {
+        /// <summary>
+        /// The local configuration key that picks the data context: "InMemory" for the in-memory
+        /// stand-in of the database server, else the SQL Server database of the settings.
+        /// </summary>
+        public const string DataContextSetting = "DataContext";
+
+        public IUnityContainer Container { get; private set; }
+
+        public void Run()
+        {
+            this.Container = new UnityContainer();
+            this.ConfigureContainer();
+            this.InitializeModules();
+        }
+
+        /// <summary>
+        /// Creates the Shell window over the shell services.
+        /// </summary>
+        public Shell CreateShell()
+        {
+            return new Shell(this.Container);
+        }
+
+        protected virtual void ConfigureContainer()
+        {
+            Translator.Current.InitProductResourceType();
+
+            this.Container.RegisterInstance<IUnityContainer>(this.Container);
+            this.Container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IDesktopProductIdentifiers, ProductIdentifiers>(new ContainerControlledLifetimeManager());
+
+            this.Container.RegisterType<IPageManagerService, PageManagerService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IMainMenuManagerService, MainMenuManagerService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IToolBarManagerService, ToolBarManagerService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IStatusBarManagerService, StatusBarManagerService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IDialogWindowManagerService, DialogWindowManagerService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IMainWindowService, MainWindowService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IDispatcherThreadService, DispatcherThreadService>(new ContainerControlledLifetimeManager());
+
+            this.Container.RegisterFactory<IDataContext>(CreateDataContext, new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<IApplicationDatabaseService, ApplicationDatabaseService>();
+            this.Container.RegisterType<IUsersDatabaseServiceBase, UsersDatabaseService>();
+            this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
+        }
+
+        protected virtual void InitializeModules()
+        {
+            this.Initialize<HotelConfigurationModule>();
+            this.Initialize<DeviceInterfacesModule>();
+            this.Initialize<TCPServerCommunicatorModule>();
+        }
+
+        private static IDataContext CreateDataContext(IUnityContainer container)
+        {
+            IConfigurationServiceBase configuration = container.Resolve<IConfigurationServiceBase>();
+            if ((configuration.GetLocalConfiguration(DataContextSetting) as string) == "InMemory")
+            {
+                return new InMemoryDataContext();
+            }
+
+            return new ApplicationDataContext(configuration.ApplicationConnectionString);
+        }
+
+        private void Initialize<TModule>() where TModule : IModule
+        {
+            this.Container.Resolve<TModule>().Initialize();
+        }
+    }
+}

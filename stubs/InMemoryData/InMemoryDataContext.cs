@@ -1,0 +1,68 @@
+// Stand-in for the SQL Server database behind ApplicationDataContext (Entity Framework 6): the
+// entity sets live in memory and start empty.
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Telbebex.Hotel.Core.DataContext;
+
+namespace Telbebex.Stubs.InMemoryData
+{
+    /// <summary>
+    /// An in-memory data context. Like a database, a set's queries see what was saved; its Local
+    /// and Find see what was added too. Relationships are not fixed up: an entity put in carries
+    /// both its foreign keys and its navigation properties.
+    /// </summary>
+    public class InMemoryDataContext : IDataContext
+    {
+        private readonly Dictionary<Type, IInMemoryDbSet> sets = new Dictionary<Type, IInMemoryDbSet>();
+        private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
+
+        public IDbSet<TEntity> Set<TEntity>() where TEntity : class
+        {
+            lock (this.sets)
+            {
+                if (!this.sets.TryGetValue(typeof(TEntity), out IInMemoryDbSet set))
+                {
+                    set = new InMemoryDbSet<TEntity>();
+                    this.sets.Add(typeof(TEntity), set);
+                }
+
+                return (IDbSet<TEntity>)set;
+            }
+        }
+
+        public int SaveChanges()
+        {
+            lock (this.sets)
+            {
+                return this.sets.Values.Sum(s => s.Commit());
+            }
+        }
+
+        public Task<int> SaveChangesAsync()
+        {
+            return Task.FromResult(this.SaveChanges());
+        }
+
+        /// <summary>
+        /// The memory is always there.
+        /// </summary>
+        public bool Exists()
+        {
+            return true;
+        }
+
+        public Task WaitAsync()
+        {
+            return this.semaphore.WaitAsync();
+        }
+
+        public int Release()
+        {
+            return this.semaphore.Release();
+        }
+    }
+}

@@ -1,0 +1,56 @@
+using Telbebex.Core.Common;
+using Telbebex.Core.Cryptography;
+using Telbebex.Core.Interfaces.Model;
+using Telbebex.Core.Interfaces.Services;
+using Telbebex.Core.Model;
+using Telbebex.Core.Models;
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Core.DataContext;
+using Telbebex.Hotel.Desktop;
+using Telbebex.Hotel.Desktop.Services;
+using Unity;
+using Xunit;
+using UserRole = Telbebex.Core.Models.UserRole;
+
+namespace Telbebex.Tests.Desktop
+{
+    [Collection("Local configuration")]
+    public class LogInPermissionsTests
+    {
+        [Fact]
+        public void CommandsFollowThePermissionsOfTheUserWhoLogsIn()
+        {
+            var bootstrapper = new Bootstrapper();
+            bootstrapper.Run();
+            IUnityContainer container = bootstrapper.Container;
+            container.Resolve<IConfigurationServiceBase>().SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
+
+            var context = container.Resolve<IDataContext>();
+            var active = new Status { StatusId = 3, Identifier = (int)StatusCodeId.Current };
+            var reception = new UserRole { UserRoleId = 3, Name = "Reception" };
+            var settings = new Permission { PermissionId = 1, Key = "UI_Other_Settings", DefaultValue = true };
+            var anna = new User { Name = "Anna", Password = Cryptography.Encrypt("pw"), UserRole = reception, UserRoleId = 3, EntityStatus = active, StatusId = 3 };
+            anna.UserRolePermissions.Add(new UserRolePermission { User = anna, Permission = settings, PermissionId = 1, Value = false });
+            context.Set<Status>().Add(active);
+            context.Set<UserRole>().Add(reception);
+            context.Set<Permission>().Add(settings);
+            context.Set<User>().Add(anna);
+            context.SaveChanges();
+
+            var mainMenu = (MainMenuManagerService)container.Resolve<IMainMenuManagerService>();
+            var toolBar = (ToolBarManagerService)container.Resolve<IToolBarManagerService>();
+            Assert.True(mainMenu["mnuOtherSettings"].Command.CanExecute(null));
+
+            IUsersService usersService = container.Resolve<IUsersService>();
+            IUser user = anna;
+            Assert.Equal(LoginError.PasswordOrUserIncorrect, usersService.ValidateLogIn(ref user, "wrong", out string message));
+            Assert.Null(usersService.ActiveUser);
+            Assert.Equal(LoginError.NoError, usersService.ValidateLogIn(ref user, "pw", out message));
+            Assert.Same(anna, usersService.ActiveUser);
+
+            Assert.False(mainMenu["mnuOtherSettings"].Command.CanExecute(null));
+            Assert.False(toolBar["Settings"].Command.CanExecute(null));
+            Assert.True(mainMenu["mnuShortcuts"].Command.CanExecute(null));
+        }
+    }
+}
