@@ -8,6 +8,7 @@ using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Core.Common;
+using Constants = Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services;

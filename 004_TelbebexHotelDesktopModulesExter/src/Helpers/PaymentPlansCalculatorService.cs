@@ -49,7 +49,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 			}
 
 			var amountsByVatGroups = await this.GetAmountsByVatGroups(booking);
-			var vatGroups = await this._container.Resolve<IVatGroupsDatabaseService>().GetAllActiveVatGroupsAsync();
+			var vatGroups = await this._container.Resolve<IVatGroupsDatabaseService>().GetAllActiveVatGroupsAsync(null);
 			var list = new List<IExtendedPaymentPlan>();
 			var paymentPlans = new List<IPaymentPlan>(booking.PaymentPlans.Where(p => p.PaidDate.HasValue));
 

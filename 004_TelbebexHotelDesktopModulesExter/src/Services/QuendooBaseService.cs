@@ -10,6 +10,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
     public class QuendooBaseService
     {
         protected readonly IUnityContainer ji;
+        protected IUnityContainer container => ji;
+        protected IUnityContainer _container => ji;
         protected readonly JsonSerializerSettings _jsonSerializerSettings;
 
         public const string BaseURL = "https://www.platform.quendoo.com/api/pms/v1";

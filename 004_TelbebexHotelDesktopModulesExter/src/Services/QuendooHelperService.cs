@@ -7,7 +7,6 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
-using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo.MessageTypes.Bookings.Inbound;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;

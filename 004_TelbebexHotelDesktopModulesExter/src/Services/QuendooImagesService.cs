@@ -4,13 +4,11 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo.MessageTypes.Images;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.AdditionalDTOs;
 using Unity;
 using Newtonsoft.Json;
 using System.Collections.Concurrent;
-using Telbebex.Hotel.Core.Interfaces.DatabaseServices;
 using Telbebex.Hotel.Core.Interfaces.Services;
 
 namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services

@@ -452,7 +452,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         {
             this.RemoveBooking(revisionToConfirm);
 
-            string url = this.GenerateConfirmURL(this.BookingsPostConfirmComponenet, this.container.Resolve<ILocationsDatabaseService>().GetLocationById(revisionToConfirm.LocationMainId)?.ApiKey);
+            string url = this.GenerateConfirmURL(BookingsPostConfirmComponenet, this.container.Resolve<ILocationsDatabaseService>().GetLocationById(revisionToConfirm.LocationMainId)?.ApiKey);
 
             var operations = await container.Resolve<IOperationsDatabaseService>().GetOperationsListFromExternalSourceRevision(revisionToConfirm.BookingId);
 

@@ -8,7 +8,7 @@ using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocuments;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices;
-using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
+using static Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
 using Telbebex.Prism.Commands;
 using Unity;
 using System;

@@ -2,7 +2,7 @@ using Telbebex.Core.Infrastructure;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.Sendera;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocuments;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices;
-using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
+using static Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.SenderaServices.Enums;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
 using Unity;
 using System;

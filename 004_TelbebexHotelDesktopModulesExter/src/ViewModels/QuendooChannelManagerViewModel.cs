@@ -21,6 +21,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
     using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
     using Telbebex.Prism.Commands;
     using Unity;
+    using Core = Telbebex.Hotel.Core;
 
     /// <summary>
     /// Class representing the model for the QuendooChannelManagerView

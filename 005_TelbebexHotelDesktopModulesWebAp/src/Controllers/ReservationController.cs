@@ -16,7 +16,6 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
     using Telbebex.Hotel.Core.Interfaces.Helpers;
     using Telbebex.Hotel.Core.Interfaces.Model;
     using Telbebex.Hotel.Core.Interfaces.Services;
-    using Telbebex.Hotel.Desktop.Modules.WebApi.Extensions;
     using Telbebex.Hotel.Desktop.Modules.WebApi.Interfaces;
     using Telbebex.Hotel.Desktop.Modules.WebApi.Models;
     using Telbebex.Hotel.Desktop.Modules.WebApi.Models.OperationOutputModels;

@@ -10,5 +10,6 @@ namespace Telbebex.Core.Common
         /// </summary>
         Created,
         Edited,
+        New = Created,
     }
 }

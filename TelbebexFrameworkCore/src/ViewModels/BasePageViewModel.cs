@@ -222,6 +222,20 @@ namespace Telbebex.Framework.Core.ViewModels
             return application.Dispatcher.InvokeAsync(() => this.OnPropertyChanged(propertyName)).Task;
         }
 
+        /// <summary>
+        /// Raises the change notifications of the properties, in their order, on the user interface
+        /// thread.
+        /// </summary>
+        /// <param name="propertyNames">The property names.</param>
+        /// <returns>A task that ends when the notifications have been raised.</returns>
+        protected async Task OnPropertyChangedAsync(params string[] propertyNames)
+        {
+            foreach (string propertyName in propertyNames)
+            {
+                await this.OnPropertyChangedAsync(propertyName);
+            }
+        }
+
         private string GetPropertyStateKey(string propertyName)
         {
             return "PageState." + this.ElementName + "." + propertyName;

@@ -20,5 +20,10 @@ namespace Telbebex.Hotel.Core.Common
         /// The two-letter code of the country the program starts in.
         /// </summary>
         public static string StartUpCountry { get; set; } = "bg";
+
+        /// <summary>
+        /// The culture the Web API's messages are translated into.
+        /// </summary>
+        public static CultureInfo APIStartUpCulture { get; set; } = CultureInfo.CurrentCulture;
     }
 }

@@ -17,8 +17,19 @@ namespace Telbebex.Hotel.Core.Common
         Main = Room,
 
         /// <summary>
+        /// The name the mobile back end gives to <see cref="Room"/>: the basic account, whose
+        /// customer is the titular of the operation.
+        /// </summary>
+        Basic = Room,
+
+        /// <summary>
         /// The account of one more guest of the stay.
         /// </summary>
-        Customer = 1
+        Customer = 1,
+
+        /// <summary>
+        /// The name the TV system feed gives to <see cref="Room"/>: the account of the titular guest.
+        /// </summary>
+        Titular = Room
     }
 }

@@ -1,4 +1,3 @@
-using Telbebex.Core.Infrastructure.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using System;
 using System.Net.Http;

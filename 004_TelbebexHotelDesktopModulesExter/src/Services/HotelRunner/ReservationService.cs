@@ -23,6 +23,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.HotelRunner;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
+using ReservationDTO = Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.HotelRunner.ReservationDTO;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels;
 using Unity;

@@ -11,5 +11,10 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         string Code { get; set; }
 
         string Name { get; set; }
+
+        /// <summary>
+        /// The three-letter country code.
+        /// </summary>
+        string FullCode { get; set; }
     }
 }

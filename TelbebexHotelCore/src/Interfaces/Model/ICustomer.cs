@@ -29,5 +29,13 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         CustomerNationality CustomerNationality { get; set; }
 
         ICollection<IIdentityDocument> IdentityDocuments { get; set; }
+
+        int MainObjectId { get; set; }
+
+        int? Age { get; set; }
+
+        string Email { get; set; }
+
+        string Phone { get; set; }
     }
 }

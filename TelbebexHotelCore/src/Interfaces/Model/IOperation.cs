@@ -36,5 +36,11 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         ICollection<IOperationAccount> Accounts { get; set; }
 
         ICollection<IOperationDetail> OperationDetails { get; set; }
+
+        int MainObjectId { get; set; }
+
+        ICollection<ISpaOperation> SpaOperations { get; set; }
+
+        IOperationGroup OperationGroup { get; set; }
     }
 }

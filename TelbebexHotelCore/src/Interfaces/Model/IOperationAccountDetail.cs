@@ -36,5 +36,13 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         IPrepayment Prepayment { get; set; }
 
         ICollection<IOperationPayment> Payments { get; set; }
+
+        int MainObjectId { get; set; }
+
+        bool IsFromPackage { get; set; }
+
+        ICollection<IOperationDetail> OperationDetails { get; set; }
+
+        IOperationAccount OperationAccount { get; set; }
     }
 }

@@ -5,5 +5,11 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
     /// </summary>
     public interface IOperationGroup
     {
+        int OperationGroupId { get; set; }
+
+        /// <summary>
+        /// Gets or sets the account of the group, which carries the group's advances.
+        /// </summary>
+        IOperationAccount OperationAccount { get; set; }
     }
 }

@@ -31,5 +31,7 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         PaymentType PaymentType { get; set; }
 
         IOperationAccountDetail OperationAccountDetail { get; set; }
+
+        bool IsVoid { get; set; }
     }
 }

@@ -6,5 +6,9 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
     public interface IOperationState
     {
         int Identifier { get; set; }
+
+        int EnumOperationStateId { get; set; }
+
+        string Description { get; set; }
     }
 }

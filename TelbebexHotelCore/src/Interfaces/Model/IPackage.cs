@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Telbebex.Hotel.Core.Interfaces.Model
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
     /// </summary>
     public interface IPackage
     {
+        int PackageId { get; set; }
+
+        int? MainObjectId { get; set; }
+
+        string Name { get; set; }
+
+        ICollection<IPackageItem> Items { get; set; }
+
+        bool IsDeleted { get; set; }
     }
 }

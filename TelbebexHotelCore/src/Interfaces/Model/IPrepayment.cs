@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Telbebex.Hotel.Core.Interfaces.Model
 {
     /// <summary>
@@ -5,5 +7,10 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
     /// </summary>
     public interface IPrepayment
     {
+        decimal Amount { get; set; }
+
+        IPaymentDocument PaymentDocument { get; set; }
+
+        ICollection<IOperationPayment> OperationPayments { get; set; }
     }
 }

@@ -17,5 +17,11 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         int Capacity { get; set; }
 
         int MainObjectId { get; set; }
+
+        string BuildingNumber { get; set; }
+
+        string Floor { get; set; }
+
+        ILocation Location { get; set; }
     }
 }

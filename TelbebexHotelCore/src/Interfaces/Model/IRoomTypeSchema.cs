@@ -6,5 +6,11 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
     public interface IRoomTypeSchema
     {
         int MaxNumberOfPeople { get; set; }
+
+        int RoomTypeSchemaId { get; set; }
+
+        string Description { get; set; }
+
+        IRoomExtendedType RoomExtendedType { get; set; }
     }
 }

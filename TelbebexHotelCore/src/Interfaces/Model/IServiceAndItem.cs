@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using Telbebex.Hotel.Core.Common;
+using Telbebex.Core.Interfaces.Model;
 
 namespace Telbebex.Hotel.Core.Interfaces.Model
 {
@@ -14,5 +16,15 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         string Description { get; set; }
 
         IRoomTypeSchema RoomTypeSchema { get; set; }
+
+        string NameInForeignLanguage { get; set; }
+
+        IEnumServicesAndItemsType EnumServicesAndItemsType { get; set; }
+
+        ICollection<IServiceAndItemPrice> Prices { get; set; }
+
+        IVatGroup VatGroup { get; set; }
+
+        bool IsDeleted { get; set; }
     }
 }

@@ -16,5 +16,10 @@ namespace Telbebex.Hotel.Core.Interfaces.Services
         /// Gets the country with the two-letter code, or null.
         /// </summary>
         Task<ICountry> GetCountryNameByCode(string code);
+
+        /// <summary>
+        /// Gets the country with the name, or null.
+        /// </summary>
+        Task<ICountry> GetCountryByName(string name);
     }
 }

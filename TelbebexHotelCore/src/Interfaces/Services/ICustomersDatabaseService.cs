@@ -22,5 +22,15 @@ namespace Telbebex.Hotel.Core.Interfaces.Services
         void AddItem(ICustomer customer);
 
         string GetNextCustomerNumber();
+
+        /// <summary>
+        /// Gets the customer of the MainObjectId, or null.
+        /// </summary>
+        ICustomer GetCustomerByMainObjectId(int mainObjectId);
+
+        /// <summary>
+        /// Gets the customer with the full name who is an adult or a child of the age, or null.
+        /// </summary>
+        Task<ICustomer> GetCustomerByNameAndAge(string name, bool isAdult, int? age = null);
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Hotel.Core.Interfaces.Model;
 
@@ -9,5 +12,7 @@ namespace Telbebex.Hotel.Core.Interfaces.Services
     public interface IOperationPaymentDatabaseService : IDataModelService
     {
         void AddPayment(IOperationPayment payment);
+
+        Task<IEnumerable<IOperationPayment>> GetAllOperationPaymentsByPeriod(DateTime fromDate, DateTime toDate);
     }
 }

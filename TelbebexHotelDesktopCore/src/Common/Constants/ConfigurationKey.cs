@@ -26,5 +26,40 @@ namespace Telbebex.Hotel.Desktop.Core.Common.Constants
         /// Local setting: whether key requests are sent to the door-lock system.
         /// </summary>
         public const string DoorLockConfigurationIsActive = "DoorLockConfigurationIsActive";
+
+        /// <summary>
+        /// Database setting: the hour the spa opens, as "HH:mm".
+        /// </summary>
+        public const string SpaConfigurationStartingHour = "SpaConfigurationStartingHour";
+
+        /// <summary>
+        /// Database setting: the hour the spa closes, as "HH:mm".
+        /// </summary>
+        public const string SpaConfigurationEndingHour = "SpaConfigurationEndingHour";
+
+        /// <summary>
+        /// Database setting: the length of a spa slot, as a TimeSpan ("00:30").
+        /// </summary>
+        public const string SpaConfigurationRange = "SpaConfigurationRange";
+
+        /// <summary>
+        /// Local setting: whether bookings are taken from Quendoo.
+        /// </summary>
+        public const string IsActiveQuendooCommunication = "IsActiveQuendooCommunication";
+
+        /// <summary>
+        /// Local setting: whether bookings are taken from HotelRunner.
+        /// </summary>
+        public const string HRConfigurationIsActive = "HRConfigurationIsActive";
+
+        /// <summary>
+        /// Local setting: whether rooms and bills are sent to the hotel TV system.
+        /// </summary>
+        public const string TVSystemConfigurationIsActive = "TVSystemConfigurationIsActive";
+
+        /// <summary>
+        /// Local setting: the accounts of the hotel TV system, as a JSON array.
+        /// </summary>
+        public const string TVSystemConfiguration = "TVSystemConfiguration";
     }
 }

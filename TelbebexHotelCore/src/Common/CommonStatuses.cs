@@ -1,0 +1,15 @@
+using Telbebex.Core.Common;
+
+namespace Telbebex.Hotel.Core.Common
+{
+    /// <summary>
+    /// Status identifiers of records, as the TV system feed names them.
+    /// </summary>
+    public static class CommonStatuses
+    {
+        /// <summary>
+        /// A record in force.
+        /// </summary>
+        public const int Active = (int)StatusCodeId.Current;
+    }
+}

@@ -1,0 +1,19 @@
+namespace Telbebex.Hotel.Core.Common
+{
+    /// <summary>
+    /// The channel an online reservation comes from. A Quendoo booking carries no type in its
+    /// JSON, so Quendoo is the default.
+    /// </summary>
+    public enum OnlineReservationType
+    {
+        Quendoo = 0,
+
+        /// <summary>
+        /// The name the Quendoo helper gives to <see cref="Quendoo"/> for the reservations it
+        /// makes.
+        /// </summary>
+        Reservation = Quendoo,
+
+        HotelRunner = 1
+    }
+}
