@@ -5,9 +5,12 @@ using Telbebex.Framework.Core.Interfaces.Common;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.DatabaseServices;
 using Telbebex.Hotel.Core.DataContext;
+using Telbebex.Hotel.Core.Helpers;
+using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces;
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator;
 using Telbebex.Hotel.Desktop.Services;
 using Telbebex.Prism.Events;
@@ -66,6 +69,8 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IApplicationDatabaseService, ApplicationDatabaseService>();
             this.Container.RegisterType<IUsersDatabaseServiceBase, UsersDatabaseService>();
             this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
+
+            this.Container.RegisterType<IMobileReservationDTO, MobileReservationDTO>();
         }
 
         protected virtual void InitializeModules()
@@ -73,6 +78,7 @@ namespace Telbebex.Hotel.Desktop
             this.Initialize<HotelConfigurationModule>();
             this.Initialize<DeviceInterfacesModule>();
             this.Initialize<TCPServerCommunicatorModule>();
+            this.Initialize<ExternalCommunicationsModule>();
         }
 
         private static IDataContext CreateDataContext(IUnityContainer container)

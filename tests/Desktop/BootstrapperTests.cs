@@ -23,6 +23,7 @@ namespace Telbebex.Tests.Desktop
             Assert.NotNull(mainMenu["mnuOtherSettings"].Command);
             Assert.NotNull(mainMenu["mnuFileNewCompany"].Command);
             Assert.NotNull(toolBar["Settings"].Command);
+            Assert.NotNull(mainMenu["mnuChannelManagerConnection"].Command);
             Assert.IsType<UsersService>(bootstrapper.Container.Resolve<IUsersService>());
             Assert.True(bootstrapper.Container.Resolve<IShortcutKeysService>().Shortcuts.ContainsKey("mnuShortcuts"));
             Assert.True(bootstrapper.Container.IsRegistered<IDoorLockDeviceInterfaceService>());
