@@ -4,6 +4,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Model;
 using Telbebex.Core.Models;
+using Telbebex.Framework.Configuration.Services;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Desktop;
@@ -23,7 +24,20 @@ namespace Telbebex.Tests.Desktop
             var bootstrapper = new Bootstrapper();
             bootstrapper.Run();
             IUnityContainer container = bootstrapper.Container;
-            container.Resolve<IConfigurationServiceBase>().SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
+            var configuration = (ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>();
+            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
+            try
+            {
+                CheckPermissionsAfterLogIn(container);
+            }
+            finally
+            {
+                configuration.DeleteConfigFile();
+            }
+        }
+
+        private static void CheckPermissionsAfterLogIn(IUnityContainer container)
+        {
 
             var context = container.Resolve<IDataContext>();
             var active = new Status { StatusId = 3, Identifier = (int)StatusCodeId.Current };
