@@ -39,21 +39,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
 
         public void SetIsChecked(IPermission permission, IUserRole userRole, bool value)
         {
-            IUserRolePermission own = userRole.UserRolePermissions.FirstOrDefault(v => this.AreEqual(v.Permission, permission));
-            if (own != null)
-            {
-                own.Value = value;
-                return;
-            }
-
-            this.AddValue(new UserRolePermission
-            {
-                Permission = (Permission)permission,
-                PermissionId = permission.PermissionId,
-                UserRole = (UserRole)userRole,
-                UserRoleId = userRole.UserRoleId,
-                Value = value
-            });
+            this.SetValue(userRole.UserRolePermissions, permission, value, () => new UserRolePermission { UserRole = (UserRole)userRole, UserRoleId = userRole.UserRoleId });
         }
 
         public bool GetIsChecked(IPermission permission, IUserRole userRole)
@@ -68,21 +54,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
 
         public void SetIsChecked(IPermission permission, IUser user, bool value)
         {
-            IUserRolePermission own = user.UserRolePermissions.FirstOrDefault(v => this.AreEqual(v.Permission, permission));
-            if (own != null)
-            {
-                own.Value = value;
-                return;
-            }
-
-            this.AddValue(new UserRolePermission
-            {
-                Permission = (Permission)permission,
-                PermissionId = permission.PermissionId,
-                User = (User)user,
-                UserId = user.UserId,
-                Value = value
-            });
+            this.SetValue(user.UserRolePermissions, permission, value, () => new UserRolePermission { User = (User)user, UserId = user.UserId });
         }
 
         public bool CheckIfUserHasPermission(string key, IUser user)
@@ -163,6 +135,26 @@ namespace Telbebex.Hotel.Core.DatabaseServices
             }
 
             return permission.DefaultValue;
+        }
+
+        /// <summary>
+        /// Sets the own value of the permission among the given values, adding one made by
+        /// <paramref name="create"/> (for a role or a user) when there is none.
+        /// </summary>
+        private void SetValue(IEnumerable<IUserRolePermission> values, IPermission permission, bool value, Func<UserRolePermission> create)
+        {
+            IUserRolePermission own = values.FirstOrDefault(v => this.AreEqual(v.Permission, permission));
+            if (own != null)
+            {
+                own.Value = value;
+                return;
+            }
+
+            UserRolePermission added = create();
+            added.Permission = (Permission)permission;
+            added.PermissionId = permission.PermissionId;
+            added.Value = value;
+            this.AddValue(added);
         }
 
         private void AddValue(UserRolePermission value)
