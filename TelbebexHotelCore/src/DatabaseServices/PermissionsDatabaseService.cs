@@ -154,15 +154,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
             added.Permission = (Permission)permission;
             added.PermissionId = permission.PermissionId;
             added.Value = value;
-            this.AddValue(added);
-        }
-
-        private void AddValue(UserRolePermission value)
-        {
-            this.Context.Set<UserRolePermission>().Add(value);
-            // The role's and the user's lists are what the permissions manager reads.
-            value.UserRole?.UserRolePermissions.Add(value);
-            value.User?.UserRolePermissions.Add(value);
+            this.CreateService<IUsersDatabaseServiceBase>().AddUserRolePermission(added);
         }
     }
 }
