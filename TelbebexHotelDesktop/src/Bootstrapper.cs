@@ -12,6 +12,7 @@ using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator;
+using Telbebex.Hotel.Desktop.Modules.WebApi;
 using Telbebex.Hotel.Desktop.Services;
 using Telbebex.Prism.Events;
 using Telbebex.Stubs.InMemoryData;
@@ -79,6 +80,7 @@ namespace Telbebex.Hotel.Desktop
             this.Initialize<DeviceInterfacesModule>();
             this.Initialize<TCPServerCommunicatorModule>();
             this.Initialize<ExternalCommunicationsModule>();
+            this.Initialize<WebApiModule>();
         }
 
         private static IDataContext CreateDataContext(IUnityContainer container)

@@ -117,7 +117,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             }
 
             if (reservationEditModel.AdultsCount <= 0
-                && reservationEditModel.Children?.Count() <= 0)
+                && (reservationEditModel.Children?.Count() ?? 0) <= 0)
             {
                 return this.BadRequest("Guests must be atleast 1");
             }

@@ -25,9 +25,9 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers.Common
         {
             // Each assembly is located through a type it is known to contain, so only enums from
             // these three assemblies are listed.
-            IEnumerable<Type> coreEnums = Assembly.GetAssembly(typeof(ApplicationDate)).GetTypes().Where(p => p.IsEnum);
-            IEnumerable<Type> frameworkCoreEnums = Assembly.GetAssembly(typeof(CatalogDatabase)).GetTypes().Where(p => p.IsEnum);
-            IEnumerable<Type> hotelCoreEnums = Assembly.GetAssembly(typeof(GlobalVariables)).GetTypes().Where(p => p.IsEnum);
+            IEnumerable<Type> coreEnums = LoadedTypes(Assembly.GetAssembly(typeof(ApplicationDate))).Where(p => p.IsEnum);
+            IEnumerable<Type> frameworkCoreEnums = LoadedTypes(Assembly.GetAssembly(typeof(CatalogDatabase))).Where(p => p.IsEnum);
+            IEnumerable<Type> hotelCoreEnums = LoadedTypes(Assembly.GetAssembly(typeof(GlobalVariables))).Where(p => p.IsEnum);
 
             // Union drops any type that appears in more than one sequence, so each enum is listed
             // once.
@@ -48,23 +48,38 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers.Common
 
             EnumSyncModel enumModel = null;
 
-            var coreEnums = Assembly.GetAssembly(typeof(ApplicationDate)).GetTypes().Where(p => p.IsEnum);
+            var coreEnums = LoadedTypes(Assembly.GetAssembly(typeof(ApplicationDate))).Where(p => p.IsEnum);
             // A caller may pass either the full name or the simple name.
             if (coreEnums.Any(p => p.FullName == enumName || p.Name == enumName))
                 enumModel = BuildEnumModel(coreEnums.Single(p => p.FullName == enumName || p.Name == enumName));
 
             // The checks run in this order and each match overwrites the last, so a hotel core
             // enum wins over framework core, and framework core wins over core.
-            var frameworkCoreEnums = Assembly.GetAssembly(typeof(CatalogDatabase)).GetTypes().Where(p => p.IsEnum);
+            var frameworkCoreEnums = LoadedTypes(Assembly.GetAssembly(typeof(CatalogDatabase))).Where(p => p.IsEnum);
             if (frameworkCoreEnums.Any(p => p.FullName == enumName || p.Name == enumName))
                 enumModel = BuildEnumModel(frameworkCoreEnums.Single(p => p.FullName == enumName || p.Name == enumName));
 
-            var hotelCoreEnums = Assembly.GetAssembly(typeof(GlobalVariables)).GetTypes().Where(p => p.IsEnum);
+            var hotelCoreEnums = LoadedTypes(Assembly.GetAssembly(typeof(GlobalVariables))).Where(p => p.IsEnum);
             if (hotelCoreEnums.Any(p => p.FullName == enumName || p.Name == enumName))
                 enumModel = BuildEnumModel(hotelCoreEnums.Single(p => p.FullName == enumName || p.Name == enumName));
             
             // An unknown name still answers 200 OK, with a null body.
             return Ok(enumModel);
+        }
+
+        /// <summary>
+        /// The types of the assembly that load: on Mono the types that name WPF types do not.
+        /// </summary>
+        private static IEnumerable<Type> LoadedTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException exception)
+            {
+                return exception.Types.Where(p => p != null);
+            }
         }
 
         private EnumSyncModel BuildEnumModel(Type type)

@@ -61,5 +61,15 @@ namespace Telbebex.Hotel.Desktop.Core.Common.Constants
         /// Local setting: the accounts of the hotel TV system, as a JSON array.
         /// </summary>
         public const string TVSystemConfiguration = "TVSystemConfiguration";
+
+        /// <summary>
+        /// Local setting: whether the mobile app's Web API is served.
+        /// </summary>
+        public const string WebApiConfigurationIsActive = "WebApiConfigurationIsActive";
+
+        /// <summary>
+        /// Local setting: the base address the Web API is served at, e.g. http://127.0.0.1:9000/.
+        /// </summary>
+        public const string WebApiConfiguration = "WebApiConfiguration";
     }
 }
