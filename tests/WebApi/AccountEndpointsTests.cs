@@ -38,6 +38,10 @@ namespace Telbebex.Tests.WebApi
                 var loginError = await WebApiHost.ReadAsync<JObject>(await host.GetAsync("api/enums/enumName=LoginError", "known"));
                 Assert.Equal("LoginError", (string)loginError["EnumName"]);
                 Assert.Equal("PasswordOrUserIncorrect", (string)loginError["Elements"][1]["Description"]);
+
+                // The conventional route reaches AvailabilityController, which checks the body first.
+                var availability = await host.PostAsync("api/availability", new { OperationItemId = 0 }, "known");
+                Assert.Equal(HttpStatusCode.BadRequest, availability.StatusCode);
             }
         }
 
