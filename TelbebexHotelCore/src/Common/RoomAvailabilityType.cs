@@ -13,6 +13,10 @@ namespace Telbebex.Hotel.Core.Common
         /// <summary>
         /// The name the FIAS check-in reader gives to <see cref="Available"/>.
         /// </summary>
-        Free = Available
+        Free = Available,
+        /// <summary>
+        /// Another stay overlaps the period: the room is already booked.
+        /// </summary>
+        Booked = 1
     }
 }

@@ -36,9 +36,9 @@ namespace Telbebex.Hotel.Core.Common
         SpaServicesCategory = 4,
 
         /// <summary>
-        /// A spa service.
+        /// The name the mobile back end gives to <see cref="Service"/> when it lists spa services.
         /// </summary>
-        SpaServices = 5,
+        SpaServices = Service,
 
         /// <summary>
         /// An advance payment charged on an account.
@@ -51,8 +51,9 @@ namespace Telbebex.Hotel.Core.Common
         PackageService = 7,
 
         /// <summary>
-        /// The name the Quendoo availability feed gives to <see cref="Service"/>.
+        /// The name the Quendoo availability feed gives to <see cref="ReserveItem"/>: the room for a
+        /// night.
         /// </summary>
-        Services = Service
+        Services = ReserveItem
     }
 }

@@ -8,8 +8,8 @@ namespace Telbebex.Hotel.Core.Common
     public static class StatusType
     {
         /// <summary>
-        /// A record added and not yet confirmed.
+        /// A record in force (the feed's name for <see cref="StatusCodeId.Current"/>).
         /// </summary>
-        public const int New = (int)StatusCodeId.New;
+        public const int New = (int)StatusCodeId.Current;
     }
 }
