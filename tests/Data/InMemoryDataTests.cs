@@ -14,6 +14,7 @@ using Telbebex.Prism.Events;
 using Telbebex.Stubs.InMemoryData;
 using Unity;
 using Xunit;
+using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 using UserRole = Telbebex.Core.Models.UserRole;
 
 namespace Telbebex.Tests.Data

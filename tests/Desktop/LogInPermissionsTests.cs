@@ -11,6 +11,7 @@ using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Services;
 using Unity;
 using Xunit;
+using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 using UserRole = Telbebex.Core.Models.UserRole;
 
 namespace Telbebex.Tests.Desktop

@@ -10,6 +10,7 @@ using Telbebex.Core.Model;
 using Telbebex.Core.Models;
 using Telbebex.Hotel.Core.DataContext;
 using Unity;
+using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 using UserRole = Telbebex.Core.Models.UserRole;
 
 namespace Telbebex.Hotel.Core.DatabaseServices
