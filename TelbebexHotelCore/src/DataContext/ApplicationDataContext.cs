@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telbebex.Core.Model;
 using Telbebex.Core.Models;
+using Telbebex.Hotel.Core.Models;
 
 namespace Telbebex.Hotel.Core.DataContext
 {
@@ -75,6 +76,34 @@ namespace Telbebex.Hotel.Core.DataContext
             modelBuilder.Entity<UserRolePermission>().HasOptional(v => v.UserRole).WithMany(r => r.UserRolePermissions).HasForeignKey(v => v.UserRoleId);
             modelBuilder.Entity<UserRolePermission>().HasOptional(v => v.User).WithMany(u => u.UserRolePermissions).HasForeignKey(v => v.UserId);
             modelBuilder.Entity<Configuration>().HasOptional(c => c.User).WithMany(u => u.Configurations).HasForeignKey(c => c.UserId);
+            modelBuilder.Entity<CompanyGroup>().HasKey(g => g.GroupId);
+            modelBuilder.Entity<CompanyGroup>().HasOptional(g => g.Parent).WithMany(g => g.CompanyGroups).HasForeignKey(g => g.ParentId);
+
+            // The hotel's users (one table with the application users) and the locations they
+            // work in.
+            modelBuilder.Entity<ExtendedUser>().HasMany(u => u.Locations).WithMany().Map(m => m.ToTable("UserLocations").MapLeftKey("UserId").MapRightKey("LocationId"));
+
+            // Rooms and premises are operation items, each with its own table; a blocking
+            // operation is an operation in the same table.
+            modelBuilder.Entity<Room>().ToTable("Rooms");
+            modelBuilder.Entity<Premises>().ToTable("Premises");
+            modelBuilder.Entity<BlockingOperation>();
+
+            // The hotel entities that no other entity leads to.
+            modelBuilder.Entity<SpaOperationDetail>();
+            modelBuilder.Entity<Country>();
+            modelBuilder.Entity<RoomTypeMapping>();
+            modelBuilder.Entity<MealPlanMapping>();
+            modelBuilder.Entity<MobilePushToken>();
+            modelBuilder.Entity<BookingNotificationDispatch>();
+
+            // Hotel foreign keys whose names the conventions cannot pair.
+            modelBuilder.Entity<OperationAccount>().HasOptional(a => a.Company).WithMany().HasForeignKey(a => a.CompanyId);
+            modelBuilder.Entity<OperationAccount>().HasOptional(a => a.TourOperatorCompany).WithMany().HasForeignKey(a => a.TourOperatorCompanyId);
+            modelBuilder.Entity<OperationAccount>().HasOptional(a => a.OperationGroup).WithMany().HasForeignKey(a => a.OperationGroupId);
+            modelBuilder.Entity<OperationGroup>().HasOptional(g => g.OperationAccount).WithMany().HasForeignKey(g => g.OperationAccountId);
+            modelBuilder.Entity<Pricelist>().HasOptional(p => p.Touroperator).WithMany().HasForeignKey(p => p.TouroperatorId);
+            modelBuilder.Entity<SpaOperation>().HasOptional(s => s.Premises).WithMany().HasForeignKey(s => s.PremisesId);
         }
     }
 }
