@@ -7,7 +7,9 @@ using Telbebex.Hotel.Core.DatabaseServices;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
+using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
+using Telbebex.Hotel.Core.Models;
 using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications;
@@ -71,6 +73,14 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
 
             this.Container.RegisterType<IMobileReservationDTO, MobileReservationDTO>();
+            this.Container.RegisterType<ICustomer, Customer>();
+            this.Container.RegisterType<IIdentityDocument, IdentityDocument>();
+            this.Container.RegisterType<IOperationPayment, OperationPayment>();
+            this.Container.RegisterType<IOperationDetail, OperationDetail>();
+            this.Container.RegisterType<IOperationAccount, OperationAccount>();
+            this.Container.RegisterType<IRoomTypeMapping, RoomTypeMapping>();
+            this.Container.RegisterType<ISpaOperation, SpaOperation>();
+            this.Container.RegisterType<ISpaOperationDetail, SpaOperationDetail>();
         }
 
         protected virtual void InitializeModules()
