@@ -15,7 +15,17 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
         private static string clientSecret = "YOUR_CLIENT_SECRET";
         private static string scope = "api://YOUR_API_APP_ID/.default";
 
+        private readonly string _tokenUrl;
+
         private AuthenticationToken _cachedToken;
+
+        /// <summary>
+        /// Creates the token client for the token address given, or for the default address when none is given.
+        /// </summary>
+        public OCRAuthentication(string tokenUrl)
+        {
+            _tokenUrl = tokenUrl ?? "https://login.microsoftonline.com/YOUR_TENANT_ID/oauth2/v2.0/token";
+        }
 
         public async Task<AuthenticationToken> GetToken(bool overideCache=false)
         {
@@ -38,7 +48,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
 
                     try
                     {
-                        var response = await client.PostAsync("https://login.microsoftonline.com/YOUR_TENANT_ID/oauth2/v2.0/token", new FormUrlEncodedContent(values));
+                        var response = await client.PostAsync(_tokenUrl, new FormUrlEncodedContent(values));
 
                         if (response.StatusCode == HttpStatusCode.OK)
                         {

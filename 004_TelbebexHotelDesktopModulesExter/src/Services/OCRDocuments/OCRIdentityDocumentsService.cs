@@ -1,5 +1,7 @@
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.Sendera;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Unity;
 using Newtonsoft.Json;
 using System;
@@ -16,11 +18,14 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
     {
         private readonly IUnityContainer _container;
         private readonly OCRAuthentication _authService;
+        private readonly string _serviceUrl;
 
         public OCRIdentityDocumentsService(IUnityContainer container)
         {
             _container = container;
-            _authService = new OCRAuthentication();
+            var configuration = _container.Resolve<IConfigurationServiceBase>();
+            _serviceUrl = configuration.GetLocalConfiguration(ConfigurationKey.OcrServiceUrl) as string ?? "https://ocr-service.example/home/UploadIdFiles";
+            _authService = new OCRAuthentication(configuration.GetLocalConfiguration(ConfigurationKey.OcrTokenUrl) as string);
         }
 
         internal async Task<List<ReadedDocumentData>> ReadDocumentDatas(IEnumerable<FileResultDTO> imagesDatas)
@@ -31,17 +36,22 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
                 var client = new HttpClient();
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token.AccessToken);
 
-                var multiContent = new MultipartFormDataContent();
-                foreach (var imageData in imagesDatas)
+                MultipartFormDataContent CreateFilesContent()
                 {
-                    byte[] imageBytes = Convert.FromBase64String(imageData.DataFiles);
-                    var image = new ByteArrayContent(imageBytes);
+                    var multiContent = new MultipartFormDataContent();
+                    foreach (var imageData in imagesDatas)
+                    {
+                        byte[] imageBytes = Convert.FromBase64String(imageData.DataFiles);
+                        var image = new ByteArrayContent(imageBytes);
 
-                    image.Headers.Add("Content-Type", "image/" + imageData.FileName.Split('.').Last());
-                    multiContent.Add(image, "files", imageData.FileName);
+                        image.Headers.Add("Content-Type", "image/" + imageData.FileName.Split('.').Last());
+                        multiContent.Add(image, "files", imageData.FileName);
+                    }
+
+                    return multiContent;
                 }
 
-                HttpResponseMessage responseMessage = await client.PostAsync("https://ocr-service.example/home/UploadIdFiles", multiContent);
+                HttpResponseMessage responseMessage = await client.PostAsync(_serviceUrl, CreateFilesContent());
 
                 if (responseMessage.IsSuccessStatusCode)
                 {
@@ -52,7 +62,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
                 {
                     token = await _authService.GetToken(true);
                     client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token.AccessToken);
-                    responseMessage = await client.GetAsync("https://ocr-service.example/home/UploadIdFiles");
+                    responseMessage = await client.PostAsync(_serviceUrl, CreateFilesContent());
                     if (responseMessage.IsSuccessStatusCode)
                     {
                         var result = JsonConvert.DeserializeObject<List<ReadedDocumentData>>(await responseMessage.Content.ReadAsStringAsync());

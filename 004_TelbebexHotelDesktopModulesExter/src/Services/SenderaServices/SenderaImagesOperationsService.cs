@@ -1,5 +1,7 @@
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.Sendera;
 using Unity;
@@ -23,12 +25,14 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
 
         private readonly string _identityUser;
         private readonly string _identityCompany;
+        private readonly string _baseUrl;
         private int _identityCompanyId = 0;
         private HubConnection _connection;
 
         public SenderaImagesOperationsService(IUnityContainer container)
         {
             _container = container;
+            _baseUrl = _container.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(ConfigurationKey.SenderaBaseUrl) as string ?? "https://files-exchange.example";
             var user = _container.Resolve<IUsersService>().ActiveUser as IExtendedUser;
             var dbUser = _container.Resolve<IUsersDatabaseServiceBase>().GetContextUser(user) as IExtendedUser;
             var company = _container.Resolve<ICompaniesDatabaseService>().GetActivePelneLia();
@@ -51,7 +55,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
             {
                 var httpClient = new HttpClient();
 
-                HttpResponseMessage response = await httpClient.GetAsync($"https://files-exchange.example/exchange/api/files/getAllFiles?email={_identityUser}&companyId={_identityCompanyId}");
+                HttpResponseMessage response = await httpClient.GetAsync($"{_baseUrl}/exchange/api/files/getAllFiles?email={_identityUser}&companyId={_identityCompanyId}");
                 
                 if (response.IsSuccessStatusCode)
                 {
@@ -75,7 +79,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
             try
             {
                 var httpClient = new HttpClient();
-                HttpResponseMessage response = await httpClient.GetAsync($"https://files-exchange.example/exchange/api/files/getFileById?email={_identityUser}&id={fileId}");
+                HttpResponseMessage response = await httpClient.GetAsync($"{_baseUrl}/exchange/api/files/getFileById?email={_identityUser}&id={fileId}");
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -93,7 +97,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
 
         public async void Subscribe(Action<string, FileResultDTO, bool> action)
         {
-            var filesUrl = "https://files-exchange.example/exchange/filehub" + "?username=" + _identityUser;
+            var filesUrl = _baseUrl + "/exchange/filehub" + "?username=" + _identityUser;
 
             if (_connection != null)
                 await _connection.DisposeAsync();
@@ -158,7 +162,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
                 var httpClient = new HttpClient();
 
                 HttpResponseMessage response =
-                    await httpClient.GetAsync("https://files-exchange.example/api/companies/" +
+                    await httpClient.GetAsync(_baseUrl + "/api/companies/" +
                                               "GetCompanyId?email=" + _identityUser + "&companyEIK=" +
                                               _identityCompany);
 
@@ -191,7 +195,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
                     status = status
                 }), Encoding.UTF8, "application/json");
 
-                HttpResponseMessage response = await httpClient.PostAsync("https://files-exchange.example/exchange/api/files/updateFileStatus", contentPost);
+                HttpResponseMessage response = await httpClient.PostAsync(_baseUrl + "/exchange/api/files/updateFileStatus", contentPost);
 
                 if (response.IsSuccessStatusCode)
                 {

@@ -61,5 +61,25 @@ namespace Telbebex.Hotel.Desktop.Core.Common.Constants
         /// Local setting: the accounts of the hotel TV system, as a JSON array.
         /// </summary>
         public const string TVSystemConfiguration = "TVSystemConfiguration";
+
+        /// <summary>
+        /// Local setting: the token address of the ID card reading service (default: the address in OCRAuthentication).
+        /// </summary>
+        public const string OcrTokenUrl = "OcrTokenUrl";
+
+        /// <summary>
+        /// Local setting: the upload address of the ID card reading service (default: the address in OCRIdentityDocumentsService).
+        /// </summary>
+        public const string OcrServiceUrl = "OcrServiceUrl";
+
+        /// <summary>
+        /// Local setting: the base address of the Sendera file exchange (default: the address in SenderaImagesOperationsService).
+        /// </summary>
+        public const string SenderaBaseUrl = "SenderaBaseUrl";
+
+        /// <summary>
+        /// Local setting: the address of the hotel TV system (default: DigitalVisionService.BASE_URL).
+        /// </summary>
+        public const string TVSystemBaseUrl = "TVSystemBaseUrl";
     }
 }

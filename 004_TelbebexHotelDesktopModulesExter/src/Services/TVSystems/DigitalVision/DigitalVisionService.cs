@@ -42,6 +42,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
         private string userName;
         private string paswword;
 
+        /// <summary>
+        /// Gets the address of the TV system: the local setting TVSystemBaseUrl, else <see cref="BASE_URL"/>.
+        /// </summary>
+        private string BaseUrl => _container.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(ConfigurationKey.TVSystemBaseUrl) as string ?? BASE_URL;
+
         public DigitalVisionService(IUnityContainer unityContainer)
         {
             _container = unityContainer;
@@ -54,17 +59,17 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
 
         public override string GetTokenRequest()
         {
-            return BASE_URL;
+            return BaseUrl;
         }
 
         public override string GetSessionIdRequest(string user, string password)
         {
-            return $"{BASE_URL}?type=login&user={user}&pass={password}";
+            return $"{BaseUrl}?type=login&user={user}&pass={password}";
         }
 
         public string SendDataRequest(string session, string type, string data)
         {
-            return $"{BASE_URL}?type={type}&session={session}&data={data}";
+            return $"{BaseUrl}?type={type}&session={session}&data={data}";
         }
 
         private bool IsTVSystemActive()
@@ -102,7 +107,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
                             "application/x-www-form-urlencoded"
                         );
 
-                        var response = await client.PostAsync(BASE_URL, roomContent);
+                        var response = await client.PostAsync(BaseUrl, roomContent);
                         if (response.StatusCode != HttpStatusCode.OK)
                             return;
 
@@ -129,7 +134,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
                             "application/x-www-form-urlencoded"
                         );
 
-                        var response = await client.PostAsync(BASE_URL, billsContent);
+                        var response = await client.PostAsync(BaseUrl, billsContent);
                         if (response.StatusCode != HttpStatusCode.OK)
                             return;
 
