@@ -1,7 +1,9 @@
 using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Interfaces;
 using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Models;
 using Telbebex.Framework.Core.ViewModels;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
@@ -186,6 +188,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications
             _container.RegisterType<IPaymentTypeConverter, PaymentTypeConverter>();
             _container.RegisterType<IExternalServicesManager, ExternalServicesManager>();
             _container.RegisterType<SenderaImagesOperationsService, SenderaImagesOperationsService>();
+            _container.RegisterType<ITVSystemAccount, TVSystemAccount>();
         }
 
         /// <summary>
