@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Telbebex.Framework.Configuration.Services;
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop;
+using Telbebex.Hotel.Desktop.Core.Common.Constants;
+using Telbebex.Hotel.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services;
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocuments;
+using Newtonsoft.Json;
+using Telbebex.Stubs.OutsideServers;
+using Unity;
+using Xunit;
+
+namespace Telbebex.Tests.External
+{
+    [Collection("Local configuration")]
+    public class ExternalServicesTests
+    {
+        /// <summary>
+        /// Saves the settings (and DataContext=InMemory), then starts the program anew so the modules read them.
+        /// </summary>
+        private static IUnityContainer Start(params (string Key, object Value)[] settings)
+        {
+            var bootstrapper = new Bootstrapper();
+            bootstrapper.Run();
+            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
+            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
+            foreach (var setting in settings)
+            {
+                configuration.SetLocalConfiguration(setting.Key, setting.Value);
+            }
+
+            try
+            {
+                bootstrapper = new Bootstrapper();
+                bootstrapper.Run();
+                return bootstrapper.Container;
+            }
+            catch
+            {
+                configuration.DeleteConfigFile();
+                throw;
+            }
+        }
+
+        private static void Stop(IUnityContainer container)
+        {
+            ((ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>()).DeleteConfigFile();
+        }
+
+        [Fact]
+        public async Task AnOcrReadGivesTheCardsFieldsAndAfterTheTokenExpiresFetchesANewOneAndStillReads()
+        {
+            using (var ocr = new OcrServer(1))
+            {
+                ocr.AddClient("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET");
+                IUnityContainer container = Start((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl));
+                try
+                {
+                    // GetOCRPartialCustomerServicesItem builds a WPF view for its page, whose read
+                    // (OCRDocumentReadingViewModel.ReadImageDataAction) hands the selected image to this service.
+                    Assert.IsType<ExternalServicesManager>(container.Resolve<IExternalServicesManager>());
+                    var service = new OCRIdentityDocumentsService(container);
+                    MethodInfo readDocuments = typeof(OCRIdentityDocumentsService).GetMethod("ReadDocumentDatas", BindingFlags.Instance | BindingFlags.NonPublic);
+                    Type fileType = readDocuments.GetParameters()[0].ParameterType.GetGenericArguments()[0];
+                    Array files = Array.CreateInstance(fileType, 1);
+                    string text = "Name=Ivan\nSurname=Petrov\nCardNumber=645123987\nEGN=8001011234\nExpiryDate=01.05.2030";
+                    files.SetValue(JsonConvert.DeserializeObject(JsonConvert.SerializeObject(new { FileName = "card.jpg", DataFiles = Convert.ToBase64String(Encoding.UTF8.GetBytes(text)) }), fileType), 0);
+                    Func<Task<List<ReadedDocumentData>>> read = () => (Task<List<ReadedDocumentData>>)readDocuments.Invoke(service, new object[] { files });
+
+                    var card = (await read()).Single();
+                    Assert.Equal(("Ivan", "Petrov", "645123987", "8001011234", "01.05.2030"), (card.Name, card.Surname, card.CardNumber, card.EGN, card.ExpiryDate));
+
+                    await Task.Delay(1200);
+                    Assert.Equal("645123987", (await read()).Single().CardNumber);
+                    Assert.Equal(2, ocr.TokensIssued);
+                }
+                finally
+                {
+                    Stop(container);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheTVPushAtStartWithAWrongPasswordGetsNoSessionAndSendsNothing()
+        {
+            using (var tv = new DigitalVisionServer())
+            {
+                tv.AddAccount("hotel", "right");
+                IUnityContainer container = Start(
+                    (ConfigurationKey.TVSystemConfigurationIsActive, true),
+                    (ConfigurationKey.TVSystemConfiguration, "[{\"UserName\":\"hotel\",\"Password\":\"wrong\"}]"),
+                    (ConfigurationKey.TVSystemBaseUrl, tv.BaseUrl));
+                try
+                {
+                    // One log-in before the rooms and one before the bills.
+                    Assert.True(SpinWait.SpinUntil(() => tv.Logins == 2, 10000));
+                    Assert.Equal(0, tv.SessionsOpened);
+                    Assert.Empty(tv.Rooms);
+                    Assert.Empty(tv.Bills);
+                }
+                finally
+                {
+                    Stop(container);
+                }
+            }
+        }
+    }
+}
