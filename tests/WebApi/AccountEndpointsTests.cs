@@ -9,6 +9,7 @@ using Telbebex.Core.Model;
 using Telbebex.Core.Models;
 using Xunit;
 using UserRole = Telbebex.Core.Models.UserRole;
+using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 
 namespace Telbebex.Tests.WebApi
 {
