@@ -4,6 +4,8 @@ using Unity;
 using Microsoft.Practices.Composite.Modularity;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Interfaces.Model;
+using Telbebex.Framework.Core.Models;
 using System;
 
 #endregion
@@ -48,6 +50,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator
         /// </summary>
         private void RegisterServices()
         {
+            _container.RegisterType<IPortItem, PortItem>();
             try
             {
                 var tcpService = new TCPServerServicesPool(_container);

@@ -16,13 +16,13 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
     {
         #region Constructors
 
-        public BaseTCPServiceWorker(string workerName, int tcpPort, Func<Task<MessageAnswer>> handleRecievedMessages)
+        public BaseTCPServiceWorker(string workerName, int tcpPort, Func<Task<MessageAnswer>> handleRecievedMessages, string address)
         {
             _name = workerName;
             _tcpPort = tcpPort;
             _exceptions = new List<Exception>();
 
-            Initializer = InitialzieAsync(tcpPort);
+            Initializer = InitialzieAsync(tcpPort, address);
             _recievedMessages = new ConcurrentQueue<string>();
             _groupOfMessages = new ConcurrentStack<string>();
             _handleRecievedMessages = handleRecievedMessages;
@@ -40,12 +40,16 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
 
         #region Private Methods
 
-        private async Task InitialzieAsync(int tcpPort)
+        private async Task InitialzieAsync(int tcpPort, string address)
         {
-            IPHostEntry ipHostInfo = await Dns.GetHostEntryAsync(Environment.MachineName);
+            IPAddress ipAddress = string.IsNullOrEmpty(address) ? null : IPAddress.Parse(address);
+            if (ipAddress == null)
+            {
+                IPHostEntry ipHostInfo = await Dns.GetHostEntryAsync(Environment.MachineName);
 
-            IPAddress ipAddress = ipHostInfo.AddressList.LastOrDefault(prop =>
-                prop.AddressFamily == AddressFamily.InterNetwork && prop.ToString().StartsWith(192.ToString()));
+                ipAddress = ipHostInfo.AddressList.LastOrDefault(prop =>
+                    prop.AddressFamily == AddressFamily.InterNetwork && prop.ToString().StartsWith(192.ToString()));
+            }
             this._endPoint = new IPEndPoint(ipAddress, tcpPort);
             this._listener = new Socket(_endPoint.AddressFamily, SocketType.Stream, ProtocolType.Tcp);
             this._listener.Bind(_endPoint);

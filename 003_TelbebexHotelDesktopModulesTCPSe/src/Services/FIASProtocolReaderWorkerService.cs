@@ -15,7 +15,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
         public FIASProtocolReaderWorkerService(IPortItem portItem, IUnityContainer container, 
             Action<ICommunicationContainer>_onCommunicationPointInitialized)
         {
-            worker = new BaseTCPServiceWorker(portItem.Name, portItem.Port, HandleMessageRecieve);
+            worker = new BaseTCPServiceWorker(portItem.Name, portItem.Port, HandleMessageRecieve, portItem.Address);
             _onCommunicationPointInitialized.Invoke(worker);
             _container = container;
             Initializer = InitializeHandlers();

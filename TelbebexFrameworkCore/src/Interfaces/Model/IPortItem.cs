@@ -8,5 +8,11 @@ namespace Telbebex.Framework.Core.Interfaces.Model
         string Name { get; }
 
         int Port { get; }
+
+        /// <summary>
+        /// The local address the port is bound to; when empty, the listener picks the machine's
+        /// last 192.* address.
+        /// </summary>
+        string Address { get; }
     }
 }
