@@ -64,6 +64,7 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IDialogWindowManagerService, DialogWindowManagerService>(new ContainerControlledLifetimeManager());
             this.Container.RegisterType<IMainWindowService, MainWindowService>(new ContainerControlledLifetimeManager());
             this.Container.RegisterType<IDispatcherThreadService, DispatcherThreadService>(new ContainerControlledLifetimeManager());
+            this.Container.RegisterType<ILoggerService, LoggerService>(new ContainerControlledLifetimeManager());
 
             this.Container.RegisterFactory<IDataContext>(CreateDataContext, new ContainerControlledLifetimeManager());
             this.Container.RegisterType<IApplicationDatabaseService, ApplicationDatabaseService>();
