@@ -101,7 +101,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                 case RoomDataTypes.RoomEquipmentStatus:
                     return "\u0002RE";
                 case RoomDataTypes.RoomCleaningStatus:
-                    return "RE";
+                    return "RS";
                 default:
                     return string.Empty;
             }
