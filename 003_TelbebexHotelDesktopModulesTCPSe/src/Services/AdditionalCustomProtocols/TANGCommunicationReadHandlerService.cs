@@ -69,7 +69,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             if (!values.ContainsKey("GN"))
                 return "ERMissingCustomersTag|";
             var customerInCucuTime = _container.Resolve<IConfigurationServiceBase>().GetDatabaseConfigurationWithoutUser(ConfigurationKey.CheckoutTime);
-            var checkoutTime = customerInCucuTime != null ? Convert.ToDateTime(customerInCucuTime, new DateTimeFormatInfo() { ShortTimePattern = "HH:mm" }) : DateTime.MinValue.AddHours(11);
+            var checkoutTime = customerInCucuTime != null ? Convert.ToDateTime(customerInCucuTime, new DateTimeFormatInfo() { ShortTimePattern = "HH:mm" }) : DateTime.Today.AddHours(11);
             if (fromDate.HasValue
                 && fromDate.Value.Date == checkoutTime.Date
                 && fromDate.Value.TimeOfDay < checkoutTime.TimeOfDay)
@@ -243,7 +243,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             operation = await operationsDatabaseService.GetContextOperationIncludingDocumentsAsync(operation, false);
             foreach (var detail in operation.Accounts.Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).OrderByDescending(p => p.Price))
             {
-                var detailLeftAmount = (detail.CustomPrice ?? detail.Price) + (detail.PriceRulesAmount ?? 0.00m) - detail.Payments.Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).Sum(p => p.Amount * p.Sign);
+                var detailLeftAmount = (detail.CustomPrice ?? detail.Price) * detail.Quantity + (detail.PriceRulesAmount ?? 0.00m) - detail.Payments.Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).Sum(p => p.Amount * p.Sign);
                 if (detailLeftAmount > paymentAmountLeft)
                 {
                     var type = values.ContainsKey("PM") ? values["PM"] as PaymentTypeType? ?? PaymentTypeType.Cash : PaymentTypeType.Cash;
@@ -336,6 +336,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                         break;
                     case "A1":
                         result[dataKey] = GetBooleanValue(result[dataKey].ToString());
+                        break;
+                    case "A8":
+                        result[dataKey] = ConvertToOperationState(result[dataKey].ToString());
                         break;
                     case "GA":
                     case "GD":
@@ -459,6 +462,25 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
         private decimal GetRequestDecimalValue(string v)
         {
             return Convert.ToDecimal(v.Replace(",", GlobalVariables.seperator).Replace(".", GlobalVariables.seperator));
+        }
+
+        /// <summary>
+        /// The stay's state from its A8 code (A checked in, B guaranteed, R confirmed reservation);
+        /// null for any other code, so the stay keeps the default state.
+        /// </summary>
+        private OperationStateType? ConvertToOperationState(string v)
+        {
+            switch (v)
+            {
+                case "A":
+                    return OperationStateType.CheckedIn;
+                case "B":
+                    return OperationStateType.Guaranteed;
+                case "R":
+                    return OperationStateType.ConfirmedReservation;
+                default:
+                    return null;
+            }
         }
 
         private PaymentTypeType ConvertToPaymentType(string v)

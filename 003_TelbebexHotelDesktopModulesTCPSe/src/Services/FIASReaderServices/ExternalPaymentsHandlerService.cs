@@ -76,7 +76,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                     operation = await databaseService.GetContextOperationIncludingDocumentsAsync(operation);
                     foreach (var operationAccountDetail in operation.Accounts.Where(p => p.Status.Identifier == 3).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == 3))
                     {
-                        decimal detailLeftAmount = (operationAccountDetail.CustomPrice ?? operationAccountDetail.Price) +
+                        decimal detailLeftAmount = (operationAccountDetail.CustomPrice ?? operationAccountDetail.Price) * operationAccountDetail.Quantity +
                             (operationAccountDetail.PriceRulesAmount ?? 0.00m) - operationAccountDetail.Payments
                             .Where(p => p.Status.Identifier == 3)
                             .Sum(p => p.Amount * p.Sign);
