@@ -10,6 +10,7 @@ namespace Telbebex.Tests.Core
         [InlineData("2*(3+(1+1))", 10)]
         [InlineData("10-2-3", 5)]
         [InlineData("5+-2", 3)]
+        [InlineData("1-(2-5)", 4)]
         [InlineData("7/2", 3.5)]
         [InlineData("1,5*2", 3)]
         [InlineData("2^10", 1024)]

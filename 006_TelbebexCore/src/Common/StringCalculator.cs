@@ -169,8 +169,9 @@ namespace Telbebex.Core.Common
             {
                 if (sign == "+" | sign == "-")
                 {
-                    // "5+-2" becomes "5-2" so the right operand carries one sign.
-                    expr = expr.Replace("+-", "-");
+                    // "5+-2" becomes "5-2" and "1--3" (a bracket's negative result) "1+3", so the right
+                    // operand carries one sign.
+                    expr = expr.Replace("+-", "-").Replace("--", "+");
                     prevExpr = GetNumFrom(1, expr);
                     if (prevExpr.Length == expr.Length)
                     {
