@@ -86,7 +86,9 @@ namespace Telbebex.Hotel.Desktop
             IConfigurationServiceBase configuration = container.Resolve<IConfigurationServiceBase>();
             if ((configuration.GetLocalConfiguration(DataContextSetting) as string) == "InMemory")
             {
-                return new InMemoryDataContext();
+                var context = new InMemoryDataContext();
+                DatabaseSeed.Fill(context);
+                return context;
             }
 
             return new ApplicationDataContext(configuration.ApplicationConnectionString);

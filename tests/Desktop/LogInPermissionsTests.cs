@@ -1,3 +1,4 @@
+using System.Linq;
 using Telbebex.Core.Common;
 using Telbebex.Core.Cryptography;
 using Telbebex.Core.Interfaces.Model;
@@ -40,14 +41,12 @@ namespace Telbebex.Tests.Desktop
         {
 
             var context = container.Resolve<IDataContext>();
-            var active = new Status { StatusId = 3, Identifier = (int)StatusCodeId.Current };
+            var active = context.Set<Status>().Find((int)StatusCodeId.Current);
             var reception = new UserRole { UserRoleId = 3, Name = "Reception" };
-            var settings = new Permission { PermissionId = 1, Key = "UI_Other_Settings", DefaultValue = true };
+            var settings = context.Set<Permission>().First(p => p.Key == "UI_Other_Settings");
             var anna = new User { Name = "Anna", Password = Cryptography.Encrypt("pw"), UserRole = reception, UserRoleId = 3, EntityStatus = active, StatusId = 3 };
-            anna.UserRolePermissions.Add(new UserRolePermission { User = anna, Permission = settings, PermissionId = 1, Value = false });
-            context.Set<Status>().Add(active);
+            anna.UserRolePermissions.Add(new UserRolePermission { User = anna, Permission = settings, PermissionId = settings.PermissionId, Value = false });
             context.Set<UserRole>().Add(reception);
-            context.Set<Permission>().Add(settings);
             context.Set<User>().Add(anna);
             context.SaveChanges();
 

@@ -66,7 +66,8 @@ namespace Telbebex.Hotel.Core.DataContext
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             // The foreign keys that the conventions cannot pair with their navigation properties.
-            modelBuilder.Entity<Status>();
+            // A status's id is its identifier (the code reads StatusId == 3 as Current): not generated.
+            modelBuilder.Entity<Status>().Property(s => s.StatusId).HasDatabaseGeneratedOption(System.ComponentModel.DataAnnotations.Schema.DatabaseGeneratedOption.None);
             modelBuilder.Entity<User>().HasRequired(u => u.UserRole).WithMany(r => r.Users).HasForeignKey(u => u.UserRoleId);
             modelBuilder.Entity<User>().HasRequired(u => u.EntityStatus).WithMany().HasForeignKey(u => u.StatusId);
             modelBuilder.Entity<UserRole>().HasOptional(r => r.Parent).WithMany(r => r.UserRoles).HasForeignKey(r => r.ParentId);
