@@ -66,6 +66,7 @@ namespace Telbebex.Framework.Configuration
             using (var viewModel = new UserLogInViewModel(container))
             {
                 viewModel.UsersData.EnforceLogin = false;
+                viewModel.View = new UserLogInView { DataContext = viewModel };
                 container.Resolve<IDialogWindowManagerService>().ShowDialog(viewModel);
             }
         }

@@ -1,5 +1,6 @@
 using System.Windows;
 using Telbebex.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Interfaces.Services;
 using Unity;
 
 namespace Telbebex.Hotel.Desktop
@@ -15,12 +16,20 @@ namespace Telbebex.Hotel.Desktop
 
             var bootstrapper = new Bootstrapper();
             bootstrapper.Run();
+            bootstrapper.Container.Resolve<IConfigurationServiceBase>().LoadApplicationSkinFromSettings();
 
             Shell shell = bootstrapper.CreateShell();
             this.MainWindow = shell;
             shell.Show();
 
-            bootstrapper.Container.Resolve<IUsersService>().Login();
+            IUsersService usersService = bootstrapper.Container.Resolve<IUsersService>();
+            usersService.Login();
+
+            // A start-up log-in left without a user closes the program.
+            if (usersService.ActiveUser == null)
+            {
+                this.Shutdown();
+            }
         }
     }
 }

@@ -6,6 +6,7 @@ using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Services;
 using Telbebex.Framework.Configuration.ViewModels;
+using Telbebex.Framework.Configuration.Views;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Unity;
 
@@ -65,6 +66,7 @@ namespace Telbebex.Hotel.Desktop.Services
             using (var viewModel = new UserLogInViewModel(this.Container))
             {
                 viewModel.UsersData.EnforceLogin = enforceLogin;
+                viewModel.View = new UserLogInView { DataContext = viewModel };
                 return this.Container.Resolve<IDialogWindowManagerService>().ShowDialog(viewModel);
             }
         }

@@ -48,5 +48,10 @@ namespace Telbebex.Framework.Core.Interfaces.Services
         /// Gets the currently active database.
         /// </summary>
         ITelbebexDatabase GetActiveCompany();
+
+        /// <summary>
+        /// Loads the application skin from the settings and applies it to the application.
+        /// </summary>
+        void LoadApplicationSkinFromSettings();
     }
 }
