@@ -3,6 +3,7 @@ using Telbebex.Core.Common;
 using Telbebex.Core.Model;
 using Telbebex.Core.Models;
 using UserRole = Telbebex.Core.Models.UserRole;
+using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 
 namespace Telbebex.Hotel.Core.DataContext
 {
