@@ -1,9 +1,13 @@
 using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Interfaces.Model;
 using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Framework.Core.Models;
 using Telbebex.Framework.Core.ViewModels;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
+using Telbebex.Hotel.Core.Helpers;
+using Telbebex.Hotel.Core.Interfaces;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
@@ -186,6 +190,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications
             _container.RegisterType<IPaymentTypeConverter, PaymentTypeConverter>();
             _container.RegisterType<IExternalServicesManager, ExternalServicesManager>();
             _container.RegisterType<SenderaImagesOperationsService, SenderaImagesOperationsService>();
+            _container.RegisterType<INotification, Notification>();
+            _container.RegisterType<IInitializeOperationOptionsExtended, InitializeOperationOptionsExtended>();
+            _container.RegisterType<IAmountByVatGroup, AmountByVatGroup>();
         }
 
         /// <summary>
@@ -196,6 +203,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications
             // RegisterInstance makes these services container-wide singletons built now;
             // StartServices later resolves the same Quendoo and HotelRunner objects that were
             // created here.
+            ApiEndpoints.BaseURL = _container.Resolve<IConfigurationServiceBase>()
+                .GetLocalConfiguration(Constants.ConfigurationKey.HotelRunnerBaseUrl) as string ?? ApiEndpoints.BaseURL;
             _container.RegisterInstance<IQuendooReservationService>(new QuendooReservationsService(_container));
             _container.RegisterInstance<IApiRateLimiterService>(new ApiRateLimiterService());
             _container.RegisterInstance<IHotelRunnerReservationService>(new Services.HotelRunner.ReservationService(_container));

@@ -1,3 +1,5 @@
+using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Unity;
 using Newtonsoft.Json;
 using System;
@@ -40,13 +42,19 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         {
             // The key is concatenated unencoded; it must not contain characters that need URL
             // escaping.
-            return BaseURL + component + "?api_key=" + apiKey;
+            return this.QuendooBaseUrl + component + "?api_key=" + apiKey;
         }
 
         protected string GenerateConfirmURL(string component, string apiKey)
         {
-            return BaseURL + component + "?api_key=" + apiKey;
+            return this.QuendooBaseUrl + component + "?api_key=" + apiKey;
         }
+
+        /// <summary>
+        /// The local setting QuendooBaseUrl, or BaseURL when it is not set.
+        /// </summary>
+        private string QuendooBaseUrl
+            => (this.ji.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(ConfigurationKey.QuendooBaseUrl) as string) ?? BaseURL;
 
         /// <summary>
         /// Meant to be appended after GenerateRequestURL; dates use only the day part, e.g.

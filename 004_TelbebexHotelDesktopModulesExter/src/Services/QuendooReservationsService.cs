@@ -274,10 +274,14 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         private void OnActiveCompanyChangedEventHandler(object obj)
         {
             this.Stop();
-            // Bookings from the previous company are dropped before polling restarts, so the desk
-            // never shows another company's pending bookings.
+            // Bookings from the previous company are dropped before polling restarts (only while
+            // the feed is switched on), so the desk never shows another company's pending bookings.
             this.reservations = new ConcurrentDictionary<int, IBooking>();
-            this.Start();
+            bool.TryParse(this.container.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(Telbebex.Hotel.Desktop.Core.Common.Constants.ConfigurationKey.IsActiveQuendooCommunication)?.ToString(), out bool isActive);
+            if (isActive)
+            {
+                this.Start();
+            }
         }
 
         private void PublishCancelledReservationRequests(BookingDTO revision)
@@ -352,7 +356,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                     || roomType == null
                     || options.Services.Any(s => s.ServiceAndItemId == null))
                 {
-                    this.ReservationConfirmationChanged?.Invoke(this, EventArgs.Empty);
+                    this.ReservationConfirmationChanged?.Invoke(booking, EventArgs.Empty);
 
                     await ConfirmBooking(booking);
                     return new Tuple<bool, string>(false, "strQuendooMappingError");
@@ -403,7 +407,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                     return new Tuple<bool, string>(false, "InternalServerError");
                 }
 
-                this.ReservationConfirmationChanged?.Invoke(this, EventArgs.Empty);
+                this.ReservationConfirmationChanged?.Invoke(booking, EventArgs.Empty);
 
                 await ConfirmBooking(booking);
 
@@ -411,7 +415,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
             }
             catch (Exception)
             {
-                this.ReservationConfirmationChanged?.Invoke(this, EventArgs.Empty);
+                this.ReservationConfirmationChanged?.Invoke(booking, EventArgs.Empty);
 
                 await ConfirmBooking(booking);
 

@@ -305,9 +305,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
 
         private void OnOnlineReservationsChange(object sender, EventArgs eventArgs)
         {
-            // Replaces the whole list with a fresh one built from the current bookings of both
-            // services, whichever service raised the event.
-            this.reservations = new List<ReservationLightViewModel>();
+            // Refills the list the filtered view wraps from the current bookings of both services,
+            // whichever service raised the event.
+            this.reservations.Clear();
             var hotelRunnerReservations = this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().Bookings;
 
             foreach (var item in this.container.Resolve<Core.Interfaces.Services.ExternalServices.IQuendooReservationService>().Bookings.Union(hotelRunnerReservations))
@@ -316,8 +316,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
                 this.reservations.Add(reservation);
             }
 
-            // Not awaited; the notification is queued and this handler returns at once.
-            this.OnPropertyChangedAsync(nameof(this.Reservations)).ConfigureAwait(false);
+            // Not awaited; the refresh is queued on the dispatcher thread and this handler returns
+            // at once.
+            this.container.Resolve<IDispatcherThreadService>().InvokeAsync(this.RefreshBookings).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -347,8 +348,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
         }
 
         /// <summary>
-        /// Asks the active channel's service to fetch bookings again. It then drops the cached list
-        /// so the next read of Reservations rebuilds it from the refreshed services.
+        /// Asks the active channel's service to fetch bookings again. It then refills the list from
+        /// the refreshed services.
         /// </summary>
         internal async Task UpdateReservationsAction()
         {
@@ -362,10 +363,10 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
                     break;
                 default: break;
             }
-            // Setting the field to null, instead of clearing it, forces the getter to run
-            // InitializeReservations again.
-            this.reservations = null;
-            await this.OnPropertyChangedAsync(nameof(this.Reservations));
+            // The list the filtered view wraps is refilled, so the filter keeps acting on it.
+            this.reservations.Clear();
+            this.InitializeReservations();
+            await this.container.Resolve<IDispatcherThreadService>().InvokeAsync(this.RefreshBookings);
         }
 
         private void InitializeAutomaticReservationsUpdate()

@@ -740,9 +740,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
         }
 
         /// <summary>
-        /// Switching company stops polling, drops every pending booking of the previous company and
-        /// starts again, so the first poll after the switch fills the list only from the new
-        /// company's properties.
+        /// Switching company stops polling, drops every pending booking of the previous company and,
+        /// while the feed is switched on, starts again, so the first poll after the switch fills the
+        /// list only from the new company's properties.
         /// </summary>
         private void OnActiveCompanyChangedEventHandler(object obj)
         {
@@ -750,7 +750,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
             // The dictionary is replaced rather than cleared, so enumerations of Bookings already
             // in progress keep reading the old instance.
             _reservations = new ConcurrentDictionary<int, IBooking>();
-            Start();
+            bool.TryParse(_container.Resolve<Telbebex.Framework.Core.Interfaces.Services.IConfigurationServiceBase>().GetLocalConfiguration(Telbebex.Hotel.Desktop.Core.Common.Constants.ConfigurationKey.HRConfigurationIsActive)?.ToString(), out bool isActive);
+            if (isActive)
+            {
+                Start();
+            }
         }
 
         public void Start()

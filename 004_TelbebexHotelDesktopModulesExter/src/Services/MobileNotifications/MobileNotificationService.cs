@@ -1,9 +1,11 @@
 using Telbebex.Core.Common;
 using Telbebex.Core.Infrastructure;
+using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.DataExchangeModels.Quendoo;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
+using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects.MobileNotification;
 using Newtonsoft.Json;
 using System;
@@ -20,14 +22,17 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.MobileN
     {
         private readonly IMobilePushTokenDatabaseService _mobilePushTokenDatabaseService;
         private readonly IBookingNotificationDispatchDatabaseService _bookingNotificationDispatchDatabaseService;
+        private readonly IConfigurationServiceBase _configurationService;
 
         private const string ExpoPushUrl = "https://exp.host/--/api/v2/push/send";
 
         public MobileNotificationService(IMobilePushTokenDatabaseService mobilePushTokenDatabaseService,
-            IBookingNotificationDispatchDatabaseService bookingNotificationDispatchDatabaseService)
+            IBookingNotificationDispatchDatabaseService bookingNotificationDispatchDatabaseService,
+            IConfigurationServiceBase configurationService)
         {
             _mobilePushTokenDatabaseService = mobilePushTokenDatabaseService;
             _bookingNotificationDispatchDatabaseService = bookingNotificationDispatchDatabaseService;
+            _configurationService = configurationService;
         }
 
         public async Task SendMobileNotifications(IEnumerable<IBooking> reservations, Func<IBooking, IBookingNotificationDispatch, bool> condition)
@@ -80,7 +85,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.MobileN
             using (var client = new HttpClient())
             using (var content = new StringContent(json, Encoding.UTF8, "application/json"))
             {
-                var response = await client.PostAsync(ExpoPushUrl, content);
+                var response = await client.PostAsync(
+                    _configurationService.GetLocalConfiguration(ConfigurationKey.ExpoPushUrl) as string ?? ExpoPushUrl, content);
                 var responseBody = await response.Content.ReadAsStringAsync();
 
                 var parsedResponse = JsonConvert.DeserializeObject<ExpoPushResponse>(responseBody);

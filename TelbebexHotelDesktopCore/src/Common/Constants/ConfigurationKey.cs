@@ -61,5 +61,20 @@ namespace Telbebex.Hotel.Desktop.Core.Common.Constants
         /// Local setting: the accounts of the hotel TV system, as a JSON array.
         /// </summary>
         public const string TVSystemConfiguration = "TVSystemConfiguration";
+
+        /// <summary>
+        /// Local setting: the Quendoo PMS API address; QuendooBaseService.BaseURL when not set.
+        /// </summary>
+        public const string QuendooBaseUrl = "QuendooBaseUrl";
+
+        /// <summary>
+        /// Local setting: the HotelRunner API address; the one in ApiEndpoints when not set.
+        /// </summary>
+        public const string HotelRunnerBaseUrl = "HotelRunnerBaseUrl";
+
+        /// <summary>
+        /// Local setting: the Expo push address; the one in MobileNotificationService when not set.
+        /// </summary>
+        public const string ExpoPushUrl = "ExpoPushUrl";
     }
 }

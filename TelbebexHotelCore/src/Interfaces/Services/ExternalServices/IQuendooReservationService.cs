@@ -18,7 +18,7 @@ namespace Telbebex.Hotel.Core.Interfaces.Services.ExternalServices
         event EventHandler ReservationDataChanged;
 
         /// <summary>
-        /// Raised when a booking has been confirmed back to Quendoo.
+        /// Raised when a booking has been confirmed back to Quendoo; the booking is the sender.
         /// </summary>
         event EventHandler ReservationConfirmationChanged;
 
