@@ -91,5 +91,20 @@ namespace Telbebex.Hotel.Desktop.Core.Common.Constants
         /// Local setting: the address of the hotel TV system (default: DigitalVisionService.BASE_URL).
         /// </summary>
         public const string TVSystemBaseUrl = "TVSystemBaseUrl";
+
+        /// <summary>
+        /// Local setting: the Quendoo PMS API address; QuendooBaseService.BaseURL when not set.
+        /// </summary>
+        public const string QuendooBaseUrl = "QuendooBaseUrl";
+
+        /// <summary>
+        /// Local setting: the HotelRunner API address; the one in ApiEndpoints when not set.
+        /// </summary>
+        public const string HotelRunnerBaseUrl = "HotelRunnerBaseUrl";
+
+        /// <summary>
+        /// Local setting: the Expo push address; the one in MobileNotificationService when not set.
+        /// </summary>
+        public const string ExpoPushUrl = "ExpoPushUrl";
     }
 }
