@@ -73,6 +73,24 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IUsersDatabaseServiceBase, UsersDatabaseService>();
             this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
 
+            this.Container.RegisterType<IRoomsDatabaseService, RoomsDatabaseService>();
+            this.Container.RegisterType<ILocationsDatabaseService, LocationsDatabaseService>();
+            this.Container.RegisterType<ICountriesDatabaseService, CountriesDatabaseService>();
+            this.Container.RegisterType<IDocumentTypesDatabaseService, DocumentTypesDatabaseService>();
+            this.Container.RegisterType<IIdentityDocumentsDatabaseService, IdentityDocumentsDatabaseService>();
+            this.Container.RegisterType<IPricelistDatabaseService, PricelistDatabaseService>();
+            this.Container.RegisterType<IPackagesDatabaseService, PackagesDatabaseService>();
+            this.Container.RegisterType<IPremisesDatabaseService, PremisesDatabaseService>();
+            this.Container.RegisterType<IEmployeesDatabaseService, EmployeesDatabaseService>();
+            this.Container.RegisterType<IServiceAndItemsDatabaseService, ServiceAndItemsDatabaseService>();
+            this.Container.RegisterType<IRoomExtendedTypeDatabaseService, RoomExtendedTypeDatabaseService>();
+            this.Container.RegisterType<IRoomTypeMappingDatabaseService, RoomTypeMappingDatabaseService>();
+            this.Container.RegisterType<IMealPlanMappingDatabaseService, MealPlanMappingDatabaseService>();
+            this.Container.RegisterType<IMobilePushTokenDatabaseService, MobilePushTokenDatabaseService>();
+            this.Container.RegisterType<IBookingNotificationDispatchDatabaseService, BookingNotificationDispatchDatabaseService>();
+            this.Container.RegisterType<ICurrencyDatabaseService, CurrencyDatabaseService>();
+            this.Container.RegisterType<IVatGroupsDatabaseService, VatGroupsDatabaseService>();
+            this.Container.RegisterType<ICompaniesDatabaseService, CompaniesDatabaseService>();
             this.Container.RegisterType<IMobileReservationDTO, MobileReservationDTO>();
             this.Container.RegisterType<ICustomer, Customer>();
             this.Container.RegisterType<IIdentityDocument, IdentityDocument>();

@@ -96,6 +96,7 @@ namespace Telbebex.Hotel.Core.DataContext
             modelBuilder.Entity<MealPlanMapping>();
             modelBuilder.Entity<MobilePushToken>();
             modelBuilder.Entity<BookingNotificationDispatch>();
+            modelBuilder.Entity<PelneLia>();
 
             // Hotel foreign keys whose names the conventions cannot pair.
             modelBuilder.Entity<OperationAccount>().HasOptional(a => a.Company).WithMany().HasForeignKey(a => a.CompanyId);
