@@ -46,7 +46,7 @@ namespace Telbebex.Tests.WebApi
             }
         }
 
-        [Fact(Skip = "UsersController takes ILocationsDatabaseService, which has no class in the container yet")]
+        [Fact]
         public async Task UsersLogInWithTheEncryptedPasswordAndOut()
         {
             using (var host = new WebApiHost())
