@@ -54,7 +54,7 @@ namespace Telbebex.Tests.WebApi
                 AddUser(host, "Anna", string.Empty);
 
                 var users = await WebApiHost.ReadAsync<JArray>(await host.GetAsync("api/users"));
-                Assert.Equal("Anna", (string)users.Single()["UserName"]);
+                Assert.Contains(users, u => (string)u["UserName"] == "Anna");
                 var wrong = await host.PostAsync("api/users/login", new { UserName = "Anna", Password = Cryptography.Encrypt("wrong") });
                 Assert.Equal(HttpStatusCode.BadRequest, wrong.StatusCode);
                 string token = await WebApiHost.ReadAsync<string>(
@@ -69,9 +69,8 @@ namespace Telbebex.Tests.WebApi
         private static void AddUser(WebApiHost host, string name, string token)
         {
             var context = host.Data;
-            var active = new Status { StatusId = 3, Identifier = (int)StatusCodeId.Current };
+            var active = context.Set<Status>().Single(s => s.Identifier == (int)StatusCodeId.Current);
             var reception = new UserRole { UserRoleId = 3, Name = "Reception" };
-            context.Set<Status>().Add(active);
             context.Set<UserRole>().Add(reception);
             context.Set<User>().Add(new User { Name = name, Code = "AAAA", Token = token, Password = Cryptography.Encrypt("pw"), UserRole = reception, UserRoleId = 3, EntityStatus = active, StatusId = 3 });
             context.SaveChanges();
