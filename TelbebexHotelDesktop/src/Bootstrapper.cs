@@ -72,6 +72,15 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IApplicationDatabaseService, ApplicationDatabaseService>();
             this.Container.RegisterType<IUsersDatabaseServiceBase, UsersDatabaseService>();
             this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
+            this.Container.RegisterType<IOperationsDatabaseService, OperationsDatabaseService>();
+            this.Container.RegisterType<ICustomersDatabaseService, CustomersDatabaseService>();
+            this.Container.RegisterType<IOperationPaymentDatabaseService, OperationPaymentDatabaseService>();
+            this.Container.RegisterType<IOperationAccountDatabaseService, OperationAccountDatabaseService>();
+            this.Container.RegisterType<IPrepaymentDatabaseService, PrepaymentDatabaseService>();
+            this.Container.RegisterType<IOperationItemsDatabaseService, OperationItemsDatabaseService>();
+            this.Container.RegisterType<IStatusDatabaseService, StatusDatabaseService>();
+            this.Container.RegisterType<ISpaOperationDatabaseService, SpaOperationDatabaseService>();
+            this.Container.RegisterType<ISpaOperationDetailDatabaseService, SpaOperationDetailDatabaseService>();
 
             this.Container.RegisterType<IMobileReservationDTO, MobileReservationDTO>();
             this.Container.RegisterType<ICustomer, Customer>();
