@@ -79,7 +79,7 @@ namespace Telbebex.Hotel.Core.Interfaces.Services
         bool CheckIfAllReservationHasBeenMade(int bookingId);
 
         /// <summary>
-        /// Gets the operations made from the revision of the online booking.
+        /// Gets the operations made from the online booking, which its revision applies to.
         /// </summary>
         Task<IEnumerable<IOperation>> GetOperationsForRevision(int bookingId, string revisionId);
 
@@ -99,8 +99,7 @@ namespace Telbebex.Hotel.Core.Interfaces.Services
         Task<IOperation> GetOperationFromExternalSourceRevision(int bookingItemId);
 
         /// <summary>
-        /// Gets the operations made from earlier revisions of the online booking, which its new revision
-        /// edits.
+        /// Gets the operations made from the online booking, which its new revision edits.
         /// </summary>
         Task<IEnumerable<IOperation>> GetEditedFromExternalSource(IBooking booking);
 
