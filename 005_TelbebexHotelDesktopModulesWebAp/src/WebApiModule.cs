@@ -52,6 +52,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi
             _container.RegisterType<ITokenGeneratorService, TokenGeneratorService>();
             _container.RegisterType<IReportsService, ReportsService>();
             _container.RegisterType<IReservationsService, ReservationsService>();
+            _container.RegisterType<IOperationSchedulerService, OperationSchedulerService>();
             _container.RegisterType<IChildModel, ChildModel>();
             _container.RegisterType<ISchedulerDTO, SchedulerDTO>();
             _container.RegisterType<INightInfo, NightInfo>();

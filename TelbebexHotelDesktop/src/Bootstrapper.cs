@@ -10,6 +10,7 @@ using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Models;
+using Telbebex.Hotel.Core.Services;
 using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications;
@@ -74,6 +75,11 @@ namespace Telbebex.Hotel.Desktop
             this.Container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
 
             this.Container.RegisterType<IMobileReservationDTO, MobileReservationDTO>();
+            this.Container.RegisterType<IRoomsService, RoomsService>();
+            this.Container.RegisterType<IOperationsServices, OperationsServices>();
+            this.Container.RegisterType<IPricelistsService, PricelistsService>();
+            this.Container.RegisterType<ISpaOperationService, SpaOperationService>();
+            this.Container.RegisterType<IReservationGenerator, ReservationGenerator>();
             this.Container.RegisterType<ICustomer, Customer>();
             this.Container.RegisterType<IIdentityDocument, IdentityDocument>();
             this.Container.RegisterType<IOperationPayment, OperationPayment>();

@@ -6,6 +6,11 @@ namespace Telbebex.Hotel.Core.Common
     public enum PremisesAvailabilityType
     {
         /// <summary>
+        /// The premises can take the spa operation.
+        /// </summary>
+        Free = 0,
+
+        /// <summary>
         /// Another spa operation already takes the premises at that period.
         /// </summary>
         NotFreeHourAtThatPeriod = 1,

@@ -31,6 +31,9 @@ namespace Telbebex.Hotel.Core.Models
         public int? BookingItemId { get; set; }
 
         [DataMember]
+        public string RevisionId { get; set; }
+
+        [DataMember]
         public DateTime? LastModifiedDate { get; set; }
     }
 }

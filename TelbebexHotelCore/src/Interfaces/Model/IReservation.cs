@@ -24,6 +24,11 @@ namespace Telbebex.Hotel.Core.Interfaces.Model
         int? BookingItemId { get; set; }
 
         /// <summary>
+        /// Gets or sets the id of the online booking's revision the reservation was last saved from.
+        /// </summary>
+        string RevisionId { get; set; }
+
+        /// <summary>
         /// Gets or sets when the online booking was last changed on its channel.
         /// </summary>
         DateTime? LastModifiedDate { get; set; }
