@@ -26,11 +26,33 @@ namespace Telbebex.Stubs.InMemoryData
             {
                 if (!this.sets.TryGetValue(typeof(TEntity), out IInMemoryDbSet set))
                 {
-                    set = new InMemoryDbSet<TEntity>();
+                    set = new InMemoryDbSet<TEntity>(this);
                     this.sets.Add(typeof(TEntity), set);
                 }
 
                 return (IDbSet<TEntity>)set;
+            }
+        }
+
+        /// <summary>
+        /// Gets the set of the given entity type.
+        /// </summary>
+        internal IInMemoryDbSet SetOf(Type entityType)
+        {
+            var set = typeof(InMemoryDataContext).GetMethod(nameof(this.Set)).MakeGenericMethod(entityType).Invoke(this, null);
+            return (IInMemoryDbSet)set;
+        }
+
+        /// <summary>
+        /// Gets the saved entities of the sets of the classes derived from the given one, and of its
+        /// own set when asked.
+        /// </summary>
+        internal IEnumerable<object> StoredOfDerived(Type entityType, bool withOwn = false)
+        {
+            lock (this.sets)
+            {
+                return this.sets.Where(s => (withOwn || s.Key != entityType) && entityType.IsAssignableFrom(s.Key))
+                    .SelectMany(s => s.Value.Stored).ToList();
             }
         }
 

@@ -25,11 +25,23 @@ namespace Telbebex.Stubs.InMemoryData
         /// </summary>
         /// <returns>The number of entities added, removed or changed since the last save.</returns>
         int Commit();
+
+        /// <summary>
+        /// Gets the saved entities of the set.
+        /// </summary>
+        IEnumerable<object> Stored { get; }
+
+        /// <summary>
+        /// Adds an entity of the set's type.
+        /// </summary>
+        void AddEntity(object entity);
     }
 
     /// <summary>
     /// An in-memory entity set. Queries see the stored (saved) entities; Local and Find also see
-    /// the added ones and not the removed ones.
+    /// the added ones and not the removed ones. As with EF's sets over a class hierarchy, an entity
+    /// of a derived class is kept in that class's set, queries of a base class's set see it too, and
+    /// the hierarchy shares one run of keys.
     /// </summary>
     public class InMemoryDbSet<TEntity> : IDbSet<TEntity>, IDbAsyncEnumerable<TEntity>, IInMemoryDbSet
         where TEntity : class
@@ -47,9 +59,11 @@ namespace Telbebex.Stubs.InMemoryData
         private readonly ConditionalWeakTable<TEntity, object[]> snapshots = new ConditionalWeakTable<TEntity, object[]>();
         private readonly ObservableCollection<TEntity> local = new ObservableCollection<TEntity>();
         private readonly InMemoryAsyncQuery<TEntity> query;
+        private readonly InMemoryDataContext context;
 
-        public InMemoryDbSet()
+        internal InMemoryDbSet(InMemoryDataContext context)
         {
+            this.context = context;
             this.query = new InMemoryAsyncQuery<TEntity>(this.Rows());
         }
 
@@ -63,7 +77,11 @@ namespace Telbebex.Stubs.InMemoryData
 
         public TEntity Add(TEntity entity)
         {
-            if (Contains(this.removed, entity))
+            if (entity.GetType() != typeof(TEntity))
+            {
+                this.context.SetOf(entity.GetType()).AddEntity(entity);
+            }
+            else if (Contains(this.removed, entity))
             {
                 this.removed.Remove(entity);
                 this.local.Add(entity);
@@ -158,6 +176,13 @@ namespace Telbebex.Stubs.InMemoryData
             return this.GetAsyncEnumerator();
         }
 
+        IEnumerable<object> IInMemoryDbSet.Stored => this.stored;
+
+        void IInMemoryDbSet.AddEntity(object entity)
+        {
+            this.Add((TEntity)entity);
+        }
+
         int IInMemoryDbSet.Commit()
         {
             int changes = this.added.Count + this.removed.Count
@@ -170,7 +195,7 @@ namespace Telbebex.Stubs.InMemoryData
 
             foreach (TEntity entity in this.added)
             {
-                AssignKey(entity, this.stored);
+                this.AssignKey(entity);
                 this.stored.Add(entity);
             }
 
@@ -195,6 +220,11 @@ namespace Telbebex.Stubs.InMemoryData
             {
                 yield return entity;
             }
+
+            foreach (TEntity entity in this.context.StoredOfDerived(typeof(TEntity)))
+            {
+                yield return entity;
+            }
         }
 
         private bool IsModified(TEntity entity)
@@ -211,11 +241,13 @@ namespace Telbebex.Stubs.InMemoryData
         /// <summary>
         /// Gives an added entity whose int key is 0 the next key, as an identity column does.
         /// </summary>
-        private static void AssignKey(TEntity entity, List<TEntity> stored)
+        private void AssignKey(TEntity entity)
         {
             if (KeyProperty?.PropertyType == typeof(int) && (int)KeyProperty.GetValue(entity) == 0)
             {
-                KeyProperty.SetValue(entity, stored.Select(e => (int)KeyProperty.GetValue(e)).DefaultIfEmpty(0).Max() + 1);
+                // The class that declares the key heads the hierarchy whose sets share the keys.
+                IEnumerable<object> hierarchy = this.context.StoredOfDerived(KeyProperty.DeclaringType, true);
+                KeyProperty.SetValue(entity, hierarchy.Select(e => (int)KeyProperty.GetValue(e)).DefaultIfEmpty(0).Max() + 1);
             }
         }
 
