@@ -5,7 +5,6 @@ using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Models;
-using OperationState = Telbebex.Hotel.Core.Models.OperationState;
 using Unity;
 using Xunit;
 
@@ -22,7 +21,6 @@ namespace Telbebex.Tests.Fias
             using (FiasProgram program = FiasProgram.Start())
             using (FiasClient client = program.Connect())
             {
-                FiasHotel.Seed(program.Container);
                 Assert.StartsWith("LS|DA" + Today + "|TI", client.Exchange("LS|DA" + Today + "|TI120000|", "LS").Single());
                 Assert.StartsWith("LA|DA" + Today + "|TI", client.Exchange("LA|DA" + Today + "|TI120001|", "LA").Single());
             }
@@ -171,7 +169,6 @@ namespace Telbebex.Tests.Fias
             using (FiasProgram program = FiasProgram.Start())
             using (FiasClient client = program.Connect())
             {
-                FiasHotel.Seed(program.Container);
                 string reply = client.Exchange(
                     "TANG|GA" + Today + "140000|GD" + DateTime.Today.AddDays(1).ToString("yyMMdd") + "110000|GFBG;Ivan;Petrov;Ivanov;M;;;19800101;8001011111|A30|", "ER").Single();
 
