@@ -14,7 +14,8 @@ namespace Telbebex.Tests.Fias
     /// <summary>
     /// The hotel the FIAS tests talk about, put into the program's IDataContext after the start:
     /// room 101 free; room 102 with stay 0000000042 checked in (guest Anna Berg, from yesterday to
-    /// tomorrow, tonight's room 2 x 50 and a minibar 2 x 5, nothing paid: balance 110.00);
+    /// tomorrow, tonight's room 2 x 50 with a price-rule discount of 10 and a minibar 2 x 5, nothing paid:
+    /// balance 100.00);
     /// room 103 booked (stay 0000000043 of Boris Kolev, confirmed reservation from today to tomorrow).
     /// </summary>
     internal sealed class FiasHotel
@@ -55,6 +56,7 @@ namespace Telbebex.Tests.Fias
             hotel.Stay = hotel.NewOperation(StayNumber, checkedIn, hotel.Occupied, today.AddDays(-1).AddHours(14), today.AddDays(1).AddHours(11));
             OperationAccount account = hotel.NewAccount(hotel.Stay, anna);
             hotel.RoomCharge = hotel.NewDetail(account, hotel.Occupied, today, 50m, 2m);
+            hotel.RoomCharge.PriceRulesAmount = -10m;
             hotel.NewDetail(account, new OperationItem { OperationItemId = 900, ServiceAndItem = minibar }, today, 5m, 2m);
             hotel.Booking = hotel.NewOperation(BookingNumber, confirmed, hotel.Booked, today.AddHours(14), today.AddDays(1).AddHours(11));
             hotel.NewDetail(hotel.NewAccount(hotel.Booking, boris), hotel.Booked, today, 50m, 1m);

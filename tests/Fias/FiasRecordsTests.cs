@@ -41,7 +41,7 @@ namespace Telbebex.Tests.Fias
                 Assert.Contains("|G#" + FiasHotel.StayNumber + "|", guest);
                 Assert.Contains("|GLBG|GFAnna|GNBerg|", guest);
                 Assert.Contains("|GA" + hotel.Stay.FromDate.ToString("yyMMddHHmm") + "|GD" + hotel.Stay.ToDate.ToString("yyMMddHHmm") + "|", guest);
-                Assert.Contains("|A1N|A3" + 110m.ToString("#.00") + "|", guest);
+                Assert.Contains("|A1N|A3" + 100m.ToString("#.00") + "|", guest);
                 Assert.Contains("|A8A|", guest);
                 Assert.EndsWith("|$P" + passCode + "|SGN|SF", guest);
                 Assert.Contains("GO|RN101|SGN|SF|", replies);
@@ -59,9 +59,9 @@ namespace Telbebex.Tests.Fias
                 IList<string> replies = client.Exchange("XR|RN102|G#42|DA" + Today + "|TI120000|", "XB");
 
                 Assert.Equal(2, replies.Count(r => r.StartsWith("XI|")));
-                Assert.Contains(replies, r => r.StartsWith("XI|BDDouble room|BI10000|DC100|G#" + FiasHotel.StayNumber + "|RN102|"));
+                Assert.Contains(replies, r => r.StartsWith("XI|BDDouble room|BI9000|DC100|G#" + FiasHotel.StayNumber + "|RN102|"));
                 Assert.Contains(replies, r => r.StartsWith("XI|BDMinibar|BI1000|DC101|"));
-                Assert.StartsWith("XB|RN102|G#" + FiasHotel.StayNumber + "|BA11000|", replies.Last());
+                Assert.StartsWith("XB|RN102|G#" + FiasHotel.StayNumber + "|BA10000|", replies.Last());
             }
         }
 

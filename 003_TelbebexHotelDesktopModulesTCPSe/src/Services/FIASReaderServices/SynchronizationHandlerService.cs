@@ -246,11 +246,11 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
             // A room capacity of zero falls back to the room type's maximum number of people.
             var roomCapacity = (detail as IRoom).Capacity != 0 ? (detail as IRoom).Capacity.ToString() : detail.ServiceAndItem.RoomTypeSchema.MaxNumberOfPeople.ToString();
 
-            // Charges are non-prepayment items with status 3, each price times quantity less any
-            // price-rule discount; a custom price overrides the list price.
+            // Charges are non-prepayment items with status 3, each price times quantity plus its
+            // price-rule amount, as the bills count them; a custom price overrides the list price.
             var totalAmount = operation.Accounts.SelectMany(p => p.AccountDetails)
                                .Where(p => p.Prepayment == null && p.StatusId == 3)
-                               .Sum(p => (p.CustomPrice ?? p.Price) * p.Quantity - (p.PriceRulesAmount ?? 0.00m));
+                               .Sum(p => (p.CustomPrice ?? p.Price) * p.Quantity + (p.PriceRulesAmount ?? 0.00m));
 
             // Payments add the absolute value of prepayment items with status 3 and the personal
             // payments with status 3 on charge items.
