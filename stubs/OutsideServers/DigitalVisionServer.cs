@@ -1,8 +1,10 @@
 // Stand-in for the DigitalVision hotel TV system (one CGI address): it hands out tokens, opens a
 // session for a login whose pass is sha1(token + password) of an account it was given, and keeps the
 // rooms and bills sent with a valid session.
+// From the command line: DigitalVisionServer [port] [file.json], the file {"user":"password", ...}.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
@@ -16,7 +18,7 @@ namespace Telbebex.Stubs.OutsideServers
     /// GET / gives {"token"}; GET ?type=login&amp;user&amp;pass gives {"session"}; a form POST of
     /// type=rooms|bills&amp;session&amp;data keeps the data, per room number.
     /// </summary>
-    public class DigitalVisionServer : LoopbackStandIn
+    public class DigitalVisionServer : LoopbackServer
     {
         private readonly Dictionary<string, string> accounts = new Dictionary<string, string>();
         private readonly List<string> tokens = new List<string>();
@@ -53,8 +55,34 @@ namespace Telbebex.Stubs.OutsideServers
             }
         }
 
+        /// <summary>
+        /// Reads the accounts, {"user":"password", ...}.
+        /// </summary>
+        public override void Load(string path)
+        {
+            foreach (var account in ((JObject)ParseJson(File.ReadAllText(path))).Properties())
+            {
+                this.AddAccount(account.Name, (string)account.Value);
+            }
+        }
+
         /// <inheritdoc/>
-        protected override int Answer(HttpListenerRequest request, string body, out string answer)
+        protected override void Answer(HttpListenerContext context, string body)
+        {
+            string answer;
+            int status;
+            lock (this)
+            {
+                status = this.Answer(context.Request, body, out answer);
+            }
+
+            Reply(context, status, answer);
+        }
+
+        /// <summary>
+        /// Answers one request: the status code, and the body in <paramref name="answer"/>.
+        /// </summary>
+        private int Answer(HttpListenerRequest request, string body, out string answer)
         {
             Dictionary<string, string> form = ReadForm(request.HttpMethod == "POST" ? body : request.Url.Query);
             form.TryGetValue("type", out string type);

@@ -108,6 +108,21 @@ namespace Telbebex.Stubs.OutsideServers
             return context.Request.Url.AbsolutePath.TrimEnd('/');
         }
 
+        /// <summary>
+        /// Reads a query string or a form body (name=value pairs joined by &amp;).
+        /// </summary>
+        protected static Dictionary<string, string> ReadForm(string text)
+        {
+            var values = new Dictionary<string, string>();
+            foreach (string pair in (text ?? string.Empty).TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] parts = pair.Split(new[] { '=' }, 2);
+                values[Uri.UnescapeDataString(parts[0].Replace('+', ' '))] = parts.Length > 1 ? Uri.UnescapeDataString(parts[1].Replace('+', ' ')) : string.Empty;
+            }
+
+            return values;
+        }
+
         private static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);

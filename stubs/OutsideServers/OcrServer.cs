@@ -1,11 +1,14 @@
 // Stand-in for the ID card reading service and its token endpoint (an Azure AD client-credentials token
 // and the recogniser's UploadIdFiles). It cannot recognise images: each uploaded file is text with one
 // Name=value line per card field, and those fields are answered back.
+// From the command line: OcrServer [port] [file.json], the file {"tokenSeconds":N,"clients":{"id":"secret"}}.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Telbebex.Stubs.OutsideServers
 {
@@ -13,14 +16,22 @@ namespace Telbebex.Stubs.OutsideServers
     /// Issues bearer tokens with an expiry to the clients it was given (POST /token) and reads the card
     /// fields of the files uploaded with a valid token (POST /home/UploadIdFiles).
     /// </summary>
-    public class OcrServer : LoopbackStandIn
+    public class OcrServer : LoopbackServer
     {
         private readonly Dictionary<string, string> clients = new Dictionary<string, string>();
         private readonly Dictionary<string, DateTime> tokens = new Dictionary<string, DateTime>();
-        private readonly int tokenSeconds;
+        private int tokenSeconds;
 
         /// <summary>
-        /// Starts the stand-in; the tokens it issues last <paramref name="tokenSeconds"/> seconds.
+        /// Creates the stand-in; the tokens it issues last an hour.
+        /// </summary>
+        public OcrServer()
+            : this(3600)
+        {
+        }
+
+        /// <summary>
+        /// Creates the stand-in; the tokens it issues last <paramref name="tokenSeconds"/> seconds.
         /// </summary>
         public OcrServer(int tokenSeconds)
         {
@@ -53,8 +64,36 @@ namespace Telbebex.Stubs.OutsideServers
             }
         }
 
+        /// <summary>
+        /// Reads {"tokenSeconds":N,"clients":{"id":"secret", ...}}.
+        /// </summary>
+        public override void Load(string path)
+        {
+            var given = ParseJson(File.ReadAllText(path));
+            this.tokenSeconds = (int?)given["tokenSeconds"] ?? this.tokenSeconds;
+            foreach (var client in ((JObject)given["clients"]).Properties())
+            {
+                this.AddClient(client.Name, (string)client.Value);
+            }
+        }
+
         /// <inheritdoc/>
-        protected override int Answer(HttpListenerRequest request, string body, out string answer)
+        protected override void Answer(HttpListenerContext context, string body)
+        {
+            string answer;
+            int status;
+            lock (this)
+            {
+                status = this.Answer(context.Request, body, out answer);
+            }
+
+            Reply(context, status, answer);
+        }
+
+        /// <summary>
+        /// Answers one request: the status code, and the body in <paramref name="answer"/>.
+        /// </summary>
+        private int Answer(HttpListenerRequest request, string body, out string answer)
         {
             answer = string.Empty;
             if (request.HttpMethod != "POST")

@@ -2,8 +2,11 @@
 // was given per company, getAllFiles, getFileById and updateFileStatus. Its SignalR hub
 // (/exchange/filehub, WebSockets only) is not stood in: Mono's HttpListener cannot accept WebSockets
 // (AcceptWebSocketAsync throws NotImplementedException), so the push is followed through the code.
+// From the command line: SenderaServer [port] [file.json], the file
+// [{"email":"E","eik":"EIK","files":{"card.jpg":"the file's text"}}].
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -15,7 +18,7 @@ namespace Telbebex.Stubs.OutsideServers
     /// <summary>
     /// Keeps companies (e-mail, EIK, id) and their files, and answers the file exchange's HTTP calls from them.
     /// </summary>
-    public class SenderaServer : LoopbackStandIn
+    public class SenderaServer : LoopbackServer
     {
         private readonly List<Company> companies = new List<Company>();
         private readonly List<StoredFile> files = new List<StoredFile>();
@@ -57,8 +60,38 @@ namespace Telbebex.Stubs.OutsideServers
             }
         }
 
+        /// <summary>
+        /// Reads [{"email","eik","files":{"name":"text", ...}}, ...]: the companies and their files.
+        /// </summary>
+        public override void Load(string path)
+        {
+            foreach (JObject given in Objects(ParseJson(File.ReadAllText(path))))
+            {
+                int companyId = this.AddCompany((string)given["email"], (string)given["eik"]);
+                foreach (var file in ((JObject)given["files"] ?? new JObject()).Properties())
+                {
+                    this.AddFile(companyId, file.Name, Encoding.UTF8.GetBytes((string)file.Value));
+                }
+            }
+        }
+
         /// <inheritdoc/>
-        protected override int Answer(HttpListenerRequest request, string body, out string answer)
+        protected override void Answer(HttpListenerContext context, string body)
+        {
+            string answer;
+            int status;
+            lock (this)
+            {
+                status = this.Answer(context.Request, body, out answer);
+            }
+
+            Reply(context, status, answer);
+        }
+
+        /// <summary>
+        /// Answers one request: the status code, and the body in <paramref name="answer"/>.
+        /// </summary>
+        private int Answer(HttpListenerRequest request, string body, out string answer)
         {
             answer = string.Empty;
             Dictionary<string, string> query = ReadForm(request.Url.Query);

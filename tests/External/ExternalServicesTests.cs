@@ -60,6 +60,7 @@ namespace Telbebex.Tests.External
         {
             using (var ocr = new OcrServer(1))
             {
+                ocr.Start();
                 ocr.AddClient("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET");
                 IUnityContainer container = Start((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl));
                 try
@@ -94,6 +95,7 @@ namespace Telbebex.Tests.External
         {
             using (var tv = new DigitalVisionServer())
             {
+                tv.Start();
                 tv.AddAccount("hotel", "right");
                 IUnityContainer container = Start(
                     (ConfigurationKey.TVSystemConfigurationIsActive, true),
