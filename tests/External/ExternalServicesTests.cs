@@ -26,7 +26,7 @@ namespace Telbebex.Tests.External
         /// <summary>
         /// Saves the settings (and DataContext=InMemory), then starts the program anew so the modules read them.
         /// </summary>
-        private static IUnityContainer Start(params (string Key, object Value)[] settings)
+        internal static IUnityContainer Start(params (string Key, object Value)[] settings)
         {
             var bootstrapper = new Bootstrapper();
             bootstrapper.Run();
@@ -50,7 +50,7 @@ namespace Telbebex.Tests.External
             }
         }
 
-        private static void Stop(IUnityContainer container)
+        internal static void Stop(IUnityContainer container)
         {
             ((ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>()).DeleteConfigFile();
         }
