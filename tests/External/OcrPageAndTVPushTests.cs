@@ -144,7 +144,7 @@ namespace Telbebex.Tests.External
                     context.SaveChanges();
 
                     container.Resolve<IEventAggregator>().GetEvent<ActiveCompanyChangedEvent>().Publish(null);
-                    Assert.True(SpinWait.SpinUntil(() => tv.Bills.Count == 1, 10000));
+                    Assert.True(SpinWait.SpinUntil(() => tv.Rooms.ContainsKey("101") && tv.Bills.Count == 1, 10000));
                     Assert.Equal(("Ivan Petrov", "BGR", "г-н"), ((string)tv.Rooms["101"]["Titular"], (string)tv.Rooms["101"]["isFinal"], (string)tv.Rooms["101"]["Charge"]));
                     Assert.Equal(("Nights", 160m, 2), ((string)tv.Bills["101"][0]["Name"], (decimal)tv.Bills["101"][0]["Price"], (int)tv.Bills["101"][0]["Quantity"]));
                 }
