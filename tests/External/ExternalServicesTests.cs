@@ -26,7 +26,7 @@ namespace Telbebex.Tests.External
         /// <summary>
         /// Saves the settings (and DataContext=InMemory), then starts the program anew so the modules read them.
         /// </summary>
-        private static IUnityContainer Start(params (string Key, object Value)[] settings)
+        internal static IUnityContainer Start(params (string Key, object Value)[] settings)
         {
             var bootstrapper = new Bootstrapper();
             bootstrapper.Run();
@@ -50,7 +50,7 @@ namespace Telbebex.Tests.External
             }
         }
 
-        private static void Stop(IUnityContainer container)
+        internal static void Stop(IUnityContainer container)
         {
             ((ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>()).DeleteConfigFile();
         }
@@ -60,6 +60,7 @@ namespace Telbebex.Tests.External
         {
             using (var ocr = new OcrServer(1))
             {
+                ocr.Start();
                 ocr.AddClient("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET");
                 IUnityContainer container = Start((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl));
                 try
@@ -94,6 +95,7 @@ namespace Telbebex.Tests.External
         {
             using (var tv = new DigitalVisionServer())
             {
+                tv.Start();
                 tv.AddAccount("hotel", "right");
                 IUnityContainer container = Start(
                     (ConfigurationKey.TVSystemConfigurationIsActive, true),
