@@ -80,7 +80,8 @@ namespace Telbebex.Tests.WebApi
             this.configuration.DeleteConfigFile();
         }
 
-        private Task<HttpResponseMessage> SendAsync(HttpMethod method, string path, object body, string token)
+        /// <summary>A request of the method to a path, with the body as JSON and the token when given.</summary>
+        public Task<HttpResponseMessage> SendAsync(HttpMethod method, string path, object body, string token)
         {
             var request = new HttpRequestMessage(method, path);
             if (token != null)
