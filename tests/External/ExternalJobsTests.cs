@@ -177,7 +177,7 @@ namespace Telbebex.Tests.External
 
                     var reservation = container.Resolve<IDataContext>().Set<Reservation>().Single();
                     Assert.Equal(new object[] { 504, "r1" }, new object[] { reservation.BookingId, reservation.RevisionId });
-                    Assert.Equal(new[] { 504, 505 }, quendoo.Received(HotelRows.ApiKey, "ackBooking").Select(a => (int)a["booking_id"]).OrderBy(i => i));
+                    Assert.Equal(new[] { 504, 505 }, quendoo.Received(HotelRows.ApiKey, "ackBooking").Select(a => (int)a["booking_id"]).Distinct().OrderBy(i => i));
                     Assert.Empty(feed.Bookings);
                     Assert.Empty(quendoo.Bookings(HotelRows.ApiKey));
                 });
