@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using Telbebex.Core.Common;
 using Telbebex.Core.Model;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.DataTransferObjects;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Models;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
 using Unity;
 using Xunit;
@@ -120,18 +117,10 @@ namespace Telbebex.Tests.Core
         /// </summary>
         private static void Run(Action<IUnityContainer> test)
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
-                AddRoomsAndPricelist(bootstrapper.Container.Resolve<IDataContext>());
-                test(bootstrapper.Container);
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
+                AddRoomsAndPricelist(program.Container.Resolve<IDataContext>());
+                test(program.Container);
             }
         }
 

@@ -4,14 +4,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telbebex.Core.Common;
 using Telbebex.Core.Model;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Models;
-using Telbebex.Hotel.Desktop;
 using Unity;
 using Xunit;
 
@@ -28,17 +25,9 @@ namespace Telbebex.Tests.Data
 
         private static async Task WithContainer(Func<IUnityContainer, IDataContext, Task> test)
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
-                await test(bootstrapper.Container, bootstrapper.Container.Resolve<IDataContext>());
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
+                await test(program.Container, program.Container.Resolve<IDataContext>());
             }
         }
 

@@ -1,12 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Models;
-using Telbebex.Hotel.Desktop;
 using Unity;
 using Xunit;
 using OperationState = Telbebex.Hotel.Core.Models.OperationState;
@@ -19,13 +16,9 @@ namespace Telbebex.Tests.Data
         [Fact]
         public async Task ARoomIsBookedOnlyByAnOverlappingStayOfAnotherOperation()
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
-                var context = bootstrapper.Container.Resolve<IDataContext>();
+                var context = program.Container.Resolve<IDataContext>();
                 var room = new Room { OperationItemId = 100, MainObjectId = 100, Number = "101" };
                 var cancelled = new OperationState { OperationStateId = 107, Identifier = (int)OperationStateType.Cancelled };
                 var stay = new Operation { OperationId = 100, OperationItem = room, OperationItemId = 100, FromDate = new DateTime(2026, 3, 10), ToDate = new DateTime(2026, 3, 12) };
@@ -34,7 +27,7 @@ namespace Telbebex.Tests.Data
                 context.Set<Operation>().Add(stay);
                 context.Set<Operation>().Add(new Operation { OperationId = 101, OperationItem = room, OperationItemId = 100, State = cancelled, OperationStateId = 107, FromDate = new DateTime(2026, 3, 20), ToDate = new DateTime(2026, 3, 22) });
                 context.SaveChanges();
-                var rooms = bootstrapper.Container.Resolve<IRoomsDatabaseService>();
+                var rooms = program.Container.Resolve<IRoomsDatabaseService>();
 
                 Assert.Equal(RoomAvailabilityType.Booked, await rooms.CanAccomodateOnConcreteOperationItemAsync(null, room, new DateTime(2026, 3, 11), new DateTime(2026, 3, 13)));
                 Assert.Equal(RoomAvailabilityType.Booked, await rooms.CanAccomodateOnConcreteOperationItemAsync(null, room, new DateTime(2026, 3, 9), new DateTime(2026, 3, 11)));
@@ -44,10 +37,6 @@ namespace Telbebex.Tests.Data
                 // The operation's own stay and a cancelled one don't count.
                 Assert.Equal(RoomAvailabilityType.Available, await rooms.CanAccomodateOnConcreteOperationItemAsync(stay, room, new DateTime(2026, 3, 11), new DateTime(2026, 3, 13)));
                 Assert.Equal(RoomAvailabilityType.Available, await rooms.CanAccomodateOnConcreteOperationItemAsync(null, room, new DateTime(2026, 3, 21), new DateTime(2026, 3, 22)));
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
             }
         }
     }

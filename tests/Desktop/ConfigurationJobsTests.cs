@@ -10,7 +10,6 @@ using Telbebex.Framework.Configuration.ViewModels;
 using Telbebex.Framework.Core.Common;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.DataContext;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Services;
 using Unity;
 using Xunit;
@@ -25,17 +24,9 @@ namespace Telbebex.Tests.Desktop
         /// </summary>
         private static void OnFreshStart(Action<IUnityContainer> check)
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
-                check(bootstrapper.Container);
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
+                check(program.Container);
             }
         }
 

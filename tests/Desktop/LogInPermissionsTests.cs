@@ -5,10 +5,8 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Model;
 using Telbebex.Core.Models;
-using Telbebex.Framework.Configuration.Services;
 using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.DataContext;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Services;
 using Unity;
 using Xunit;
@@ -23,18 +21,9 @@ namespace Telbebex.Tests.Desktop
         [Fact]
         public void CommandsFollowThePermissionsOfTheUserWhoLogsIn()
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            IUnityContainer container = bootstrapper.Container;
-            var configuration = (ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
-                CheckPermissionsAfterLogIn(container);
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
+                CheckPermissionsAfterLogIn(program.Container);
             }
         }
 

@@ -1,9 +1,6 @@
 using System;
 using System.Globalization;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Modules.DeviceInterfaces.ViewModels;
 using Unity;
 using Xunit;
@@ -16,19 +13,11 @@ namespace Telbebex.Tests.Devices
     [Collection("Local configuration")]
     public class DoorLockCardTests : IDisposable
     {
-        private readonly IUnityContainer container;
-
-        public DoorLockCardTests()
-        {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            this.container = bootstrapper.Container;
-            ((ConfigurationServiceBase)this.container.Resolve<IConfigurationServiceBase>()).SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-        }
+        private readonly LocalProgram program = new LocalProgram();
 
         public void Dispose()
         {
-            ((ConfigurationServiceBase)this.container.Resolve<IConfigurationServiceBase>()).DeleteConfigFile();
+            this.program.Dispose();
         }
 
         [Fact]
@@ -63,7 +52,7 @@ namespace Telbebex.Tests.Devices
         public void DialogWritesTheCardAndReadsItBack()
         {
             // DeviceInterfaceServices.ShowRegisterDoorLockCardView builds the view model this way; its view is WPF.
-            var dialog = new DoorLockDeviceInterfaceViewModel(this.container, this.NewCard(null, DateTime.Today, DateTime.Today));
+            var dialog = new DoorLockDeviceInterfaceViewModel(this.program.Container, this.NewCard(null, DateTime.Today, DateTime.Today));
             Assert.False(dialog.ConfigureCardCommand.CanExecute(null));
             dialog.DoorLockDeviceInterface.RoomNumber = "12";
             dialog.FromDateDate = new DateTime(2026, 7, 1);
@@ -72,14 +61,14 @@ namespace Telbebex.Tests.Devices
             dialog.ConfigureCardCommand.Execute(null);
             Assert.EndsWith(" \n 12 \n 2026-07-01 15:00:00 \n 2026-07-03 00:00:00", dialog.CardInfo);
 
-            var reader = new DoorLockDeviceInterfaceViewModel(this.container, this.NewCard(null, DateTime.Today, DateTime.Today));
+            var reader = new DoorLockDeviceInterfaceViewModel(this.program.Container, this.NewCard(null, DateTime.Today, DateTime.Today));
             reader.ReadCardCommand.Execute(null);
             Assert.Equal(dialog.CardInfo, reader.CardInfo);
         }
 
         private IDoorLockDeviceInterface NewCard(string room, DateTime checkin, DateTime checkout)
         {
-            IDoorLockDeviceInterface device = this.container.Resolve<IDoorLockDeviceInterfaceService>().CreateDeviceInterfaceFactory();
+            IDoorLockDeviceInterface device = this.program.Container.Resolve<IDoorLockDeviceInterfaceService>().CreateDeviceInterfaceFactory();
             device.RoomNumber = room;
             device.CheckinTime = checkin;
             device.CheckoutTime = checkout;

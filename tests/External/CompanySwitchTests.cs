@@ -1,9 +1,6 @@
 using Telbebex.Core.Events;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Prism.Events;
 using Unity;
 using Xunit;
@@ -16,21 +13,13 @@ namespace Telbebex.Tests.External
         [Fact]
         public void ACompanySwitchLeavesSwitchedOffPollsStopped()
         {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            IUnityContainer container = bootstrapper.Container;
-            var configuration = (ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            try
+            using (var program = new LocalProgram())
             {
+                IUnityContainer container = program.Container;
                 container.Resolve<IEventAggregator>().GetEvent<ActiveCompanyChangedEvent>().Publish(new object());
 
                 Assert.Null(container.Resolve<IQuendooReservationService>().Timer);
                 Assert.Null(container.Resolve<IHotelRunnerReservationService>().Timer);
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
             }
         }
     }

@@ -4,17 +4,13 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
-using Telbebex.Framework.Configuration.Services;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Helpers;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Core.Models;
-using Telbebex.Hotel.Desktop;
-using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
-using Telbebex.Prism.Events;
 using Telbebex.Stubs.OutsideServers;
 using Telbebex.Tests.WebApi;
 using Unity;
@@ -120,8 +116,7 @@ namespace Telbebex.Tests.External
             {
                 quendoo.Start();
                 quendoo.AddBooking(HotelRows.ApiKey, QuendooBooking(503, "r1", "APPROVED"));
-                Settings(quendoo, null, null);
-                using (var host = new WebApiHost())
+                using (var host = new WebApiHost(Feeds(quendoo, null, null)))
                 {
                     HotelRows.Add(host.Data);
                     host.Data.Set<Telbebex.Hotel.Core.Models.ExtendedUser>().First().Token = "e14";
@@ -246,35 +241,30 @@ namespace Telbebex.Tests.External
         }
 
         /// <summary>
-        /// Writes the local settings the start reads: the in-memory data, the feeds of the stand-ins
-        /// given switched on, and the outside servers' addresses.
+        /// The local settings the start reads: the feeds of the stand-ins given switched on, and the
+        /// outside servers' addresses.
         /// </summary>
-        private static ConfigurationServiceBase Settings(LoopbackServer quendoo, LoopbackServer hotelRunner, LoopbackServer expo)
+        private static (string Key, object Value)[] Feeds(LoopbackServer quendoo, LoopbackServer hotelRunner, LoopbackServer expo)
         {
-            var settingsContainer = new UnityContainer();
-            settingsContainer.RegisterType<IEventAggregator, EventAggregator>();
-            var configuration = new ConfigurationServiceBase(settingsContainer, new ProductIdentifiers());
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            configuration.SetLocalConfiguration(ConfigurationKey.IsActiveQuendooCommunication, (quendoo != null).ToString());
-            configuration.SetLocalConfiguration(ConfigurationKey.HRConfigurationIsActive, (hotelRunner != null).ToString());
-            configuration.SetLocalConfiguration(ConfigurationKey.QuendooBaseUrl, quendoo?.BaseUrl ?? Nowhere);
-            configuration.SetLocalConfiguration(ConfigurationKey.HotelRunnerBaseUrl, hotelRunner?.BaseUrl ?? Nowhere);
-            configuration.SetLocalConfiguration(ConfigurationKey.ExpoPushUrl, expo?.BaseUrl ?? Nowhere);
-            return configuration;
+            return new (string, object)[]
+            {
+                (ConfigurationKey.IsActiveQuendooCommunication, (quendoo != null).ToString()),
+                (ConfigurationKey.HRConfigurationIsActive, (hotelRunner != null).ToString()),
+                (ConfigurationKey.QuendooBaseUrl, quendoo?.BaseUrl ?? Nowhere),
+                (ConfigurationKey.HotelRunnerBaseUrl, hotelRunner?.BaseUrl ?? Nowhere),
+                (ConfigurationKey.ExpoPushUrl, expo?.BaseUrl ?? Nowhere),
+            };
         }
 
         /// <summary>
-        /// Starts the program with the settings, puts the hotel rows in and runs the test; the feeds
-        /// are stopped and the settings deleted afterwards.
+        /// Starts the program with the in-memory data and the feeds' settings, puts the hotel rows in
+        /// and runs the test; the feeds are stopped and the settings deleted afterwards.
         /// </summary>
         private static void Run(LoopbackServer quendoo, LoopbackServer hotelRunner, LoopbackServer expo, Func<IUnityContainer, Task> test)
         {
-            var configuration = Settings(quendoo, hotelRunner, expo);
-            try
+            using (var program = new LocalProgram(Feeds(quendoo, hotelRunner, expo)))
             {
-                var bootstrapper = new Bootstrapper();
-                bootstrapper.Run();
-                IUnityContainer container = bootstrapper.Container;
+                IUnityContainer container = program.Container;
                 HotelRows.Add(container.Resolve<IDataContext>());
                 try
                 {
@@ -285,10 +275,6 @@ namespace Telbebex.Tests.External
                     container.Resolve<IQuendooReservationService>().Stop();
                     container.Resolve<IHotelRunnerReservationService>().Stop();
                 }
-            }
-            finally
-            {
-                configuration.DeleteConfigFile();
             }
         }
 

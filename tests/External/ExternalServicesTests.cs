@@ -5,9 +5,6 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers.OCRDocuments;
@@ -23,38 +20,6 @@ namespace Telbebex.Tests.External
     [Collection("Local configuration")]
     public class ExternalServicesTests
     {
-        /// <summary>
-        /// Saves the settings (and DataContext=InMemory), then starts the program anew so the modules read them.
-        /// </summary>
-        internal static IUnityContainer Start(params (string Key, object Value)[] settings)
-        {
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            var configuration = (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
-            configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            foreach (var setting in settings)
-            {
-                configuration.SetLocalConfiguration(setting.Key, setting.Value);
-            }
-
-            try
-            {
-                bootstrapper = new Bootstrapper();
-                bootstrapper.Run();
-                return bootstrapper.Container;
-            }
-            catch
-            {
-                configuration.DeleteConfigFile();
-                throw;
-            }
-        }
-
-        internal static void Stop(IUnityContainer container)
-        {
-            ((ConfigurationServiceBase)container.Resolve<IConfigurationServiceBase>()).DeleteConfigFile();
-        }
-
         [Fact]
         public async Task AnOcrReadGivesTheCardsFieldsAndAfterTheTokenExpiresFetchesANewOneAndStillReads()
         {
@@ -62,9 +27,9 @@ namespace Telbebex.Tests.External
             {
                 ocr.Start();
                 ocr.AddClient("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET");
-                IUnityContainer container = Start((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl));
-                try
+                using (var program = new LocalProgram((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl)))
                 {
+                    IUnityContainer container = program.Container;
                     // GetOCRPartialCustomerServicesItem builds a WPF view for its page, whose read
                     // (OCRDocumentReadingViewModel.ReadImageDataAction) hands the selected image to this service.
                     Assert.IsType<ExternalServicesManager>(container.Resolve<IExternalServicesManager>());
@@ -83,10 +48,6 @@ namespace Telbebex.Tests.External
                     Assert.Equal("645123987", (await read()).Single().CardNumber);
                     Assert.Equal(2, ocr.TokensIssued);
                 }
-                finally
-                {
-                    Stop(container);
-                }
             }
         }
 
@@ -97,21 +58,17 @@ namespace Telbebex.Tests.External
             {
                 tv.Start();
                 tv.AddAccount("hotel", "right");
-                IUnityContainer container = Start(
+                using (var program = new LocalProgram(
                     (ConfigurationKey.TVSystemConfigurationIsActive, true),
                     (ConfigurationKey.TVSystemConfiguration, "[{\"UserName\":\"hotel\",\"Password\":\"wrong\"}]"),
-                    (ConfigurationKey.TVSystemBaseUrl, tv.BaseUrl));
-                try
+                    (ConfigurationKey.TVSystemBaseUrl, tv.BaseUrl)))
                 {
+                    IUnityContainer container = program.Container;
                     // One log-in before the rooms and one before the bills.
                     Assert.True(SpinWait.SpinUntil(() => tv.Logins == 2, 10000));
                     Assert.Equal(0, tv.SessionsOpened);
                     Assert.Empty(tv.Rooms);
                     Assert.Empty(tv.Bills);
-                }
-                finally
-                {
-                    Stop(container);
                 }
             }
         }

@@ -23,7 +23,6 @@ using Telbebex.Prism.Events;
 using Telbebex.Stubs.OutsideServers;
 using Unity;
 using Xunit;
-using static Telbebex.Tests.External.ExternalServicesTests;
 using OperationState = Telbebex.Hotel.Core.Models.OperationState;
 
 namespace Telbebex.Tests.External
@@ -67,9 +66,9 @@ namespace Telbebex.Tests.External
                 int companyId = sendera.AddCompany("desk@hotel.test", "204567890");
                 int fileId = sendera.AddFile(companyId, "card.jpg", Encoding.UTF8.GetBytes("Name=Ivan\nSurname=Petrov\nCardNumber=645123987"));
                 ocr.AddClient("YOUR_CLIENT_ID", "YOUR_CLIENT_SECRET");
-                IUnityContainer container = Start((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl), (ConfigurationKey.SenderaBaseUrl, sendera.BaseUrl));
-                try
+                using (var program = new LocalProgram((ConfigurationKey.OcrTokenUrl, ocr.TokenUrl), (ConfigurationKey.OcrServiceUrl, ocr.UploadUrl), (ConfigurationKey.SenderaBaseUrl, sendera.BaseUrl)))
                 {
+                    IUnityContainer container = program.Container;
                     var context = container.Resolve<IDataContext>();
                     Status current = context.Set<Status>().First(s => s.Identifier == (int)Telbebex.Core.Common.StatusCodeId.Current);
                     IUser anna = new ExtendedUser { UserId = 100, Name = "Anna", Password = Telbebex.Core.Cryptography.Cryptography.Encrypt("pw"), Email = "desk@hotel.test", UserRoleId = 2, EntityStatus = current, StatusId = current.StatusId };
@@ -106,10 +105,6 @@ namespace Telbebex.Tests.External
                     await UpToTheCommandsRefresh(() => Task.FromResult(Call(page, "OnFileRecieved", "back.jpg", pushed, true)));
                     Assert.Equal(new[] { fileId, pushedId }, ((IEnumerable<object>)Get(page, "FilesRawResults")).Select(i => (int)Get(i, "FileId")));
                 }
-                finally
-                {
-                    Stop(container);
-                }
             }
         }
 
@@ -120,12 +115,12 @@ namespace Telbebex.Tests.External
             {
                 tv.Start();
                 tv.AddAccount("hotel", "right");
-                IUnityContainer container = Start(
+                using (var program = new LocalProgram(
                     (ConfigurationKey.TVSystemConfigurationIsActive, true),
                     (ConfigurationKey.TVSystemConfiguration, "[{\"UserName\":\"hotel\",\"Password\":\"right\"}]"),
-                    (ConfigurationKey.TVSystemBaseUrl, tv.BaseUrl));
-                try
+                    (ConfigurationKey.TVSystemBaseUrl, tv.BaseUrl)))
                 {
+                    IUnityContainer container = program.Container;
                     // The push at start reads the new, empty database; once it has logged in for the
                     // bills, the rows go in and a company switch runs the same push again.
                     Assert.True(SpinWait.SpinUntil(() => tv.SessionsOpened == 2, 10000));
@@ -147,10 +142,6 @@ namespace Telbebex.Tests.External
                     Assert.True(SpinWait.SpinUntil(() => tv.Rooms.ContainsKey("101") && tv.Bills.Count == 1, 10000));
                     Assert.Equal(("Ivan Petrov", "BGR", "г-н"), ((string)tv.Rooms["101"]["Titular"], (string)tv.Rooms["101"]["isFinal"], (string)tv.Rooms["101"]["Charge"]));
                     Assert.Equal(("Nights", 160m, 2), ((string)tv.Bills["101"][0]["Name"], (decimal)tv.Bills["101"][0]["Price"], (int)tv.Bills["101"][0]["Quantity"]));
-                }
-                finally
-                {
-                    Stop(container);
                 }
             }
         }

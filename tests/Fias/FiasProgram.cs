@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using Telbebex.Framework.Configuration.Services;
-using Telbebex.Framework.Core.Interfaces.Services;
-using Telbebex.Hotel.Desktop;
 using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
 using Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services;
@@ -19,31 +16,23 @@ namespace Telbebex.Tests.Fias
     /// </summary>
     internal sealed class FiasProgram : IDisposable
     {
-        private readonly ConfigurationServiceBase configuration;
+        private readonly LocalProgram program;
 
         private FiasProgram(int port)
         {
             this.Port = port;
-            this.configuration = Configuration(new Bootstrapper());
-            this.configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            this.configuration.SetLocalConfiguration(ConfigurationKey.PortsConfigurationIsActive, "True");
-            this.configuration.SetLocalConfiguration(ConfigurationKey.PortsConfiguration, "[{\"Name\":\"FIAS\",\"Port\":" + port + ",\"Address\":\"127.0.0.1\"}]");
-            var bootstrapper = new Bootstrapper();
-            Configuration(bootstrapper);
-            this.Container = bootstrapper.Container;
+            this.program = new LocalProgram(
+                (ConfigurationKey.PortsConfigurationIsActive, "True"),
+                (ConfigurationKey.PortsConfiguration, "[{\"Name\":\"FIAS\",\"Port\":" + port + ",\"Address\":\"127.0.0.1\"}]"));
         }
 
-        public IUnityContainer Container { get; }
+        public IUnityContainer Container => this.program.Container;
 
         public int Port { get; }
 
         public static FiasProgram Start()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return new FiasProgram(port);
+            return new FiasProgram(LocalProgram.FreePort());
         }
 
         /// <summary>
@@ -57,13 +46,7 @@ namespace Telbebex.Tests.Fias
         public void Dispose()
         {
             ((TCPServerServicesPool)this.Container.Resolve<ITCPComunicationPool>()).Stop().Wait();
-            this.configuration.DeleteConfigFile();
-        }
-
-        private static ConfigurationServiceBase Configuration(Bootstrapper bootstrapper)
-        {
-            bootstrapper.Run();
-            return (ConfigurationServiceBase)bootstrapper.Container.Resolve<IConfigurationServiceBase>();
+            this.program.Dispose();
         }
     }
 

@@ -1,17 +1,13 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web.Http.SelfHost;
 using Newtonsoft.Json;
-using Telbebex.Framework.Configuration.Services;
 using Telbebex.Hotel.Core.DataContext;
-using Telbebex.Hotel.Desktop;
-using Telbebex.Hotel.Desktop.Common;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
-using Telbebex.Prism.Events;
 using Unity;
 
 namespace Telbebex.Tests.WebApi
@@ -23,25 +19,20 @@ namespace Telbebex.Tests.WebApi
     /// </summary>
     public sealed class WebApiHost : IDisposable
     {
-        private readonly ConfigurationServiceBase configuration;
+        private readonly LocalProgram program;
 
-        public WebApiHost()
+        /// <summary>
+        /// Starts the program with the Web API's settings and the others given.
+        /// </summary>
+        public WebApiHost(params (string Key, object Value)[] settings)
         {
-            var settingsContainer = new UnityContainer();
-            settingsContainer.RegisterType<IEventAggregator, EventAggregator>();
-            this.configuration = new ConfigurationServiceBase(settingsContainer, new ProductIdentifiers());
-            this.configuration.SetLocalConfiguration(Bootstrapper.DataContextSetting, "InMemory");
-            this.configuration.SetLocalConfiguration(ConfigurationKey.WebApiConfigurationIsActive, "True");
-            this.configuration.SetLocalConfiguration(ConfigurationKey.WebApiConfiguration, $"http://127.0.0.1:{FreePort()}/");
-
-            var bootstrapper = new Bootstrapper();
-            bootstrapper.Run();
-            this.Container = bootstrapper.Container;
-            this.Client = new HttpClient { BaseAddress = new Uri((string)this.configuration.GetLocalConfiguration(ConfigurationKey.WebApiConfiguration)) };
+            string baseAddress = $"http://127.0.0.1:{LocalProgram.FreePort()}/";
+            this.program = new LocalProgram(settings.Concat(new (string, object)[] { (ConfigurationKey.WebApiConfigurationIsActive, "True"), (ConfigurationKey.WebApiConfiguration, baseAddress) }).ToArray());
+            this.Client = new HttpClient { BaseAddress = new Uri(baseAddress) };
         }
 
         /// <summary>The program's container.</summary>
-        public IUnityContainer Container { get; }
+        public IUnityContainer Container => this.program.Container;
 
         /// <summary>The in-memory database: rows go in here (then SaveChanges).</summary>
         public IDataContext Data => this.Container.Resolve<IDataContext>();
@@ -77,7 +68,7 @@ namespace Telbebex.Tests.WebApi
                 this.Container.Resolve<HttpSelfHostServer>().Dispose();
             }
 
-            this.configuration.DeleteConfigFile();
+            this.program.Dispose();
         }
 
         /// <summary>A request of the method to a path, with the body as JSON and the token when given.</summary>
@@ -95,15 +86,6 @@ namespace Telbebex.Tests.WebApi
             }
 
             return this.Client.SendAsync(request);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
