@@ -24,9 +24,12 @@ namespace Telbebex.Hotel.Core.Services
     {
         private readonly IDataContext context;
 
-        public OperationsServices(IDataContext context)
+        private readonly IStatusDatabaseService statuses;
+
+        public OperationsServices(IDataContext context, IStatusDatabaseService statuses)
         {
             this.context = context;
+            this.statuses = statuses;
         }
 
         /// <summary>
@@ -142,7 +145,7 @@ namespace Telbebex.Hotel.Core.Services
         private void SaveReservation(Operation operation, Room room, List<Customer> guests, int adults, DateTime fromDate, DateTime toDate,
             OperationStateType state, decimal amount, Pricelist pricelist, Package package)
         {
-            Status confirmed = this.FindStatus(StatusCodeId.Confirmed);
+            Status confirmed = (Status)this.statuses.GetContextStatusObject(StatusCodeId.Confirmed);
             operation.State = this.FindState(state);
             if (operation.OperationId == 0)
             {
@@ -262,7 +265,7 @@ namespace Telbebex.Hotel.Core.Services
         /// </summary>
         private void DeleteLines(Operation operation)
         {
-            Status deleted = this.FindStatus(StatusCodeId.Delete);
+            Status deleted = (Status)this.statuses.GetContextStatusObject(StatusCodeId.Delete);
             foreach (OperationAccount account in operation.Accounts.Where(a => a.StatusId != (int)StatusCodeId.Delete))
             {
                 account.StatusId = (int)StatusCodeId.Delete;
@@ -301,11 +304,6 @@ namespace Telbebex.Hotel.Core.Services
         private Package FindPackage(int mainObjectId)
         {
             return mainObjectId == 0 ? null : this.context.Set<Package>().FirstOrDefault(p => p.MainObjectId == mainObjectId);
-        }
-
-        private Status FindStatus(StatusCodeId status)
-        {
-            return this.context.Set<Status>().FirstOrDefault(s => s.Identifier == (int)status);
         }
 
         /// <summary>
