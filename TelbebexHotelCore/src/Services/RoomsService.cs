@@ -53,7 +53,7 @@ namespace Telbebex.Hotel.Core.Services
         public Task<IEnumerable<IRoom>> GetAvailableRooms(DateTime fromDate, DateTime toDate, int operationId = 0, CancellationToken cancellationToken = default)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            var busyRoomIds = this.GetOccupyingOperations(fromDate, toDate, o => operationId <= 0 || o.MainObjectId != operationId)
+            var busyRoomIds = this.GetOccupyingOperations(this.context.Set<Operation>(), fromDate, toDate, o => operationId <= 0 || o.MainObjectId != operationId)
                 .Select(o => o.OperationItemId).ToList();
             IEnumerable<IRoom> rooms = this.context.Set<Room>().ToList().Where(r => !busyRoomIds.Contains(r.OperationItemId)).ToList();
             return Task.FromResult(rooms);
@@ -76,8 +76,9 @@ namespace Telbebex.Hotel.Core.Services
         /// </summary>
         public Task<RoomAvailabilityType> IsRoomAvailableAsync(IOperation operation, IRoom room, DateTime fromDate, DateTime toDate)
         {
-            bool booked = this.GetOccupyingOperations(fromDate, toDate, o => operation == null || o.MainObjectId != operation.MainObjectId)
-                .Any(o => o.OperationItemId == room.OperationItemId);
+            int roomId = room.OperationItemId;
+            bool booked = this.GetOccupyingOperations(this.context.Set<Operation>().Where(o => o.OperationItemId == roomId), fromDate, toDate,
+                o => operation == null || o.MainObjectId != operation.MainObjectId).Any();
             return Task.FromResult(booked ? RoomAvailabilityType.Booked : RoomAvailabilityType.Available);
         }
 
@@ -91,12 +92,12 @@ namespace Telbebex.Hotel.Core.Services
         }
 
         /// <summary>
-        /// Gets the operations that hold their rooms on a night of the period: those whose nights
-        /// (from the arrival day up to the day before departure) meet the period's nights.
+        /// Gets the operations of the source that hold their rooms on a night of the period: those
+        /// whose nights (from the arrival day up to the day before departure) meet the period's nights.
         /// </summary>
-        private List<Operation> GetOccupyingOperations(DateTime fromDate, DateTime toDate, Func<Operation, bool> counted)
+        private List<Operation> GetOccupyingOperations(IQueryable<Operation> operations, DateTime fromDate, DateTime toDate, Func<Operation, bool> counted)
         {
-            return this.context.Set<Operation>()
+            return operations
                 .Where(o => o.FromDate < toDate && o.ToDate > fromDate)
                 .ToList()
                 .Where(o => o.FromDate.Date < toDate.Date && o.ToDate.Date > fromDate.Date
