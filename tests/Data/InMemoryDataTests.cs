@@ -10,6 +10,7 @@ using Telbebex.Core.Models;
 using Telbebex.Core.Services;
 using Telbebex.Hotel.Core.DatabaseServices;
 using Telbebex.Hotel.Core.DataContext;
+using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Prism.Events;
 using Telbebex.Stubs.InMemoryData;
 using Unity;
@@ -32,6 +33,7 @@ namespace Telbebex.Tests.Data
             container.RegisterType<IApplicationDatabaseService, ApplicationDatabaseService>();
             container.RegisterType<IUsersDatabaseServiceBase, UsersDatabaseService>();
             container.RegisterType<IPermissionsDatabaseService, PermissionsDatabaseService>();
+            container.RegisterType<IStatusDatabaseService, StatusDatabaseService>();
             container.RegisterFactory<IUsersService>(c => null);
             container.RegisterInstance<IEventAggregator>(new EventAggregator());
 

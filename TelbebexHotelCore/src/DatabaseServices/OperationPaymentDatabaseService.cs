@@ -4,7 +4,7 @@ using System.Data.Entity;
 using System.Linq;
 using System.Threading.Tasks;
 using Telbebex.Core.Common;
-using Telbebex.Core.Model;
+using Telbebex.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Model;
 using Telbebex.Hotel.Core.Interfaces.Services;
@@ -31,9 +31,9 @@ namespace Telbebex.Hotel.Core.DatabaseServices
             var entity = (OperationPayment)payment;
             if (entity.EntityStatus == null)
             {
-                Status current = this.Context.Set<Status>().FirstOrDefault(s => s.Identifier == (int)StatusCodeId.Current)
+                IStatus current = this.CreateService<IStatusDatabaseService>().GetContextStatusObject(StatusCodeId.Current)
                     ?? throw new InvalidOperationException("The database has no status for entities in force.");
-                entity.EntityStatus = current;
+                payment.Status = current;
                 entity.StatusId = current.StatusId;
             }
 

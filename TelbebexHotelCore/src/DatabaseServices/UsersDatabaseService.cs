@@ -9,6 +9,7 @@ using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Model;
 using Telbebex.Core.Models;
 using Telbebex.Hotel.Core.DataContext;
+using Telbebex.Hotel.Core.Interfaces.Services;
 using Unity;
 using User = Telbebex.Hotel.Core.Models.ExtendedUser;
 using UserRole = Telbebex.Core.Models.UserRole;
@@ -67,7 +68,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
                 return;
             }
 
-            Status deleted = this.Context.Set<Status>().FirstOrDefault(s => s.Identifier == (int)StatusCodeId.Delete)
+            IStatus deleted = this.CreateService<IStatusDatabaseService>().GetContextStatusObject(StatusCodeId.Delete)
                 ?? throw new InvalidOperationException("The database has no status for deleted entities.");
             contextUser.Status = deleted;
             contextUser.StatusId = deleted.StatusId;
