@@ -266,10 +266,8 @@ namespace Telbebex.Hotel.Core.DatabaseServices
         {
             int cancelled = (int)OperationStateType.Cancelled;
             int checkedOut = (int)OperationStateType.CheckedOut;
-            DateTime day = date.Date;
-            DateTime nextDay = day.AddDays(1);
-            return this.Operations
-                .Where(o => o.FromDate < nextDay && o.ToDate >= day && o.State != null && o.State.Identifier != cancelled && o.State.Identifier != checkedOut)
+            return this.GetOperationsOfPeriod(date, date)
+                .Where(o => o.State != null && o.State.Identifier != cancelled && o.State.Identifier != checkedOut)
                 .ToList();
         }
 
