@@ -1,6 +1,8 @@
 using System.Linq;
+using System.Windows.Input;
 using Telbebex.Core.Common;
 using Telbebex.Core.Cryptography;
+using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Core.Interfaces.Model;
 using Telbebex.Core.Interfaces.Services;
 using Telbebex.Core.Model;
@@ -35,7 +37,9 @@ namespace Telbebex.Tests.Desktop
             var reception = new UserRole { UserRoleId = 3, Name = "Reception" };
             var settings = context.Set<Permission>().First(p => p.Key == "UI_Other_Settings");
             var anna = new User { Name = "Anna", Password = Cryptography.Encrypt("pw"), UserRole = reception, UserRoleId = 3, EntityStatus = active, StatusId = 3 };
+            var backup = context.Set<Permission>().First(p => p.Key == "UI_File_BackupDatabase");
             anna.UserRolePermissions.Add(new UserRolePermission { User = anna, Permission = settings, PermissionId = settings.PermissionId, Value = false });
+            anna.UserRolePermissions.Add(new UserRolePermission { User = anna, Permission = backup, PermissionId = backup.PermissionId, Value = false });
             context.Set<UserRole>().Add(reception);
             context.Set<User>().Add(anna);
             context.SaveChanges();
@@ -43,6 +47,9 @@ namespace Telbebex.Tests.Desktop
             var mainMenu = (MainMenuManagerService)container.Resolve<IMainMenuManagerService>();
             var toolBar = (ToolBarManagerService)container.Resolve<IToolBarManagerService>();
             Assert.True(mainMenu["mnuOtherSettings"].Command.CanExecute(null));
+            ICommand backupCommand = mainMenu["mnuFileBackupDatabase"].Command;
+            int backupAsked = 0;
+            backupCommand.CanExecuteChanged += (sender, e) => backupAsked++;
 
             IUsersService usersService = container.Resolve<IUsersService>();
             IUser user = anna;
@@ -54,6 +61,14 @@ namespace Telbebex.Tests.Desktop
             Assert.False(mainMenu["mnuOtherSettings"].Command.CanExecute(null));
             Assert.False(toolBar["Settings"].Command.CanExecute(null));
             Assert.True(mainMenu["mnuShortcuts"].Command.CanExecute(null));
+            Assert.Equal(1, backupAsked);
+            Assert.False(backupCommand.CanExecute(null));
+
+            // Edit > Administration > Change active user: the administrator logs in again.
+            IUser administrator = container.Resolve<IUsersDatabaseServiceBase>().GetUserByName(DatabaseSeed.AdministratorName);
+            Assert.Equal(LoginError.NoError, usersService.ValidateLogIn(ref administrator, string.Empty, out message));
+            Assert.Equal(2, backupAsked);
+            Assert.True(backupCommand.CanExecute(null));
         }
     }
 }

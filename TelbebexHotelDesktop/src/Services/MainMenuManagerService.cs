@@ -2,10 +2,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Framework.Core.Common;
 using Telbebex.Framework.Core.Helpers.ShortcutKeys;
 using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Prism.Events;
 
 namespace Telbebex.Hotel.Desktop.Services
 {
@@ -16,7 +18,7 @@ namespace Telbebex.Hotel.Desktop.Services
     {
         private bool mainMenuEnabled = true;
 
-        public MainMenuManagerService()
+        public MainMenuManagerService(IEventAggregator eventAggregator)
         {
             this.Items = new ObservableCollection<ShellItem>
             {
@@ -33,6 +35,9 @@ namespace Telbebex.Hotel.Desktop.Services
                     new ShellItem("mnuOtherSettings", "Settings"),
                     new ShellItem("mnuShortcuts", "Shortcuts"))
             };
+
+            // The items follow the permissions of the user who becomes active.
+            eventAggregator.GetEvent<ActiveUserChangedEvent>().Subscribe(user => Flatten(this.Items).ToList().ForEach(i => i.RaiseCanExecuteChanged()));
         }
 
         public ObservableCollection<ShellItem> Items { get; }

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Telbebex.Core.Infrastructure;
+using Telbebex.Prism.Commands;
 
 namespace Telbebex.Hotel.Desktop.Services
 {
@@ -35,6 +36,14 @@ namespace Telbebex.Hotel.Desktop.Services
                 this.command = value;
                 this.OnPropertyChanged(nameof(this.Command));
             }
+        }
+
+        /// <summary>
+        /// Has the item's command asked again whether it can run, as when the active user changes.
+        /// </summary>
+        public void RaiseCanExecuteChanged()
+        {
+            (this.command as DelegateCommand<object>)?.RaiseCanExecuteChanged();
         }
     }
 }

@@ -1,8 +1,10 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Telbebex.Core.Events;
 using Telbebex.Core.Infrastructure;
 using Telbebex.Framework.Core.Interfaces.Services;
+using Telbebex.Prism.Events;
 
 namespace Telbebex.Hotel.Desktop.Services
 {
@@ -12,6 +14,12 @@ namespace Telbebex.Hotel.Desktop.Services
     public class ToolBarManagerService : BaseViewModel, IToolBarManagerService
     {
         private bool toolBarEnabled = true;
+
+        public ToolBarManagerService(IEventAggregator eventAggregator)
+        {
+            // The items follow the permissions of the user who becomes active.
+            eventAggregator.GetEvent<ActiveUserChangedEvent>().Subscribe(user => this.Items.ToList().ForEach(i => i.RaiseCanExecuteChanged()));
+        }
 
         public ObservableCollection<ShellItem> Items { get; } = new ObservableCollection<ShellItem>();
 
