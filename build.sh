@@ -5,4 +5,4 @@ cd "$(dirname "$0")"
 mkdir -p stubs/LockSDK/bin
 gcc -shared -fPIC -Wall -o stubs/LockSDK/bin/libLockSDK.so stubs/LockSDK/LockSDK.c
 dotnet build Telbebex.sln
-mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" tests/bin/Debug/net48/Telbebex.Tests.dll -noshadow
+mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe" tests/bin/Debug/net48/Telbebex.Tests.dll -noshadow -appdomains denied
