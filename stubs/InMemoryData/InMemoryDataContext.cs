@@ -1,9 +1,11 @@
 // Stand-in for the SQL Server database behind ApplicationDataContext (Entity Framework 6): the
 // entity sets live in memory and start empty.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Telbebex.Hotel.Core.DataContext;
@@ -12,8 +14,9 @@ namespace Telbebex.Stubs.InMemoryData
 {
     /// <summary>
     /// An in-memory data context. Like a database, a set's queries see what was saved; its Local
-    /// and Find see what was added too. Relationships are not fixed up: an entity put in carries
-    /// both its foreign keys and its navigation properties.
+    /// and Find see what was added too. An entity put in carries both its foreign keys and its
+    /// navigation properties; a save, as EF's fix-up does, points an entity held in a collection
+    /// navigation back to its holder when its one reference of the holder's type is empty.
     /// </summary>
     public class InMemoryDataContext : IDataContext
     {
@@ -60,7 +63,31 @@ namespace Telbebex.Stubs.InMemoryData
         {
             lock (this.sets)
             {
-                return this.sets.Values.Sum(s => s.Commit());
+                int changes = this.sets.Values.Sum(s => s.Commit());
+                foreach (object holder in this.sets.Values.SelectMany(s => s.Stored).ToList())
+                {
+                    FixUpInverseReferences(holder);
+                }
+
+                return changes;
+            }
+        }
+
+        private static void FixUpInverseReferences(object holder)
+        {
+            Type holderType = holder.GetType();
+            foreach (PropertyInfo collection in holderType.GetProperties().Where(p => p.GetIndexParameters().Length == 0
+                && p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ICollection<>)))
+            {
+                PropertyInfo[] inverse = collection.PropertyType.GetGenericArguments()[0].GetProperties()
+                    .Where(p => p.CanWrite && p.PropertyType != typeof(object) && p.PropertyType.IsAssignableFrom(holderType)).ToArray();
+                if (inverse.Length == 1 && collection.GetValue(holder) is IEnumerable elements)
+                {
+                    foreach (object element in elements.Cast<object>().Where(e => inverse[0].GetValue(e) == null))
+                    {
+                        inverse[0].SetValue(element, holder);
+                    }
+                }
             }
         }
 

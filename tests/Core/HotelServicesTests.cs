@@ -47,7 +47,7 @@ namespace Telbebex.Tests.Core
                 var context = container.Resolve<IDataContext>();
                 Room busy = context.Set<Room>().Single(r => r.OperationItemId == 100);
                 var state = new OperationState { OperationStateId = 101, Identifier = (int)OperationStateType.ConfirmedReservation };
-                var cancelled = new OperationState { OperationStateId = 107, Identifier = (int)OperationStateType.Cancelled };
+                var cancelled = new OperationState { OperationStateId = 107, Identifier = (int)OperationStateType.Deleted };
                 context.Set<Operation>().Add(new Operation { OperationId = 100, MainObjectId = 100, OperationItem = busy, OperationItemId = 100, FromDate = June.AddDays(9), ToDate = June.AddDays(11), State = state, OperationStateId = 101 });
                 context.Set<Operation>().Add(new Operation { OperationId = 101, MainObjectId = 101, OperationItem = busy, OperationItemId = 100, FromDate = June.AddDays(11), ToDate = June.AddDays(13), State = cancelled, OperationStateId = 107 });
                 context.SaveChanges();
@@ -88,7 +88,7 @@ namespace Telbebex.Tests.Core
                 Assert.Equal(new object[] { "rev-100", 8, June }, new object[] { reservation.RevisionId, reservation.BookingItemId, reservation.LastModifiedDate });
                 Operation operation = context.Set<Operation>().Single(o => o.ReservationId == reservation.ReservationId);
                 Assert.Equal(new object[] { 300m, 2, 1, (int)OperationStateType.ConfirmedReservation }, new object[] { operation.Amount, operation.AdultsNumber, operation.ChildrenNumber, operation.State.Identifier });
-                OperationAccount main = context.Set<OperationAccount>().Single(a => a.OperationId == operation.OperationId && a.OperationAccountType == OperationAccountType.Main);
+                OperationAccount main = context.Set<OperationAccount>().Single(a => a.OperationId == operation.OperationId && a.OperationAccountType == OperationAccountType.Room);
                 Assert.Equal("Ivan Petrov", main.Customer.Name);
                 var nights = context.Set<OperationAccountDetail>().Where(d => d.OperationAccountId == main.OperationAccountId).OrderBy(d => d.Date).ToList();
                 Assert.Equal(new[] { 100m, 100m, 145m }, nights.Select(d => d.Price));
@@ -126,13 +126,13 @@ namespace Telbebex.Tests.Core
 
         private static void AddRoomsAndPricelist(IDataContext context)
         {
-            if (!context.Set<Status>().Any(s => s.Identifier == (int)StatusCodeId.Confirmed))
+            if (!context.Set<Status>().Any(s => s.Identifier == (int)StatusCodeId.Current))
             {
-                context.Set<Status>().Add(new Status { StatusId = 3, Identifier = (int)StatusCodeId.Confirmed });
+                context.Set<Status>().Add(new Status { StatusId = 3, Identifier = (int)StatusCodeId.Current });
             }
 
             var roomType = new RoomTypeSchema { RoomTypeSchemaId = 100, MaxNumberOfPeople = 3 };
-            var room = new ServiceAndItem { ServiceAndItemId = 100, Identifier = ServiceAndItemsType.Room, RoomTypeSchema = roomType, RoomTypeSchemaId = 100 };
+            var room = new ServiceAndItem { ServiceAndItemId = 100, Identifier = ServiceAndItemsType.ReserveItem, RoomTypeSchema = roomType, RoomTypeSchemaId = 100 };
             var adult = new ServiceAndItem { ServiceAndItemId = 101, Identifier = ServiceAndItemsType.Accommodation, RoomTypeSchema = roomType, RoomTypeSchemaId = 100 };
             var child = new ServiceAndItem { ServiceAndItemId = 102, Identifier = ServiceAndItemsType.Bed, RoomTypeSchema = roomType, RoomTypeSchemaId = 100 };
             context.Set<RoomTypeSchema>().Add(roomType);

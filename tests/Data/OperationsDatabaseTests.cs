@@ -59,7 +59,7 @@ namespace Telbebex.Tests.Data
             Operation staying = AddOperation(context, 101, -2, 1, OperationStateType.CheckedIn);
             Operation leaving = AddOperation(context, 102, -3, 0, OperationStateType.CheckedIn);
             Operation left = AddOperation(context, 103, -3, 0, OperationStateType.CheckedOut);
-            Operation cancelled = AddOperation(context, 104, -1, 2, OperationStateType.Cancelled);
+            Operation cancelled = AddOperation(context, 104, -1, 2, OperationStateType.Deleted);
             Operation coming = AddOperation(context, 105, 3, 5, OperationStateType.ConfirmedReservation);
             context.SaveChanges();
             var operations = container.Resolve<IOperationsDatabaseService>();
@@ -94,7 +94,7 @@ namespace Telbebex.Tests.Data
             Assert.Empty(await operations.GetOperationsListFromExternalSourceRevision(5000));
             Assert.False(operations.CheckIfAllReservationHasBeenMade(5000));
 
-            Operation imported = AddOperation(context, 111, 1, 3, OperationStateType.Booking, 5000);
+            Operation imported = AddOperation(context, 111, 1, 3, OperationStateType.ConfirmedReservation, 5000);
             context.SaveChanges();
 
             Assert.Same(imported, (await operations.GetOperationsFromExternalSourceRevision(5000)).Single());

@@ -20,7 +20,7 @@ namespace Telbebex.Tests.Data
             {
                 var context = program.Container.Resolve<IDataContext>();
                 var room = new Room { OperationItemId = 100, MainObjectId = 100, Number = "101" };
-                var cancelled = new OperationState { OperationStateId = 107, Identifier = (int)OperationStateType.Cancelled };
+                var cancelled = new OperationState { OperationStateId = 107, Identifier = (int)OperationStateType.Deleted };
                 var stay = new Operation { OperationId = 100, OperationItem = room, OperationItemId = 100, FromDate = new DateTime(2026, 3, 10), ToDate = new DateTime(2026, 3, 12) };
                 context.Set<Room>().Add(room);
                 context.Set<OperationState>().Add(cancelled);

@@ -73,7 +73,7 @@ namespace Telbebex.Tests.External
                     feed.Start();
 
                     var operation = container.Resolve<IDataContext>().Set<Operation>().Single();
-                    WaitFor(() => operation.State.Identifier == (int)OperationStateType.Cancelled && !quendoo.Bookings(HotelRows.ApiKey).Any());
+                    WaitFor(() => operation.State.Identifier == (int)OperationStateType.Deleted && !quendoo.Bookings(HotelRows.ApiKey).Any());
                     Assert.Empty(feed.Bookings);
                 });
             }

@@ -38,7 +38,7 @@ namespace Telbebex.Tests.External
             var location = new Location { LocationId = 100, MainObjectId = LocationMainId, Name = "Main", IsActive = true, ApiKey = ApiKey, IsHRActive = true, HRId = HRId, Token = "t1" };
             var type = new RoomExtendedType { RoomExtendedTypeId = RoomType, Identifier = RoomType, ExtendedTypeName = "Double", RoomDefaultType = new RoomDefaultType { RoomDefaultTypeId = 100, Identifier = 100, DefaultTypeName = "Double" } };
             var schema = new RoomTypeSchema { RoomTypeSchemaId = 100, MaxNumberOfPeople = 3, RoomExtendedType = type, RoomExtendedTypeId = RoomType };
-            var items = new[] { ServiceAndItemsType.Room, ServiceAndItemsType.Accommodation, ServiceAndItemsType.Bed }
+            var items = new[] { ServiceAndItemsType.ReserveItem, ServiceAndItemsType.Accommodation, ServiceAndItemsType.Bed }
                 .Select((kind, i) => new ServiceAndItem { ServiceAndItemId = 100 + i, Identifier = kind, RoomTypeSchema = schema, RoomTypeSchemaId = 100 }).ToArray();
             context.Set<Location>().Add(location);
             context.Set<RoomExtendedType>().Add(type);
@@ -72,7 +72,7 @@ namespace Telbebex.Tests.External
             context.Set<Currency>().Add(new Currency { CurrencyId = 100, Name = "EUR", Rate = 1m });
             var tourism = new AccountingOperation { AccountingOperationId = 100, Identifier = VatTerm.Облагаемидоставкис79ДДС };
             context.Set<VatGroup>().Add(new VatGroup { VatGroupId = 100, Name = "Tourism", Value = 9m, IsActive = true, AccountingOperation = tourism, AccountingOperationId = 100 });
-            context.Set<OperationState>().Add(new OperationState { OperationStateId = 100, Identifier = (int)OperationStateType.Cancelled });
+            context.Set<OperationState>().Add(new OperationState { OperationStateId = 100, Identifier = (int)OperationStateType.Deleted });
             context.SaveChanges();
         }
     }

@@ -125,11 +125,11 @@ namespace Telbebex.Tests.External
                     // bills, the rows go in and a company switch runs the same push again.
                     Assert.True(SpinWait.SpinUntil(() => tv.SessionsOpened == 2, 10000));
                     var context = container.Resolve<IDataContext>();
-                    var nights = new ServiceAndItem { ServiceAndItemId = 100, Identifier = ServiceAndItemsType.Room, Description = "Nights" };
+                    var nights = new ServiceAndItem { ServiceAndItemId = 100, Identifier = ServiceAndItemsType.ReserveItem, Description = "Nights" };
                     var room = new Room { OperationItemId = 100, Number = "101", ServiceAndItem = nights, ServiceAndItemId = 100 };
                     var ivan = new Customer { CustomerId = 100, Name = "Ivan Petrov", Nationality = "Bulgaria", Gender = GenderType.Male };
                     var detail = new OperationAccountDetail { OperationAccountDetailId = 100, StatusId = CommonStatuses.Active, Date = DateTime.Today, Price = 80, Quantity = 2, OperationItem = room, OperationItemId = 100 };
-                    var account = new OperationAccount { OperationAccountId = 100, OperationAccountType = OperationAccountType.Titular, Customer = ivan, CustomerId = 100, StatusId = CommonStatuses.Active };
+                    var account = new OperationAccount { OperationAccountId = 100, OperationAccountType = OperationAccountType.Room, Customer = ivan, CustomerId = 100, StatusId = CommonStatuses.Active };
                     account.AccountDetails.Add(detail);
                     var stay = new Operation { OperationId = 100, FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(1), State = new OperationState { OperationStateId = 100, Identifier = (int)Telbebex.Hotel.Core.Common.OperationState.Paid }, OperationStateId = 100, OperationItem = room, OperationItemId = 100 };
                     stay.Accounts.Add(account);

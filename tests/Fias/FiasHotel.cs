@@ -102,7 +102,7 @@ namespace Telbebex.Tests.Fias
         private OperationAccount NewAccount(Operation operation, Customer customer)
         {
             int id = 100 + this.context.Set<OperationAccount>().Local.Count;
-            var account = new OperationAccount { OperationAccountId = id, MainObjectId = id, Operation = operation, OperationId = operation.OperationId, OperationAccountType = OperationAccountType.Main, Customer = customer, CustomerId = customer.CustomerId, EntityStatus = this.current, StatusId = this.current.StatusId };
+            var account = new OperationAccount { OperationAccountId = id, MainObjectId = id, Operation = operation, OperationId = operation.OperationId, OperationAccountType = OperationAccountType.Room, Customer = customer, CustomerId = customer.CustomerId, EntityStatus = this.current, StatusId = this.current.StatusId };
             operation.Accounts.Add(account);
             this.context.Set<OperationAccount>().Add(account);
             return account;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telbebex.Core.Common;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
 using Telbebex.Hotel.Core.Interfaces.Services;
@@ -80,6 +81,11 @@ namespace Telbebex.Tests.Fias
                 Assert.Equal(DateTime.Today, stay.FromDate.Date);
                 Assert.Equal((int)OperationStateType.CheckedIn, stay.State.Identifier);
                 Assert.Contains(stay.Accounts, a => a.Customer != null && a.Customer.Name == "John Smith");
+
+                // The bill of the stay the program made is found by its number, as XR pads it.
+                IList<string> replies = client.Exchange("XR|RN101|G#" + stay.Number.TrimStart('0') + "|DA" + Today + "|TI120001|", "XB");
+                Assert.Equal(stay.Accounts.SelectMany(a => a.AccountDetails).Count(), replies.Count(r => r.StartsWith("XI|") && r.Contains("|G#" + stay.Number + "|RN101|")));
+                Assert.StartsWith("XB|RN101|G#" + stay.Number + "|BA", replies.Last());
             }
         }
 
@@ -140,6 +146,23 @@ namespace Telbebex.Tests.Fias
         }
 
         [Fact]
+        public void BillPaidOverTwoChargesAndAgainGivesEveryPaymentTheStatusInForce()
+        {
+            using (FiasProgram program = FiasProgram.Start())
+            using (FiasClient client = program.Connect())
+            {
+                FiasHotel hotel = FiasHotel.Seed(program.Container);
+                // 95 pays the room charge's 90 in full and 5 of the minibar's 10; the second 5 pays the rest.
+                Assert.StartsWith("LA|DA", client.Exchange("BI|RN102|G#" + FiasHotel.StayNumber + "|BA95.00|PTC|DA" + Today + "|TI120000|", "LA").Single());
+                Assert.StartsWith("LA|DA", client.Exchange("BI|RN102|G#" + FiasHotel.StayNumber + "|BA5.00|PTC|DA" + Today + "|TI120001|", "LA").Single());
+
+                var payments = hotel.Stay.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments).ToList();
+                Assert.Equal(100m, payments.Sum(p => p.Amount));
+                Assert.All(payments, p => Assert.Equal((int)StatusCodeId.Current, p.EntityStatus.Identifier));
+            }
+        }
+
+        [Fact]
         public void TangMakesAStayWithItsGuestsStateAndPayments()
         {
             using (FiasProgram program = FiasProgram.Start())
@@ -159,7 +182,9 @@ namespace Telbebex.Tests.Fias
                 var guests = stay.Accounts.Where(a => a.Customer != null).Select(a => a.Customer.Name).ToList();
                 Assert.Contains("Ivan Petrov Ivanov", guests);
                 Assert.Contains("Maria Petrova Ivanova", guests);
-                Assert.Equal(100m, stay.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments).Sum(p => p.Amount));
+                var payments = stay.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments).ToList();
+                Assert.Equal(100m, payments.Sum(p => p.Amount));
+                Assert.All(payments, p => Assert.Equal((int)StatusCodeId.Current, p.EntityStatus.Identifier));
             }
         }
 

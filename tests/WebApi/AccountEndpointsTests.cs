@@ -39,6 +39,8 @@ namespace Telbebex.Tests.WebApi
                 var loginError = await WebApiHost.ReadAsync<JObject>(await host.GetAsync("api/enums/enumName=LoginError", "known"));
                 Assert.Equal("LoginError", (string)loginError["EnumName"]);
                 Assert.Equal("PasswordOrUserIncorrect", (string)loginError["Elements"][1]["Description"]);
+                var paymentTypes = await WebApiHost.ReadAsync<JObject>(await host.GetAsync("api/enums/enumName=PaymentTypeType", "known"));
+                Assert.Equal(new[] { "Cash", "Card", "BankTransfer", "VirtualCard", "Voucher", "Prepayment" }, paymentTypes["Elements"].Select(e => (string)e["Description"]));
 
                 // The conventional route reaches AvailabilityController, which checks the body first.
                 var availability = await host.PostAsync("api/availability", new { OperationItemId = 0 }, "known");

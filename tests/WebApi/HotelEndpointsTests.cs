@@ -73,7 +73,7 @@ namespace Telbebex.Tests.WebApi
 
                 var reservation = await Get<JObject>(host, "api/reservation/operationId=101");
                 Assert.Equal(new object[] { 100, "Maria", 200m, 100, 100, "R-1", 5 }, new object[] { (int)reservation["OperationItemId"], (string)reservation["CustomerName"], (decimal)reservation["Price"], (int)reservation["PricelistId"], (int)reservation["PackageId"], (string)reservation["Reference"], (int)reservation["Children"].Single()["Age"] });
-                Assert.Equal(new[] { "100", "101", "102" }, (await Get<JArray>(host, $"api/operations/fromDate={Today}&toDate={later}")).Select(o => (string)o["Number"]));
+                Assert.Equal(new[] { "0000000100", "0000000101", "0000000102" }, (await Get<JArray>(host, $"api/operations/fromDate={Today}&toDate={later}")).Select(o => (string)o["Number"]));
                 var scheduler = await Get<JArray>(host, $"api/operations/fromDate={Today}&toDate={later}/scheduler");
                 Assert.Equal(new object[] { "Ivan Petrov", 2, 101 }, new object[] { (string)scheduler[0]["Title"], scheduler[0]["nights"].Count(), (int)scheduler[0]["nights"][0]["RoomId"] });
                 var schedulerV1 = await Get<JArray>(host, $"api/v1/operations/fromDate={Today}&toDate={later}/scheduler");

@@ -32,7 +32,7 @@ namespace Telbebex.Tests.WebApi
             var defaultType = Add(context, new RoomDefaultType { RoomDefaultTypeId = 100, Identifier = 2, DefaultTypeName = "Double" });
             var extendedType = Add(context, new RoomExtendedType { RoomExtendedTypeId = 100, Identifier = 100, ExtendedTypeName = "Double sea view", RoomDefaultType = defaultType, RoomDefaultTypeId = 100 });
             var schema = Add(context, new RoomTypeSchema { RoomTypeSchemaId = 100, MaxNumberOfPeople = 3, Description = "Double", RoomExtendedType = extendedType, RoomExtendedTypeId = 100 });
-            var items = new[] { ServiceAndItemsType.Room, ServiceAndItemsType.Accommodation, ServiceAndItemsType.Bed }
+            var items = new[] { ServiceAndItemsType.ReserveItem, ServiceAndItemsType.Accommodation, ServiceAndItemsType.Bed }
                 .Select((kind, i) => Add(context, new ServiceAndItem { ServiceAndItemId = 100 + i, Identifier = kind, Description = kind.ToString(), RoomTypeSchema = schema, RoomTypeSchemaId = 100 }))
                 .ToList();
             Add(context, new OperationItem { OperationItemId = 102, ServiceAndItem = items[2], ServiceAndItemId = 102 });
@@ -51,12 +51,12 @@ namespace Telbebex.Tests.WebApi
                 period.PricelistDetails.Add(Add(context, price));
             }
 
-            var reserved = Add(context, new OperationState { OperationStateId = 101, Identifier = (int)OperationStateType.Reserved, EnumOperationStateId = 101, Description = "Reserved" });
+            var reserved = Add(context, new OperationState { OperationStateId = 101, Identifier = (int)OperationStateType.ConfirmedReservation, EnumOperationStateId = 101, Description = "Reserved" });
             var guest = Add(context, new Customer { CustomerId = 100, MainObjectId = 100, Number = "100", Name = "Ivan Petrov" });
-            var stay = Add(context, new Operation { OperationId = 100, MainObjectId = 100, Number = "100", State = reserved, OperationStateId = 101, OperationItem = rooms[1], OperationItemId = 101, FromDate = Today, ToDate = Today.AddDays(2), AdultsNumber = 1, Amount = 100m });
+            var stay = Add(context, new Operation { OperationId = 100, MainObjectId = 100, Number = "0000000100", State = reserved, OperationStateId = 101, OperationItem = rooms[1], OperationItemId = 101, FromDate = Today, ToDate = Today.AddDays(2), AdultsNumber = 1, Amount = 100m });
             var account = Add(context, new OperationAccount
             {
-                OperationAccountId = 100, MainObjectId = 100, OperationAccountType = OperationAccountType.Basic, EntityStatus = current, StatusId = current.StatusId,
+                OperationAccountId = 100, MainObjectId = 100, OperationAccountType = OperationAccountType.Room, EntityStatus = current, StatusId = current.StatusId,
                 Operation = stay, OperationId = 100, Customer = guest, CustomerId = 100, Pricelist = pricelist, PricelistId = 100, Package = package, PackageId = 100,
             });
             stay.Accounts.Add(account);

@@ -42,7 +42,9 @@ namespace Telbebex.Tests.WebApi
                 Assert.Equal(new object[] { "Ivan Petrov", "Elena", "10:00:00" }, new object[] { (string)made["Customer"]["Name"], (string)made["Employee"]["Name"], (string)made["FromTime"] });
                 Assert.Equal(HttpStatusCode.OK, (await host.PostAsync($"api/spa/operations/spaOperationId={id}&operationId=100", null, HotelRows.Token)).StatusCode);
                 Assert.Equal(id, host.Data.Set<Operation>().Single(o => o.OperationId == 100).SpaOperations.Single().SpaOperationId);
-                Assert.Equal(id, (int)(await Get<JArray>(host, $"api/spa/operations/premisesId=110&fromDate={day}&toDate={day}")).Single()["SpaOperationId"]);
+                JToken listed = (await Get<JArray>(host, $"api/spa/operations/premisesId=110&fromDate={day}&toDate={day}")).Single();
+                Assert.Equal(new object[] { id, 100 }, new object[] { (int)listed["SpaOperationId"], (int)listed["Operation"]["OperationId"] });
+                Assert.Equal(HttpStatusCode.BadRequest, (await host.PostAsync($"api/spa/operations/spaOperationId={id}&operationId=100", null, HotelRows.Token)).StatusCode);
                 Assert.Single(await Get<JArray>(host, $"api/spa/operations/fromDate={day}&toDate={day}"));
 
                 // The taken hour; unknown premises and employee, no services: each field is answered.
@@ -88,15 +90,15 @@ namespace Telbebex.Tests.WebApi
 
             var context = host.Data;
             var location = context.Set<Location>().Single(l => l.LocationId == 100);
-            var sauna = context.Set<ServiceAndItem>().Add(new ServiceAndItem { ServiceAndItemId = 110, Identifier = ServiceAndItemsType.Room, Description = "Spa room" });
+            var sauna = context.Set<ServiceAndItem>().Add(new ServiceAndItem { ServiceAndItemId = 110, Identifier = ServiceAndItemsType.ReserveItem, Description = "Spa room" });
             context.Set<Premises>().Add(new Premises { OperationItemId = 110, Number = "S1", Name = "Sauna", Capacity = 2, ServiceAndItem = sauna, ServiceAndItemId = 110, Location = location, LocationId = 100 });
             context.Set<Employee>().Add(new Employee { EmployeeId = 100, Number = "1", Name = "Elena" });
             var massages = context.Set<EnumServicesAndItemsType>().Add(new EnumServicesAndItemsType { EnumServicesAndItemsTypeId = 100, MainObjectId = 100, EnumServicesAndItemsTypeName = "Massages", Type = ServiceAndItemGroupTypes.Services });
             context.Set<ServiceAndItem>().Add(new ServiceAndItem { ServiceAndItemId = 111, Identifier = ServiceAndItemsType.SpaServicesCategory, Description = "Massages", EnumServicesAndItemsType = massages, EnumServicesAndItemsTypeId = 100 });
-            var massage = context.Set<ServiceAndItem>().Add(new ServiceAndItem { ServiceAndItemId = 112, Identifier = ServiceAndItemsType.SpaServices, Description = "Massage", EnumServicesAndItemsType = massages, EnumServicesAndItemsTypeId = 100 });
+            var massage = context.Set<ServiceAndItem>().Add(new ServiceAndItem { ServiceAndItemId = 112, Identifier = ServiceAndItemsType.Service, Description = "Massage", EnumServicesAndItemsType = massages, EnumServicesAndItemsTypeId = 100 });
             massage.Prices.Add(context.Set<ServiceAndItemPrice>().Add(new ServiceAndItemPrice { ServiceAndItemPriceId = 100, ServiceAndItemId = 112, PriceValue = 40m }));
             context.Set<OperationItem>().Add(new OperationItem { OperationItemId = 112, ServiceAndItem = massage, ServiceAndItemId = 112 });
-            context.Set<OperationState>().Add(new OperationState { OperationStateId = 103, Identifier = (int)OperationStateType.Active, EnumOperationStateId = 103, Description = "Active" });
+            context.Set<OperationState>().Add(new OperationState { OperationStateId = 103, Identifier = (int)OperationStateType.CheckedIn, EnumOperationStateId = 103, Description = "Active" });
             context.SaveChanges();
         }
 

@@ -762,7 +762,7 @@ using Unity.Resolution;
         {
             if (!ValidConnection)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strNoValidServerConnection"), null, null);
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strNoValidServerConnection"), null, null);
             }
 
             return ValidationResult.NoError;
@@ -773,7 +773,7 @@ using Unity.Resolution;
             // A placeholder entry (ProductId -1) counts as no selection.
             if (SelectedDatabase == null || SelectedDatabase.ProductId == -1)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strNoDatabaseChosen"), null, null);
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strNoDatabaseChosen"), null, null);
             }
 
             return ValidationResult.NoError;

@@ -348,7 +348,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
       List<ValidationResult> validationResult = this.Validate();
       // Any result that is not Success needs the user to confirm through the prompt before saving
       // goes on.
-      if (validationResult.Any(vr => vr.ErrorLevel != ErrorLevel.Success))
+      if (validationResult.Any(vr => vr.ErrorLevel != ErrorLevel.NoError))
         if (!Container.Resolve<IDialogWindowManagerService>().ShowValidationPrompt(validationResult)) return false;
 
       bool isDatabaseChanged = this.DatabaseSettings.IsDatabaseChanged;

@@ -445,7 +445,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
             this.Container.Resolve<IEventAggregator>().GetEvent<ShellUserInfoMessageChangedEvent>().Publish(validationResults);
             // Information-only results are shown but never block saving.
             this.NotificationMessages = validationResults;
-            if (validationResults.Any(vr => vr.ErrorLevel != ErrorLevel.Information))
+            if (validationResults.Any(vr => vr.ErrorLevel != ErrorLevel.NoError))
             {
                 // Warnings or errors let the user choose; false cancels without saving anything.
                 bool userChoice = this.Container.Resolve<IDialogWindowManagerService>().ShowValidationPrompt(validationResults);
@@ -482,7 +482,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
             {
                 // Duplicates yield warnings, never errors, so the user can still save after
                 // confirming.
-                validationResults.Add(new ValidationResult(ErrorLevel.Warning, string.Format(Translator.GetString("strWarningDuplicatedKeyShortcut"), gr.First().KeysText, gr.Count()), null));
+                validationResults.Add(new ValidationResult(ErrorLevel.Noncritical, string.Format(Translator.GetString("strWarningDuplicatedKeyShortcut"), gr.First().KeysText, gr.Count()), null));
             }
 
             return validationResults;

@@ -16,9 +16,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 				case "cash":
 					return PaymentTypeType.Cash;
 				case "bank":
-					return PaymentTypeType.Credit;
+					return PaymentTypeType.BankTransfer;
 				default:
-					return PaymentTypeType.Other;
+					return PaymentTypeType.Cash;
 			}
 		}
 	}

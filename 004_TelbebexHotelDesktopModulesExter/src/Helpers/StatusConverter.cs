@@ -21,13 +21,13 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 			{
 				case "CREATED":
 				case "APPROVED":
-					return OperationStateType.Booked;
+					return OperationStateType.ConfirmedReservation;
 				case "REQUESTED":
 					return OperationStateType.Undefined;
 				case "CHECKIN":
-					return OperationStateType.Occupied;
+					return OperationStateType.CheckedIn;
 				case "CHECKOUT":
-					return OperationStateType.Serviced;
+					return OperationStateType.CheckedOut;
 				case "CANCELLED":
 					return OperationStateType.Deleted;
 				default:
@@ -45,7 +45,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 			{
 				case "reserved":
 				case "confirmed":
-					return OperationStateType.Booked;
+					return OperationStateType.ConfirmedReservation;
 				case "canceled":
 					return OperationStateType.Deleted;
 				default:

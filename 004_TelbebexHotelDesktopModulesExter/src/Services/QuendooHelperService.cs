@@ -40,10 +40,10 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
             // The options object is resolved from the container, so each call gets whatever
             // instance the Unity registration supplies.
             var options = this.container.Resolve<IInitializeOperationOptionsExtended>();
-            options.Type = OnlineReservationType.Reservation;
+            options.Type = OnlineReservationType.Quendoo;
             options.FromDate = booking.CheckinDate;
             options.ToDate = booking.CheckoutDate;
-            options.OperationType = OperationStateType.Booking;
+            options.OperationType = OperationStateType.ConfirmedReservation;
             options.Titular = await this.SetTitular(booking.Client);
             // TrimEnd strips trailing commas, spaces, semicolons and newlines, so empty notes
             // leave just the platform name. For example, "Booking, " becomes "Booking".

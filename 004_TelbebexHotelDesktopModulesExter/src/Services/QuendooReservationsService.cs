@@ -159,7 +159,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                             var status = this.container.Resolve<IStatusConverter>().GetRevisionStatus(revision.Status);
                             // Only confirmed or cancelled revisions are acted on; any other status
                             // is skipped for now and can be picked up on a later poll.
-                            if (status != OperationStateType.Confirmed && status != OperationStateType.Cancelled)
+                            if (status != OperationStateType.ConfirmedReservation && status != OperationStateType.Deleted)
                             {
                                 continue;
                             }
@@ -202,7 +202,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                                     // raise change events again.
                                     if (this.reservations[revision.BookingId].RevisionId != revision.RevisionId)
                                     {
-                                        if (status != OperationStateType.Cancelled)
+                                        if (status != OperationStateType.Deleted)
                                         {
                                             this.reservations[revision.BookingId] = revision;
                                             this.ReservationDataChanged?.Invoke(this, EventArgs.Empty);
@@ -216,7 +216,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                                 }
                                 else if (await this.container.Resolve<IOperationsDatabaseService>().GetOperationsFromExternalSourceRevision(revision.BookingId) == null)
                                 {
-                                    if (status != OperationStateType.Cancelled)
+                                    if (status != OperationStateType.Deleted)
                                     {
                                         this.reservations.TryAdd(revision.BookingId, revision);
                                         this.ReservationDataChanged?.Invoke(this, EventArgs.Empty);
@@ -383,7 +383,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 else if (operation != null)
                 {
                     var paymentsSum = operation.Accounts
-                        .SelectMany(a => a.AccountDetails.Where(p => p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Room))
+                        .SelectMany(a => a.AccountDetails.Where(p => p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.ReserveItem))
                         .SelectMany(ad => ad.Payments.Where(p => p.StatusId == (int)AuditStatus.Active)).Sum(pay => pay.Amount);
 
                     // When editing an existing operation, active room payments already made are

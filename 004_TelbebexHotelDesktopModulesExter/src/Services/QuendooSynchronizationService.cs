@@ -189,11 +189,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
             // Only operations that are not checked out, owner checked out or pre-reserved count as
             // holding a room. Within them, only account details in New status whose item is of
             // type Services are used.
-            var operationAccountDetails = operations.Where(p => p.State.Identifier != (int)OperationStateType.Checkout
+            var operationAccountDetails = operations.Where(p => p.State.Identifier != (int)OperationStateType.CheckedOut
                 && p.State.Identifier != (int)OperationStateType.PreReserve && p.State.Identifier != (int)OperationStateType.OwnerCheckout)
                 .SelectMany(p => p.Accounts.SelectMany(pint => pint.AccountDetails)).Where(
                 p => ((IAuditableEntity)p).Status.Identifier == StatusType.New &&
-                    p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Services);
+                    p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.ReserveItem);
             // Filtered operations to be with only one room to make it simple to work with
 
             List<IOperationAccountDetail> locationDistinctDetails = new List<IOperationAccountDetail>();
@@ -276,7 +276,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
                     var filteredBlockOperations = blockingOperations.Where(p => 
                     p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomType.Identifier 
-                    && p.State.Identifier != (int)OperationStateType.Checkout 
+                    && p.State.Identifier != (int)OperationStateType.CheckedOut 
                     && p.State.Identifier != (int)OperationStateType.OwnerCheckout)
                     .Where(p => locationMainObjectIds.Contains((p.OperationItem as IRoom)?.Location?.MainObjectId ?? 0))
                     .ToList();
@@ -384,7 +384,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 // Just for now fill all room type inventory
                 var filteredBlockOperations = blockingOperationsEdited
                     .Where(p => p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomExtendedIdentifier
-                    && p.State.Identifier != (int)OperationStateType.Checkout
+                    && p.State.Identifier != (int)OperationStateType.CheckedOut
                     && p.State.Identifier != (int)OperationStateType.OwnerCheckout)
                     .Where(p => locationMainObjectIds.Contains((p.OperationItem as IRoom)?.Location?.MainObjectId ?? 0))
                     .ToList();

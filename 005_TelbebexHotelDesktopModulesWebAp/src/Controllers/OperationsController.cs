@@ -200,7 +200,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 
             // The titular is the first Basic account whatever its status. When there is none,
             // CustomerId becomes 0 and Name stays null.
-            var titular = ctxOperation.Accounts.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Basic)?.Customer;
+            var titular = ctxOperation.Accounts.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room)?.Customer;
             operationBillModel.Titular.CustomerId = titular?.MainObjectId ?? 0;
             operationBillModel.Titular.Name = titular?.Name;
 
@@ -254,7 +254,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 operationId = p.MainObjectId,
                 nights = nightsStrategy.GetNights(p),
                 state = (OperationStateType)p.State.Identifier,
-                Title = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Basic)?.Customer?.Name,
+                Title = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
                 Guests = p.OperationDetails?.Where(d => d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Accommodation && d.Customer != null)?.Select(c => c.Customer)?.Distinct()?.Select(c => new OperationGuestModel { Name = c?.Name, BirthDate = c?.Birthdate, IsChild = (c?.IsChild ?? false) })
             }).ToList();
         }
@@ -277,7 +277,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                     ToDate = p.CheckoutDate ?? p.ToDate,
                     RoomId = (p.OperationItem as IRoom).MainObjectId,
                     State = (OperationStateType)p.State.Identifier,
-                    TitularName = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Basic)?.Customer?.Name,
+                    TitularName = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
                     Guests = p.OperationDetails?.Where(d => d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Accommodation && d.Customer != null)?.Select(c => c.Customer)?.Distinct()?.Select(c => new OperationGuestModel { Name = c?.Name, BirthDate = c?.Birthdate, IsChild = (c?.IsChild ?? false) })
                 }).ToList();
         }

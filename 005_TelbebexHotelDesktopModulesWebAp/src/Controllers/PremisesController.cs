@@ -26,7 +26,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         {
             // Only room premises are fetched; the token is never cancelled, so the query runs to
             // completion even if the client disconnects.
-            var allPremises = await _premisesDbService.GetAllPremisesByTypeAsync(ServiceAndItemsType.Room, CancellationToken.None);
+            var allPremises = await _premisesDbService.GetAllPremisesByTypeAsync(ServiceAndItemsType.ReserveItem, CancellationToken.None);
 
             // Deleted premises are filtered here in memory, after loading every room.
             var premises = GenerateModels(allPremises.Where(p => !p.IsDeleted));
@@ -43,7 +43,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 return BadRequest($"Invalid locationId : {locationId}");
             }
 
-            var allPremises = await _premisesDbService.GetAllPremisesByTypeAsync(ServiceAndItemsType.Room, CancellationToken.None);
+            var allPremises = await _premisesDbService.GetAllPremisesByTypeAsync(ServiceAndItemsType.ReserveItem, CancellationToken.None);
 
             // Location is dereferenced without a null check, so a room with no location makes this
             // request fail rather than be skipped.

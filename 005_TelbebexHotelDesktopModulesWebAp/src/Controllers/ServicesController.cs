@@ -33,10 +33,10 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         [Route("api/spa/services")]
         public async Task<IHttpActionResult> GetSpaServicesByCategory()
         {           
-            var serviceAndItems = await _servicesDbService.GetAllByServiceAndItemsType(ServiceAndItemsType.SpaServices);
+            var serviceAndItems = await _servicesDbService.GetAllByServiceAndItemsType(ServiceAndItemsType.Service);
 
             // Filters again on Identifier even though the query already asked for spa services.
-            return Ok(GenerateModels(serviceAndItems.Where(p => p.Identifier == ServiceAndItemsType.SpaServices)));
+            return Ok(GenerateModels(serviceAndItems.Where(p => p.Identifier == ServiceAndItemsType.Service)));
         }
 
         [HttpGet]
@@ -54,7 +54,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             // Keeps only spa services whose category id equals the route value; an item with no
             // category type never matches, since the null-propagated id compares unequal to any
             // int.
-            return Ok(GenerateModels(serviceAndItems.Where(p => p.Identifier == ServiceAndItemsType.SpaServices && p.EnumServicesAndItemsType?.MainObjectId == categoryId)));
+            return Ok(GenerateModels(serviceAndItems.Where(p => p.Identifier == ServiceAndItemsType.Service && p.EnumServicesAndItemsType?.MainObjectId == categoryId)));
         }
 
         private IEnumerable<ServiceModel> GenerateModels(IEnumerable<IServiceAndItem> serviceAndItems)

@@ -108,7 +108,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             spaOperation.Amount = spaOperationInputModel.Amount ?? 0.00m;
             spaOperation.Description = spaOperationInputModel.AdditionalInfo;
             spaOperation.State = await spaOperationDatabaseService.CreateService<IOperationsDatabaseService>()
-                .GetOperationStateAsync(OperationStateType.Active);
+                .GetOperationStateAsync(OperationStateType.CheckedIn);
 
             // Each service id has already been checked by ValidateServices to exist and to be of
             // type Service, so serviceAndItem is not null here. Duplicate ids produce duplicate
@@ -142,25 +142,25 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         private async Task ValidateSpaOperation(SpaOperationInputModel spaOperationInputModel)
         {
             var validationResult = ValidateDate(spaOperationInputModel.Date);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("date", validationResult.Message);
             }
 
             validationResult = ValidateFromTime(spaOperationInputModel.FromTime);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("fromTime", validationResult.Message);
             }
 
             validationResult = ValidateEndTime(spaOperationInputModel.ToTime, spaOperationInputModel.FromTime);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("toTime", validationResult.Message);
             }
 
             validationResult = await ValidatePremises(spaOperationInputModel.PremisesId);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("premisesId", validationResult.Message);
             }
@@ -169,25 +169,25 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             // two errors in one response.
             validationResult = await ValidatePremisesAvailability(spaOperationInputModel.Date,
                 spaOperationInputModel.FromTime, spaOperationInputModel.ToTime, spaOperationInputModel.PremisesId);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("premisesId", validationResult.Message);
             }
 
             validationResult = await ValidateEmployee(spaOperationInputModel.EmployeeId);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("employeeId", validationResult.Message);
             }
 
             validationResult = await ValidateServices(spaOperationInputModel.Services);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("services", validationResult.Message);
             }
 
             validationResult = ValidateCustomer(spaOperationInputModel.CustomerId);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("customerId", validationResult.Message);
             }
@@ -199,7 +199,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 
             if (customer == null)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strNotValidCustomer"));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strNotValidCustomer"));
             }
 
             return ValidationResult.NoError;
@@ -212,7 +212,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (!services.Any())
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNeedAtleastOneService", GlobalVariables.APIStartUpCulture));
             }
 
@@ -223,14 +223,14 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 if (eService == null)
                 {
                     return new ValidationResult(
-                               ErrorLevel.Error,
+                               ErrorLevel.Critical,
                                Translator.GetString("strInvalidServiceAndItem", GlobalVariables.APIStartUpCulture));
                 }
 
                 if (eService.Identifier != ServiceAndItemsType.Service)
                 {
                     return new ValidationResult(
-                               ErrorLevel.Error,
+                               ErrorLevel.Critical,
                                Translator.GetString(
                                    "strInvalidServiceAndItemType",
                                    GlobalVariables.APIStartUpCulture));
@@ -245,7 +245,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (!await _container.Resolve<IPremisesDatabaseService>().HasPremisesWithThatId(premisesId))
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNotValidPremises", GlobalVariables.APIStartUpCulture));
             }
 
@@ -257,7 +257,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (!await _container.Resolve<IEmployeesDatabaseService>().HasEmployeeWithThatId(employeeId))
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNotValidEmployee", GlobalVariables.APIStartUpCulture));
             }
 
@@ -275,13 +275,13 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (availability == PremisesAvailabilityType.NotFreeHourAtThatPeriod)
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strErrorNoFreeHoursForTheSelectedPeriod", GlobalVariables.APIStartUpCulture));
             }
             else if (availability == PremisesAvailabilityType.Blocked)
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strPremisesIsBlockedForPeriod", GlobalVariables.APIStartUpCulture));
             }
 
@@ -293,7 +293,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (date == DateTime.MinValue || date == DateTime.MaxValue)
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNotValidStartTime", GlobalVariables.APIStartUpCulture));
             }
 
@@ -304,7 +304,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         {
             if (!this.GetTimeConfiguration())
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidWorkTime", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidWorkTime", GlobalVariables.APIStartUpCulture));
             }
 
             // Start and end settings with the same time of day turn off the working-hours bound,
@@ -313,7 +313,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (fromTime == DateTime.MinValue || fromTime == DateTime.MaxValue || (fromTime.TimeOfDay < this.fromTime.TimeOfDay && this.fromTime.TimeOfDay != this.toTime.TimeOfDay))
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNotValidStartTime", GlobalVariables.APIStartUpCulture));
             }
 
@@ -324,7 +324,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         {
             if (!this.GetTimeConfiguration())
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidWorkTime", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidWorkTime", GlobalVariables.APIStartUpCulture));
             }
 
             // This mirrors the start check. With 09:00–18:00, an end of 18:00 passes and 18:01
@@ -332,7 +332,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (endTime == DateTime.MinValue || endTime == DateTime.MaxValue || (endTime.TimeOfDay > this.toTime.TimeOfDay && this.fromTime.TimeOfDay != this.toTime.TimeOfDay))
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strNotValidEndTime", GlobalVariables.APIStartUpCulture));
             }
 
@@ -341,14 +341,14 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             if (endTime.TimeOfDay == fromTime.TimeOfDay)
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strStartTimeAndEndTimeAreEqual", GlobalVariables.APIStartUpCulture));
             }
 
             if (endTime.TimeOfDay < fromTime.TimeOfDay)
             {
                 return new ValidationResult(
-                           ErrorLevel.Error,
+                           ErrorLevel.Critical,
                            Translator.GetString("strEndTimeIsLessThanStartTime", GlobalVariables.APIStartUpCulture));
             }
 
@@ -362,13 +362,13 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         private void ValidateOperations(ISpaOperation contextSpa, IOperation contextOperation)
         {
             var validationResult = ValidateIfSpaExist(contextSpa);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("spaOperationId", validationResult.Message);
             }
 
             validationResult = ValidateIfOperationExist(contextOperation);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("operationId", validationResult.Message);
             }
@@ -379,7 +379,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             }
 
             validationResult = ValidateIfSpaIsValidDate(contextSpa, contextOperation);
-            if (validationResult.ErrorLevel == ErrorLevel.Error)
+            if (validationResult.ErrorLevel == ErrorLevel.Critical)
             {
                 this.ModelState.AddModelError("operationId", validationResult.Message);
             }
@@ -392,7 +392,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             // pass.
             if (contextSpa.Date < contextOperation.FromDate.Date || contextSpa.Date > contextOperation.ToDate.Date)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidSpaOperationDate", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidSpaOperationDate", GlobalVariables.APIStartUpCulture));
             }
 
             return ValidationResult.NoError;
@@ -402,7 +402,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         {
             if (contextOperation == null)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidOperation", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidOperation", GlobalVariables.APIStartUpCulture));
             }
 
             // Only stays in the Active, Reserved or Session state can take a spa booking.
@@ -410,7 +410,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 contextOperation.State.Identifier != (int)ReservationStateType.Reserved &&
                 contextOperation.State.Identifier != (int)ReservationStateType.Session)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidOperation", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidOperation", GlobalVariables.APIStartUpCulture));
             }
 
             return ValidationResult.NoError;
@@ -420,13 +420,13 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
         {
             if (contextSpa == null)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strInvalidSpaOperation", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strInvalidSpaOperation", GlobalVariables.APIStartUpCulture));
             }
 
             // A booking already linked to a stay cannot be linked again, even to the same stay.
             if (contextSpa.Operation != null)
             {
-                return new ValidationResult(ErrorLevel.Error, Translator.GetString("strCannotAssociateStaOperationWithReservation", GlobalVariables.APIStartUpCulture));
+                return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strCannotAssociateStaOperationWithReservation", GlobalVariables.APIStartUpCulture));
             }
 
             return ValidationResult.NoError;

@@ -25,7 +25,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Helpers
 
             return operation.Accounts?
                 .SelectMany(a => a.AccountDetails)
-                .Where(d => d.StatusId == 3 && d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Room)
+                .Where(d => d.StatusId == 3 && d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.ReserveItem)
                 .OrderBy(ad => ad.Date)
                 .Select(d => new NightInfo()
                 {

@@ -39,7 +39,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Services
             var operations = _context.Set<Operation>()
                 .Where(o => (o.FromDate >= today && o.FromDate < tomorrow) || (o.ToDate >= today && o.ToDate < tomorrow))
                 .ToList()
-                .Where(o => !(o is BlockingOperation) && o.State?.Identifier != (int)OperationStateType.Cancelled)
+                .Where(o => !(o is BlockingOperation) && o.State?.Identifier != (int)OperationStateType.Deleted)
                 .ToList();
             var arrivals = operations.Where(o => o.FromDate.Date == today).ToList();
             var departures = operations.Where(o => o.ToDate.Date == today).ToList();

@@ -144,11 +144,11 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Services
 
                 // Filter the operations based on your criteria for blocked and occupied
                 var blockedCount = operations.OfType<IBlockingOperation>()
-                    .Count(p => p.ToDate.Date != date.Date && p.State.Identifier != (int)OperationStateType.CheckOut);
+                    .Count(p => p.ToDate.Date != date.Date && p.State.Identifier != (int)OperationStateType.CheckedOut);
 
                 // A blocking operation in one of these states is counted as both blocked and
                 // occupied, and can drive AvailableCount below zero.
-                var occupiedCount = operations.Count(p => p.ToDate.Date != date.Date && (p.State.Identifier == (int)OperationStateType.Attached || p.State.Identifier == (int)OperationStateType.CheckIn || p.State.Identifier == (int)OperationStateType.Reserved));
+                var occupiedCount = operations.Count(p => p.ToDate.Date != date.Date && (p.State.Identifier == (int)OperationStateType.Attached || p.State.Identifier == (int)OperationStateType.CheckedIn || p.State.Identifier == (int)OperationStateType.ConfirmedReservation));
 
                 // Example: 20 rooms, 3 blocked and 5 occupied leave 12 available.
                 var availableCount = roomsCount - (blockedCount + occupiedCount);

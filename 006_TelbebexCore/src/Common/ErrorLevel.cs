@@ -16,13 +16,6 @@ namespace Telbebex.Core.Common
         /// <summary>
         /// Used then problems are actual errors
         /// </summary>
-        Critical = 2,
-        // The same levels under the names the callers use.
-        None = NoError,
-        Ok = NoError,
-        Success = NoError,
-        Information = NoError,
-        Warning = Noncritical,
-        Error = Critical
+        Critical = 2
     }
 }

@@ -12,10 +12,6 @@ namespace Telbebex.Core.Common
         NewKey = 0,
         DuplicateKey = 1,
         OneShotKey = 2,
-        Default = 3,
-        // The names the FIAS key writer uses: N, D and O on the wire.
-        Normal = NewKey,
-        Duplicate = DuplicateKey,
-        Override = OneShotKey
+        Default = 3
     }
 }

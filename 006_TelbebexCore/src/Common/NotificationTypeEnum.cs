@@ -9,7 +9,6 @@ namespace Telbebex.Core.Common
         /// Implicit values from 0. Reordering changes their numbers.
         /// </summary>
         Created,
-        Edited,
-        New = Created,
+        Edited
     }
 }

@@ -28,11 +28,6 @@ namespace Telbebex.Core.Common
         /// <summary>
         /// Used when object is added and not yet confirmed
         /// </summary>
-        New = 5,
-
-        /// <summary>
-        /// The name the hotel readers use for Current
-        /// </summary>
-        Confirmed = Current
+        New = 5
     }
 }

@@ -609,7 +609,7 @@ namespace Telbebex.Core.ViewModels
             List<ValidationResult> errorList = new List<ValidationResult>();
             ValidationResult error = ValidateName();
 
-            if (error.ErrorLevel != ErrorLevel.None)
+            if (error.ErrorLevel != ErrorLevel.NoError)
             {
                 errorList.Add(error);
             }

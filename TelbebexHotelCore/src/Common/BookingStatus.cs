@@ -10,6 +10,6 @@ namespace Telbebex.Hotel.Core.Common
         /// <summary>
         /// A payment in force.
         /// </summary>
-        public const int Confirmed = (int)StatusCodeId.Confirmed;
+        public const int Confirmed = (int)StatusCodeId.Current;
     }
 }

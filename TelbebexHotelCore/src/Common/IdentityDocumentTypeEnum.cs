@@ -8,11 +8,6 @@ namespace Telbebex.Hotel.Core.Common
         /// <summary>
         /// A guest's own document, recorded by the FIAS check-in reader.
         /// </summary>
-        Passport = 0,
-
-        /// <summary>
-        /// The name the TANG reader gives to <see cref="Passport"/>.
-        /// </summary>
-        CUSTOMER = Passport
+        Passport = 0
     }
 }

@@ -8,12 +8,6 @@ namespace Telbebex.Hotel.Core.Common
     {
         Quendoo = 0,
 
-        /// <summary>
-        /// The name the Quendoo helper gives to <see cref="Quendoo"/> for the reservations it
-        /// makes.
-        /// </summary>
-        Reservation = Quendoo,
-
         HotelRunner = 1
     }
 }

@@ -18,17 +18,6 @@ namespace Telbebex.Hotel.Core.Common
         /// <summary>
         /// A payment made as a prepayment; the payments report reads prepayments on their own.
         /// </summary>
-        Prepayment,
-
-        /// <summary>
-        /// The name the channel managers give to <see cref="BankTransfer"/>: a "bank" payment.
-        /// </summary>
-        Credit = BankTransfer,
-
-        /// <summary>
-        /// The name the channel managers give to a method they do not know, which reads as
-        /// <see cref="Cash"/>.
-        /// </summary>
-        Other = Cash
+        Prepayment
     }
 }

@@ -7,13 +7,13 @@ namespace Telbebex.Hotel.Core.Common
     public enum ReservationStateType
     {
         /// <summary>
-        /// A confirmed reservation (the Identifier of <see cref="OperationStateType.Reserved"/>).
+        /// A confirmed reservation (the Identifier of <see cref="OperationStateType.ConfirmedReservation"/>).
         /// </summary>
         Reserved = 1,
 
         /// <summary>
         /// A stay under way, the guest checked in (the Identifier of
-        /// <see cref="OperationStateType.Active"/>).
+        /// <see cref="OperationStateType.CheckedIn"/>).
         /// </summary>
         Active = 3,
 

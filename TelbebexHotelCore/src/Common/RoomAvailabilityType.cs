@@ -11,10 +11,6 @@ namespace Telbebex.Hotel.Core.Common
         Available = 0,
 
         /// <summary>
-        /// The name the FIAS check-in reader gives to <see cref="Available"/>.
-        /// </summary>
-        Free = Available,
-        /// <summary>
         /// Another stay overlaps the period: the room is already booked.
         /// </summary>
         Booked = 1

@@ -11,11 +11,6 @@ namespace Telbebex.Hotel.Core.Common
         ReserveItem = 0,
 
         /// <summary>
-        /// The name the mobile back end gives to <see cref="ReserveItem"/>: the room for a night.
-        /// </summary>
-        Room = ReserveItem,
-
-        /// <summary>
         /// The accommodation of one guest in the room.
         /// </summary>
         Accommodation = 1,
@@ -36,11 +31,6 @@ namespace Telbebex.Hotel.Core.Common
         SpaServicesCategory = 4,
 
         /// <summary>
-        /// The name the mobile back end gives to <see cref="Service"/> when it lists spa services.
-        /// </summary>
-        SpaServices = Service,
-
-        /// <summary>
         /// An advance payment charged on an account.
         /// </summary>
         Advance = 6,
@@ -48,12 +38,6 @@ namespace Telbebex.Hotel.Core.Common
         /// <summary>
         /// A service sold as part of a package.
         /// </summary>
-        PackageService = 7,
-
-        /// <summary>
-        /// The name the Quendoo availability feed gives to <see cref="ReserveItem"/>: the room for a
-        /// night.
-        /// </summary>
-        Services = ReserveItem
+        PackageService = 7
     }
 }

@@ -170,7 +170,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
         public async Task<INotification> ReviseOperations(List<IOperation> operations, IBooking booking, OperationStateType status)
         {
             bool applies;
-            if (status == OperationStateType.Cancelled)
+            if (status == OperationStateType.Deleted)
             {
                 applies = operations.All(o => o.State == null || o.State.Identifier < (int)OperationStateType.CheckedIn || o.State.Identifier == (int)OperationStateType.Guaranteed);
             }
@@ -195,8 +195,8 @@ namespace Telbebex.Hotel.Core.DatabaseServices
                 return notification;
             }
 
-            IOperationState cancelled = status == OperationStateType.Cancelled
-                ? await this.GetOperationStateAsync(OperationStateType.Cancelled) ?? throw new InvalidOperationException("The database has no state for cancelled operations.")
+            IOperationState cancelled = status == OperationStateType.Deleted
+                ? await this.GetOperationStateAsync(OperationStateType.Deleted) ?? throw new InvalidOperationException("The database has no state for cancelled operations.")
                 : null;
             foreach (IOperation operation in operations)
             {
@@ -222,7 +222,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
         /// </summary>
         public async Task ChangeOperationStatusToOnlineReservation(List<IOperation> operations)
         {
-            IOperationState booked = await this.GetOperationStateAsync(OperationStateType.Booking);
+            IOperationState booked = await this.GetOperationStateAsync(OperationStateType.ConfirmedReservation);
             foreach (IOperation operation in operations.Select(this.GetContextEntity))
             {
                 if (booked != null && (operation.State == null || operation.State.Identifier == (int)OperationStateType.NotConfirmed))
@@ -264,7 +264,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
         /// </summary>
         public IEnumerable<IOperation> GetAllActiveOperationsByDate(DateTime date)
         {
-            int cancelled = (int)OperationStateType.Cancelled;
+            int cancelled = (int)OperationStateType.Deleted;
             int checkedOut = (int)OperationStateType.CheckedOut;
             return this.GetOperationsOfPeriod(date, date)
                 .Where(o => o.State != null && o.State.Identifier != cancelled && o.State.Identifier != checkedOut)
@@ -313,11 +313,11 @@ namespace Telbebex.Hotel.Core.DatabaseServices
             scheduler.OperationId = operation.MainObjectId;
             scheduler.State = (OperationStateType)(operation.State?.Identifier ?? 0);
             scheduler.TitularName = operation.Accounts
-                .FirstOrDefault(a => a.EntityStatus?.Identifier == (int)StatusCodeId.Current && a.OperationAccountType == OperationAccountType.Basic)?.Customer?.Name;
+                .FirstOrDefault(a => a.EntityStatus?.Identifier == (int)StatusCodeId.Current && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name;
             IEnumerable<Tuple<DateTime, IOperationItem>> nights = operation is BlockingOperation
                 ? Enumerable.Range(0, (operation.ToDate - operation.FromDate).Days).Select(d => Tuple.Create(operation.FromDate.AddDays(d), (IOperationItem)operation.OperationItem))
                 : operation.Accounts.SelectMany(a => a.AccountDetails)
-                    .Where(d => d.EntityStatus?.Identifier == (int)StatusCodeId.Current && d.OperationItem?.ServiceAndItem?.Identifier == ServiceAndItemsType.Room)
+                    .Where(d => d.EntityStatus?.Identifier == (int)StatusCodeId.Current && d.OperationItem?.ServiceAndItem?.Identifier == ServiceAndItemsType.ReserveItem)
                     .OrderBy(d => d.Date)
                     .Select(d => Tuple.Create(d.Date, (IOperationItem)d.OperationItem));
             scheduler.Nights = nights.Select(n =>

@@ -42,7 +42,7 @@ namespace Telbebex.Hotel.Core.DatabaseServices
         {
             int roomId = room.OperationItemId;
             int ownId = (operation as Operation)?.OperationId ?? 0;
-            int cancelled = (int)OperationStateType.Cancelled;
+            int cancelled = (int)OperationStateType.Deleted;
             bool booked = await this.Context.Set<Operation>().AnyAsync(o => o.OperationItemId == roomId && o.OperationId != ownId
                 && o.FromDate < toDate && o.ToDate > fromDate && (o.State == null || o.State.Identifier != cancelled));
             return booked ? RoomAvailabilityType.Booked : RoomAvailabilityType.Available;

@@ -41,7 +41,7 @@ namespace Telbebex.Hotel.Core.Helpers
             reservation.BookingItemId = options.BookingItemId;
             reservation.RevisionId = options.RevisionId;
             reservation.LastModifiedDate = options.LastModifiedDate;
-            OperationAccount main = operation.Accounts.First(a => a.OperationAccountType == OperationAccountType.Main);
+            OperationAccount main = operation.Accounts.First(a => a.OperationAccountType == OperationAccountType.Room);
             main.Customer = options.Titular as Customer ?? main.Customer;
             main.CustomerId = main.Customer?.CustomerId;
             foreach (OperationAccount account in operation.Accounts)

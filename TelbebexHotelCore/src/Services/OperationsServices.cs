@@ -92,7 +92,7 @@ namespace Telbebex.Hotel.Core.Services
                 return Task.FromResult(false);
             }
 
-            Customer titular = operation.Accounts.FirstOrDefault(a => a.OperationAccountType == OperationAccountType.Main && a.StatusId == (int)StatusCodeId.Confirmed)?.Customer
+            Customer titular = operation.Accounts.FirstOrDefault(a => a.OperationAccountType == OperationAccountType.Room && a.StatusId == (int)StatusCodeId.Current)?.Customer
                 ?? new Customer();
             titular.Name = mobileReservation.CustomerName;
             var guests = new List<Customer> { titular };
@@ -145,12 +145,12 @@ namespace Telbebex.Hotel.Core.Services
         private void SaveReservation(Operation operation, Room room, List<Customer> guests, int adults, DateTime fromDate, DateTime toDate,
             OperationStateType state, decimal amount, Pricelist pricelist, Package package)
         {
-            Status confirmed = (Status)this.statuses.GetContextStatusObject(StatusCodeId.Confirmed);
+            Status confirmed = (Status)this.statuses.GetContextStatusObject(StatusCodeId.Current);
             operation.State = this.FindState(state);
             if (operation.OperationId == 0)
             {
                 operation.MainObjectId = this.NextMainObjectId<Operation>(o => o.MainObjectId);
-                operation.Number = operation.MainObjectId.ToString();
+                operation.Number = operation.MainObjectId.ToString("D10");
                 operation.OperationType = OperationType.Room;
                 this.context.Set<Reservation>().Add(operation.Reservation);
                 this.context.Set<Operation>().Add(operation);
@@ -182,7 +182,7 @@ namespace Telbebex.Hotel.Core.Services
             }
 
             int accountId = this.NextMainObjectId<OperationAccount>(a => a.MainObjectId);
-            OperationAccount main = this.AddAccount(operation, OperationAccountType.Main, guests[0], confirmed, accountId++, pricelist, package);
+            OperationAccount main = this.AddAccount(operation, OperationAccountType.Room, guests[0], confirmed, accountId++, pricelist, package);
             foreach (Customer customer in guests.Where(c => c != null))
             {
                 this.AddAccount(operation, OperationAccountType.Customer, customer, confirmed, accountId++, pricelist, package);
@@ -202,7 +202,7 @@ namespace Telbebex.Hotel.Core.Services
                     : (decimal?)null;
                 var detail = new OperationAccountDetail
                 {
-                    EntityStatus = confirmed, StatusId = (int)StatusCodeId.Confirmed, Date = night.Key, OperationItem = room, OperationItemId = room.OperationItemId,
+                    EntityStatus = confirmed, StatusId = (int)StatusCodeId.Current, Date = night.Key, OperationItem = room, OperationItemId = room.OperationItemId,
                     Price = night.Value, CustomPrice = customPrice, Quantity = 1, OperationAccount = main, MainObjectId = nightId++,
                 };
                 main.AccountDetails.Add(detail);
@@ -212,7 +212,7 @@ namespace Telbebex.Hotel.Core.Services
                     OperationItem place = i < adults ? adultPlace : childPlace;
                     var guestNight = new OperationDetail
                     {
-                        EntityStatus = confirmed, StatusId = (int)StatusCodeId.Confirmed, Date = night.Key, Operation = operation, Customer = guests[i],
+                        EntityStatus = confirmed, StatusId = (int)StatusCodeId.Current, Date = night.Key, Operation = operation, Customer = guests[i],
                         OperationItem = place, OperationItemId = place.OperationItemId, OperationAccountDetail = detail, MainObjectId = placeId++,
                     };
                     operation.OperationDetails.Add(guestNight);
@@ -251,7 +251,7 @@ namespace Telbebex.Hotel.Core.Services
         {
             var account = new OperationAccount
             {
-                OperationAccountType = type, EntityStatus = status, StatusId = (int)StatusCodeId.Confirmed, Operation = operation, Customer = customer,
+                OperationAccountType = type, EntityStatus = status, StatusId = (int)StatusCodeId.Current, Operation = operation, Customer = customer,
                 CustomerId = customer?.CustomerId, Pricelist = pricelist, PricelistId = pricelist?.PricelistId, Package = package, PackageId = package?.PackageId,
                 MainObjectId = mainObjectId,
             };

@@ -62,7 +62,7 @@ namespace Telbebex.Hotel.Core.Services
             {
                 var period = periods.FirstOrDefault(p => p.FromDate.Date <= night && night <= p.ToDate.Date);
                 result[night] = prices.Where(p => p.PricelistPeriodId == period?.PricelistPeriodId).Sum(p =>
-                    p.Identifier == ServiceAndItemsType.Room ? p.Value
+                    p.Identifier == ServiceAndItemsType.ReserveItem ? p.Value
                     : p.Identifier == ServiceAndItemsType.Accommodation ? p.Value * adults
                     : p.Identifier == ServiceAndItemsType.Bed ? p.Value * children
                     : 0m);

@@ -24,7 +24,7 @@ namespace Telbebex.Hotel.Core.Services
         /// <summary>
         /// The states of the operations that no longer hold their rooms.
         /// </summary>
-        private static readonly int[] ReleasingStates = { (int)OperationStateType.Cancelled, (int)OperationStateType.CheckedOut, (int)OperationStateType.OwnerCheckout };
+        private static readonly int[] ReleasingStates = { (int)OperationStateType.Deleted, (int)OperationStateType.CheckedOut, (int)OperationStateType.OwnerCheckout };
 
         private readonly IDataContext context;
 

@@ -35,7 +35,7 @@ namespace Telbebex.Hotel.Core.Services
             bool blocked = this.context.Set<Operation>().OfType<BlockingOperation>()
                 .Where(o => o.OperationItemId == premisesId).ToList()
                 .Any(o => o.FromDate.Date <= date.Date && date.Date <= o.ToDate.Date
-                    && (o.State == null || o.State.Identifier != (int)OperationStateType.Cancelled));
+                    && (o.State == null || o.State.Identifier != (int)OperationStateType.Deleted));
             if (blocked)
             {
                 return Task.FromResult(PremisesAvailabilityType.Blocked);
@@ -44,7 +44,7 @@ namespace Telbebex.Hotel.Core.Services
             bool taken = this.context.Set<SpaOperation>()
                 .Where(s => (s.Premises != null ? s.Premises.OperationItemId : s.PremisesId) == premisesId && s.SpaOperationId != spaOperationId).ToList()
                 .Any(s => s.Date.Date == date.Date && s.StartTime < endTime && startTime < s.EndTime
-                    && (s.State == null || s.State.Identifier != (int)OperationStateType.Cancelled));
+                    && (s.State == null || s.State.Identifier != (int)OperationStateType.Deleted));
             return Task.FromResult(taken ? PremisesAvailabilityType.NotFreeHourAtThatPeriod : PremisesAvailabilityType.Free);
         }
     }

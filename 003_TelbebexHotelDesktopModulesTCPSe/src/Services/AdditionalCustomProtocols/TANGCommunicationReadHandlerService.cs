@@ -80,9 +80,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                 toDate = toDate.Value.AddDays(-1);
             }
             var customers = values["GN"] as IEnumerable<ICustomer>;
-            var operationStateType = OperationStateType.Completed;
+            var operationStateType = OperationStateType.CheckedIn;
             if (values.ContainsKey("A8"))
-                operationStateType = values["A8"] as OperationStateType? ?? OperationStateType.Completed;
+                operationStateType = values["A8"] as OperationStateType? ?? OperationStateType.CheckedIn;
 
             var canAccomModateCompanyCode = await _container.Resolve<IRoomsDatabaseService>().CanAccomodateOnConcreteOperationItemAsync(null, room, fromDate.Value, toDate.Value);
 
@@ -92,8 +92,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                 {
                     IOperation operation = await _container.Resolve<IOperationsDatabaseService>().GetOperationByNumber(values["G#"].ToString());
                     if (operation == null
-                        || (operation.State.Identifier != (int)OperationStateType.NotCompleted
-                        && operation.State.Identifier != (int)OperationStateType.Reserved))
+                        || (operation.State.Identifier != (int)OperationStateType.NotConfirmed
+                        && operation.State.Identifier != (int)OperationStateType.ConfirmedReservation))
                         return string.Empty;
                     IOperationsDatabaseService context = _container.Resolve<IOperationsDatabaseService>();
                     List<ICustomer> attachedCustomers = new List<ICustomer>();
@@ -104,7 +104,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                     }
                     var titular = attachedCustomers.FirstOrDefault();
                     var contextOperation = await context.GetContextOperationAsync(operation);
-                    contextOperation.State = await context.GetOperationStateAsync(OperationStateType.Completed);
+                    contextOperation.State = await context.GetOperationStateAsync(OperationStateType.CheckedIn);
                     contextOperation.Reservation.PersonName = titular.Name;
                     var countInOperation = contextOperation.AdultsNumber + contextOperation.ChildrenNumber;
                     foreach (var extraItem in contextOperation.OperationDetails.Skip(attachedCustomers.Count))
@@ -122,7 +122,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                         otherAccounts.Status = context.CreateService<IStatusDatabaseService>().GetContextStatusObject(StatusCodeId.New);
                         otherAccounts.StatusId = (int)StatusCodeId.New;
                     }
-                    var accomodationsData = contextOperation.OperationDetails.Where(opd => opd.StatusId == (int)StatusCodeId.Confirmed).ToList();
+                    var accomodationsData = contextOperation.OperationDetails.Where(opd => opd.StatusId == (int)StatusCodeId.Current).ToList();
                     var groupedByOperationAccountGroupData = accomodationsData.GroupBy(item => item.OperationAccountDetail.OperationAccountDetailId).ToDictionary(group => group.Key, group => group.ToList());
                     var groupedByOpertionGoupItemAccomodationGroup = accomodationsData.GroupBy(item => item.OperationItem.OperationItemId).ToDictionary(group => group.Key, group => group.GroupBy(item => item.Date).ToDictionary(subGroup => subGroup.Key, subGroup => subGroup.ToList()));
                     if (contextOperation.OperationType == OperationType.Group)
@@ -157,7 +157,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                             }
                         }
 
-                        foreach (var item in contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Confirmed
+                        foreach (var item in contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Current
                        && a.OperationAccountType == OperationAccountType.Customer).ToList())
                         {
                             var customerIndex = contextOperation.Accounts.ToList().IndexOf(item);
@@ -196,7 +196,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                             }
                             if (contextOperation.OperationType == OperationType.Room)
                             {
-                                var accountToDuplicate = contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Confirmed
+                                var accountToDuplicate = contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Current
                                  && a.OperationAccountType == OperationAccountType.Customer).FirstOrDefault();
                                 var newOperationAccount = _container.Resolve<IOperationAccount>();
                                 var accountMainObjectId = contextOperation.Accounts.LastOrDefault().MainObjectId;
@@ -241,9 +241,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             decimal paymentAmountLeft = values["A3"] as decimal? ?? 0.00m;
             IOperationsDatabaseService operationsDatabaseService = _container.Resolve<IOperationsDatabaseService>();
             operation = await operationsDatabaseService.GetContextOperationIncludingDocumentsAsync(operation, false);
-            foreach (var detail in operation.Accounts.Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).OrderByDescending(p => p.Price))
+            foreach (var detail in operation.Accounts.Where(p => p.Status.Identifier == (int)StatusCodeId.Current).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == (int)StatusCodeId.Current).OrderByDescending(p => p.Price))
             {
-                var detailLeftAmount = (detail.CustomPrice ?? detail.Price) * detail.Quantity + (detail.PriceRulesAmount ?? 0.00m) - detail.Payments.Where(p => p.Status.Identifier == (int)StatusCodeId.Confirmed).Sum(p => p.Amount * p.Sign);
+                var detailLeftAmount = (detail.CustomPrice ?? detail.Price) * detail.Quantity + (detail.PriceRulesAmount ?? 0.00m) - detail.Payments.Where(p => p.Status.Identifier == (int)StatusCodeId.Current).Sum(p => p.Amount * p.Sign);
                 if (detailLeftAmount > paymentAmountLeft)
                 {
                     var type = values.ContainsKey("PM") ? values["PM"] as PaymentTypeType? ?? PaymentTypeType.Cash : PaymentTypeType.Cash;
@@ -258,6 +258,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                 {
                     var type = values.ContainsKey("PM") ? values["PM"] as PaymentTypeType? ?? PaymentTypeType.Cash : PaymentTypeType.Cash;
                     var payment = GeneratePayment(detailLeftAmount, type);
+                    operationsDatabaseService.CreateService<IOperationPaymentDatabaseService>().AddPayment(payment);
                     payment.Currency = await operationsDatabaseService.CreateService<ICurrencyDatabaseService>().GetDefaultCurrencyAsync();
                     detail.Payments.Add(payment);
                     payment.OperationAccountDetail = detail;
@@ -411,7 +412,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                 {
                     var identityDocument = _container.Resolve<IIdentityDocument>();
                     identityDocument.DocumentType = await customersDbService.CreateService<IDocumentTypesDatabaseService>().GetContextNomenclatureAsync(GetRequestDocumentTypeValue(rowParts[5]));
-                    identityDocument.IdentityDocumentType = customersDbService.CreateService<IIdentityDocumentsDatabaseService>().GetContextIdentityDocumentType(IdentityDocumentTypeEnum.CUSTOMER);
+                    identityDocument.IdentityDocumentType = customersDbService.CreateService<IIdentityDocumentsDatabaseService>().GetContextIdentityDocumentType(IdentityDocumentTypeEnum.Passport);
                     identityDocument.Number = rowParts[6];
                     identityDocument.IssuedFrom = string.Empty;
                     newCustomer.IdentityDocuments.Add(identityDocument);

@@ -91,7 +91,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
             // A non-Free answer means another stay overlaps this one-night window, so the record
             // is treated as arriving for an existing booking instead of creating a new one.
             var roomAvailabilityType = await _container.Resolve<IRoomsDatabaseService>().CanAccomodateOnConcreteOperationItemAsync(null, room, fromDate.Value, toDate.Value);
-            if (roomAvailabilityType != RoomAvailabilityType.Free)
+            if (roomAvailabilityType != RoomAvailabilityType.Available)
             {
                 if (requestValues.ContainsKey("G#"))
                 {

@@ -94,6 +94,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                         else
                         {
                             var payment = GeneratePayment(detailLeftAmount, keysValuesData.ContainsKey("PT") ? (keysValuesData["PT"] as PaymentTypeType?).GetValueOrDefault() : default(PaymentTypeType));
+                            databaseService.CreateService<IOperationPaymentDatabaseService>().AddPayment(payment);
                             payment.Currency = await databaseService.CreateService<ICurrencyDatabaseService>().GetDefaultCurrencyAsync();
 
                             operationAccountDetail.Payments.Add(payment);

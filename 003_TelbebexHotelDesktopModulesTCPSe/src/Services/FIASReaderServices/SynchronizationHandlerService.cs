@@ -220,7 +220,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
         /// </summary>
         protected string GetGIMessageAnswer(IOperation operation, IOperationItem detail, Func<string> startSelector)
         {
-            var operationAccount = operation.Accounts.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Main);
+            var operationAccount = operation.Accounts.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room);
 
             // The name is split on spaces: the first part is the first name and the last part the
             // surname; a middle part is added only when there are three or more parts.
@@ -281,7 +281,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                    "|GN" + customerLastName +
                    "|GA" + (operation.CheckinDate ?? operation.FromDate).ToString("yyMMddHHmm") +
                    "|GD" + (operation.CheckoutDate ?? operation.ToDate).ToString("yyMMddHHmm") +
-                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Main && p.Status.Identifier == 3)?.MainObjectId ?? 1) + "GT" + operationAccount.Customer.PersonalNumber +
+                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == 3)?.MainObjectId ?? 1) + "GT" + operationAccount.Customer.PersonalNumber +
                    "|A0" + roomCapacity +
                    "|A1" + paidOperation +
                    "|A3" + amountToPay.ToString("#.00") +
@@ -312,7 +312,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                    "|TI" + ApplicationDate.Now.ToString("HHmmss") +
                    "|GA" + (operation.CheckinDate ?? operation.FromDate).ToString("yyMMddHHmm") +
                    "|GD" + (operation.CheckoutDate ?? operation.ToDate).ToString("yyMMddHHmm") +
-                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Main && p.Status.Identifier == 3)?.MainObjectId ?? 1) +
+                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == 3)?.MainObjectId ?? 1) +
                    "A0" + roomCapacity +
                    "|A3" + operation.Amount.ToString("#.00") +
                    "|A8" + operationTypeMessage +

@@ -113,9 +113,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASWrit
     {
       switch (keyType)
       {
-        case Telbebex.Core.Common.FIASKeyTypeEnum.Normal: return "N";
-        case Telbebex.Core.Common.FIASKeyTypeEnum.Duplicate: return "D";
-        case Telbebex.Core.Common.FIASKeyTypeEnum.Override: return "O";
+        case Telbebex.Core.Common.FIASKeyTypeEnum.NewKey: return "N";
+        case Telbebex.Core.Common.FIASKeyTypeEnum.DuplicateKey: return "D";
+        case Telbebex.Core.Common.FIASKeyTypeEnum.OneShotKey: return "O";
         default: return "O";
       }
     }

@@ -139,7 +139,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                                 // Anything that is neither a live reservation nor a cancellation,
                                 // or whose rooms have all started, is dropped from the pending
                                 // list instead of being offered for import.
-                                if ((status != OperationStateType.Reservation && status != OperationStateType.canceled) || allRoomsDepart)
+                                if ((status != OperationStateType.ConfirmedReservation && status != OperationStateType.Deleted) || allRoomsDepart)
                                 {
                                     RemoveAllReadyRecievedReservations(r);
                                     UpdateOcupacyPlan(operations);
@@ -183,7 +183,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                                 // cancellation withdraws the staff alert and the entry.
                                 if (_reservations.ContainsKey(booking.BookingId) && _reservations[booking.BookingId].RevisionId != booking.RevisionId)
                                 {
-                                    if (status != OperationStateType.canceled)
+                                    if (status != OperationStateType.Deleted)
                                     {
                                         _reservations[booking.BookingId] = booking;
                                         ReservationDataChanged?.Invoke(this, EventArgs.Empty);
@@ -207,7 +207,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
                                     // A cancellation for a booking never imported is only
                                     // withdrawn, never announced.
-                                    if (status != OperationStateType.canceled)
+                                    if (status != OperationStateType.Deleted)
                                     {
                                         _reservations.TryAdd(booking.BookingId, booking);
                                         ReservationDataChanged?.Invoke(this, EventArgs.Empty);
@@ -689,7 +689,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
             options.ExternalReservationNumber = booking.RevisionNumber;
             options.FromDate = bookingItem.CheckinDate.Value;
             options.ToDate = bookingItem.CheckoutDate.Value;
-            options.OperationType = OperationStateType.Reservation;
+            options.OperationType = OperationStateType.ConfirmedReservation;
             options.Titular = await quendooService.SetTitular(booking.Client);
             // Trailing separators are trimmed so empty notes leave just the platform name.
             options.AdditionalInfo = (booking.BookingPlatformName + ", " + booking.AdditionalNotes).TrimEnd(',', ' ', ';', '\n');

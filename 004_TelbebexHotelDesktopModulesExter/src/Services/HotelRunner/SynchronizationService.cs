@@ -496,7 +496,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
             // Only active room lines from bookings that are not sent, closed or canceled count
             // toward occupancy. They are then limited to rooms in this property's locations.
-            foreach (var detail in operations.Where(p => p.State.Identifier != (ushort)OperationStateType.BookingSent && p.State.Identifier != (ushort)OperationStateType.Closed && p.State.Identifier != (ushort)OperationStateType.Canceled).SelectMany(p => p.Accounts).SelectMany(pint => pint.AccountDetails).Where(p => p.Status.Identifier == (ushort)RecordStatus.Active && p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Room).ToList().Where(p => locationMainObjectIds.Contains((p.OperationItem as IRoom).Location.MainObjectId)))
+            foreach (var detail in operations.Where(p => p.State.Identifier != (ushort)OperationStateType.BookingSent && p.State.Identifier != (ushort)OperationStateType.Closed && p.State.Identifier != (ushort)OperationStateType.Deleted).SelectMany(p => p.Accounts).SelectMany(pint => pint.AccountDetails).Where(p => p.Status.Identifier == (ushort)RecordStatus.Active && p.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.ReserveItem).ToList().Where(p => locationMainObjectIds.Contains((p.OperationItem as IRoom).Location.MainObjectId)))
             {
                 // Only one detail is kept for each booking and day, so a booking with several room
                 // lines on one day counts as one room that day.
@@ -562,7 +562,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
                     //for operation blocked by rooms
 
-                    var filteresBlockingOperations = allBlockingOperations.Where(p => p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomType.Identifier && p.State.Identifier != (ushort)OperationStateType.Canceled && p.State.Identifier != (ushort)OperationStateType.Closed).Where(p => locationMainObjectIds.Contains(((p as IOperation).OperationItem as IRoom)?.Location?.MainObjectId ?? 0)).ToList();
+                    var filteresBlockingOperations = allBlockingOperations.Where(p => p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomType.Identifier && p.State.Identifier != (ushort)OperationStateType.Deleted && p.State.Identifier != (ushort)OperationStateType.Closed).Where(p => locationMainObjectIds.Contains(((p as IOperation).OperationItem as IRoom)?.Location?.MainObjectId ?? 0)).ToList();
 
                     var contextBlockingOperations = new List<IBlockingOperation>();
 
@@ -673,7 +673,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
                 //for operation blocked by rooms
 
-                var filteresBlockingOperations = blockingOperations.Where(p => (int)p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomTypeId && p.State.Identifier != (ushort)OperationStateType.Canceled && p.State.Identifier != (ushort)OperationStateType.Closed).Where(p => locationMainObjectIds.Contains(((p as IOperation).OperationItem as IRoom)?.Location?.MainObjectId ?? 0)).ToList();
+                var filteresBlockingOperations = blockingOperations.Where(p => (int)p.OperationItem.ServiceAndItem.RoomTypeSchema.RoomExtendedType.Identifier == roomTypeId && p.State.Identifier != (ushort)OperationStateType.Deleted && p.State.Identifier != (ushort)OperationStateType.Closed).Where(p => locationMainObjectIds.Contains(((p as IOperation).OperationItem as IRoom)?.Location?.MainObjectId ?? 0)).ToList();
 
                 var contextBlockingOperations = new List<IBlockingOperation>();
 

@@ -55,7 +55,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.MobileN
                 }
                 else
                 {
-                    if (await _bookingNotificationDispatchDatabaseService.LogNotificationSent(res.BookingId, res.RevisionId, NotificationTypeEnum.New, res.LastModifiedDate))
+                    if (await _bookingNotificationDispatchDatabaseService.LogNotificationSent(res.BookingId, res.RevisionId, NotificationTypeEnum.Created, res.LastModifiedDate))
                     {
                         await SendNotificationAsync(Translator.GetString("strNewReservationTitle"),
                                 Translator.GetString("strTapToConfirmBooking"),

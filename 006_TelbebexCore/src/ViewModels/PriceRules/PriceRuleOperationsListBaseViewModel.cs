@@ -342,7 +342,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
                 vres = item.ValidateValue();
                 // Only results with an error are collected, so an empty list means every visible
                 // operation is valid.
-                if (vres.ErrorLevel != ErrorLevel.None)
+                if (vres.ErrorLevel != ErrorLevel.NoError)
                 {
                     listValidationResults.Add(vres);
                 }

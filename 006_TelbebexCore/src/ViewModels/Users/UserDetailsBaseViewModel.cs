@@ -524,25 +524,25 @@ namespace Telbebex.Core.ViewModels.Users
             // Each check runs even when an earlier one fails, so all problems are reported
             // together.
             this.tmpRes = ValidateName();
-            if (tmpRes.ErrorLevel != ErrorLevel.Ok)
+            if (tmpRes.ErrorLevel != ErrorLevel.NoError)
             {
                 this.res.Add(tmpRes);
             }
 
             this.tmpRes = ValidateCode();
-            if (tmpRes.ErrorLevel != ErrorLevel.Ok)
+            if (tmpRes.ErrorLevel != ErrorLevel.NoError)
             {
                 this.res.Add(tmpRes);
             }
 
             this.tmpRes = ValidateUserPassword();
-            if (tmpRes.ErrorLevel != ErrorLevel.Ok)
+            if (tmpRes.ErrorLevel != ErrorLevel.NoError)
             {
                 this.res.Add(tmpRes);
             }
 
             this.tmpRes = ValidateOccupation();
-            if (tmpRes.ErrorLevel != ErrorLevel.Ok)
+            if (tmpRes.ErrorLevel != ErrorLevel.NoError)
             {
                 this.res.Add(tmpRes);
             }

@@ -308,7 +308,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
                 var roomDTO = roomDTOs.FirstOrDefault(r => r.RoomId == operation.OperationItem.OperationItemId);
                 if (roomDTO != null)
                 {
-                    var titular = operation.Accounts.FirstOrDefault(a => a.OperationAccountType == OperationAccountType.Titular)?.Customer;
+                    var titular = operation.Accounts.FirstOrDefault(a => a.OperationAccountType == OperationAccountType.Room)?.Customer;
 
                     roomDTO.Titular = titular?.Name;
 
@@ -335,7 +335,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
                 .SelectMany(op => op.Accounts)
                 .SelectMany(a => a.AccountDetails)
                 .Where(ad =>
-                ad.OperationItem?.ServiceAndItem?.Identifier == ServiceAndItemsType.Room
+                ad.OperationItem?.ServiceAndItem?.Identifier == ServiceAndItemsType.ReserveItem
                 && ad.OperationItem?.ServiceAndItem?.VatGroup != null)
                 .Select(ad => ad.OperationItem.ServiceAndItem.VatGroup.VatGroupId)
                 .FirstOrDefault();
