@@ -2,6 +2,7 @@
 // entity sets live in memory and start empty.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
@@ -21,6 +22,9 @@ namespace Telbebex.Stubs.InMemoryData
     public class InMemoryDataContext : IDataContext
     {
         private readonly Dictionary<Type, IInMemoryDbSet> sets = new Dictionary<Type, IInMemoryDbSet>();
+        private static readonly ConcurrentDictionary<Type, (PropertyInfo Collection, PropertyInfo Inverse)[]> InverseNavigations =
+            new ConcurrentDictionary<Type, (PropertyInfo Collection, PropertyInfo Inverse)[]>();
+
         private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
 
         public IDbSet<TEntity> Set<TEntity>() where TEntity : class
@@ -75,20 +79,31 @@ namespace Telbebex.Stubs.InMemoryData
 
         private static void FixUpInverseReferences(object holder)
         {
-            Type holderType = holder.GetType();
-            foreach (PropertyInfo collection in holderType.GetProperties().Where(p => p.GetIndexParameters().Length == 0
-                && p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ICollection<>)))
+            foreach ((PropertyInfo collection, PropertyInfo inverse) in InverseNavigations.GetOrAdd(holder.GetType(), FindInverseNavigations))
             {
-                PropertyInfo[] inverse = collection.PropertyType.GetGenericArguments()[0].GetProperties()
-                    .Where(p => p.CanWrite && p.PropertyType != typeof(object) && p.PropertyType.IsAssignableFrom(holderType)).ToArray();
-                if (inverse.Length == 1 && collection.GetValue(holder) is IEnumerable elements)
+                if (collection.GetValue(holder) is IEnumerable elements)
                 {
-                    foreach (object element in elements.Cast<object>().Where(e => inverse[0].GetValue(e) == null))
+                    foreach (object element in elements.Cast<object>().Where(e => inverse.GetValue(e) == null))
                     {
-                        inverse[0].SetValue(element, holder);
+                        inverse.SetValue(element, holder);
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Pairs each collection navigation of the type with the one reference of its elements that
+        /// can point back to the type; a collection with none or several is left out.
+        /// </summary>
+        private static (PropertyInfo Collection, PropertyInfo Inverse)[] FindInverseNavigations(Type holderType)
+        {
+            return holderType.GetProperties()
+                .Where(p => p.GetIndexParameters().Length == 0 && p.PropertyType.IsGenericType && p.PropertyType.GetGenericTypeDefinition() == typeof(ICollection<>))
+                .Select(collection => (collection, inverse: collection.PropertyType.GetGenericArguments()[0].GetProperties()
+                    .Where(p => p.CanWrite && p.PropertyType != typeof(object) && p.PropertyType.IsAssignableFrom(holderType)).ToArray()))
+                .Where(pair => pair.inverse.Length == 1)
+                .Select(pair => (pair.collection, pair.inverse[0]))
+                .ToArray();
         }
 
         public Task<int> SaveChangesAsync()
