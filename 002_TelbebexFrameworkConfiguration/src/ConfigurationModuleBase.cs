@@ -151,7 +151,7 @@ namespace Telbebex.Framework.Configuration
         private void ShowShortcuts(object param)
         {
             container.Resolve<IStatusBarManagerService>().DisplayMessage(Translator.GetString("strLoadShortcuts"), true);
-            using (var viewModel = new ShortcutSettingsViewModel(container))
+            var viewModel = new ShortcutSettingsViewModel(container);
             {
                 var view = container.Resolve<ShortcutSettingsView>();
                 view.DataContext = viewModel;
