@@ -637,9 +637,9 @@ namespace Telbebex.Framework.Configuration.Services
 			IEnumerable<ITelbebexDatabase> databases = catalogService.GetAll(this.productIdentifiers.ProductId).ToList();
 
 			string catalog = (string)this.GetLocalConfiguration(ConfigurationKeyBase.Catalog);
-			// Version is read from the FirstOrDefault result without a null check, so this throws
-			// when the configured catalog is not found.
-			return databases.Where(c => c.Name == catalog).FirstOrDefault().Version;
+			// Null is returned when the configured catalog is not found.
+			ITelbebexDatabase database = databases.Where(c => c.Name == catalog).FirstOrDefault();
+			return database != null ? database.Version : null;
 		}
 
 		/// <summary>
