@@ -255,8 +255,12 @@ namespace Telbebex.Framework.Configuration.ViewModels
                     return;
                 }
 
-                // The copy overwrites an existing file at the chosen path without asking.
-                File.Copy(backupFileName, this.BackupFilePath, true);
+                // The copy overwrites an existing file at the chosen path without asking; the
+                // shared backup itself is not copied onto itself.
+                if (string.Compare(Path.GetFullPath(backupFileName), Path.GetFullPath(this.BackupFilePath), true) != 0)
+                {
+                    File.Copy(backupFileName, this.BackupFilePath, true);
+                }
 
                 Container
                     .Resolve<IDialogWindowManagerService>()
@@ -328,7 +332,11 @@ namespace Telbebex.Framework.Configuration.ViewModels
                     string targetBackupFilePath = Path.Combine(this.telbebexBackupFilesPath, string.Format("{0}.bak", backupDatabaseName));
                     // The chosen file is copied into the shared folder first, where the server
                     // process can read it; a same-named earlier backup there is overwritten.
-                    File.Copy(this.BackupFilePath, targetBackupFilePath, true);
+                    bool staged = string.Compare(Path.GetFullPath(this.BackupFilePath), Path.GetFullPath(targetBackupFilePath), true) != 0;
+                    if (staged)
+                    {
+                        File.Copy(this.BackupFilePath, targetBackupFilePath, true);
+                    }
 
                     // The user id is read before the restore because the active user may not exist
                     // in the restored data.
@@ -375,8 +383,9 @@ namespace Telbebex.Framework.Configuration.ViewModels
 
                         // When the file name and the restored name differ, the staged copy is not
                         // the regular backup for that database, so it is deleted. A matching copy
-                        // is kept as that database's backup.
-                        if (string.Compare(backupDatabaseName.Trim(), restoredDatabaseName.Trim(), true) != 0)
+                        // is kept as that database's backup, and a file chosen in the shared folder
+                        // itself is never deleted.
+                        if (staged && string.Compare(backupDatabaseName.Trim(), restoredDatabaseName.Trim(), true) != 0)
                         {
                             if (File.Exists(targetBackupFilePath))
                             {
@@ -413,6 +422,16 @@ namespace Telbebex.Framework.Configuration.ViewModels
                         .Resolve<IDialogWindowManagerService>()
                         .ShowMessageBox(
                             Translator.GetString("strFileNotFoundException"),
+                            Translator.GetString("strError"),
+                            MessageBoxButton.OK,
+                            MessageBoxImage.Error);
+                }
+                catch (IOException)
+                {
+                    Container
+                        .Resolve<IDialogWindowManagerService>()
+                        .ShowMessageBox(
+                            Translator.GetString("strChooseFileError"),
                             Translator.GetString("strError"),
                             MessageBoxButton.OK,
                             MessageBoxImage.Error);
