@@ -253,7 +253,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
                         {
                             // This command only confirms an existing database and does nothing in
                             // new-database mode.
-                            if (!this.UsedForNewDatabase)
+                            if (!this.UsedForNewDatabase && this.SaveCommand.CanExecute(null))
                             {
                                 this.SaveCommand.Execute(null);
                             }
@@ -313,11 +313,11 @@ namespace Telbebex.Framework.Configuration.ViewModels
         /// <returns>True если возможно подтверждение выбора, иначе False</returns>
         private bool CanSave(object param)
         {
-            // Selecting an existing database is always allowed. A new database needs a non-empty
-            // company name, although a name of spaces only passes.
+            // Selecting an existing database is allowed once a database is selected. A new database
+            // needs a non-empty company name, although a name of spaces only passes.
             if (!this.UsedForNewDatabase)
             {
-                return true;
+                return this.SelectedDatabase != null;
             }
 
             if (!string.IsNullOrEmpty(this.NewCompanyName))
