@@ -195,10 +195,14 @@ using Unity.Resolution;
                         SqlConnectionErrorType errorType = GetSqlExceptionCode(exception);
                         SetError(errorType);
                     }
+
+                    if (availableDatabases == null)
+                        availableDatabases = new List<ITelbebexDatabase>();
                 }
 
                 // After a caught failure SetError has already filled availableDatabases with a
-                // single placeholder entry, so callers get a one-item list rather than null.
+                // single placeholder entry, or, for an error of the chosen database, the list is
+                // empty, so callers get a list rather than null.
                 return availableDatabases;
             }
         }
@@ -717,12 +721,18 @@ using Unity.Resolution;
 
             createNewDatabase.Start();
             // The continuation runs on the UI context, whether creation worked, failed or threw.
-            // It transfers entities when a transfer service was given, clears the busy status and
-            // disposes the task.
+            // It shows an error when the task threw, transfers entities when creation succeeded
+            // and a transfer service was given, clears the busy status and disposes the task.
             createNewDatabase.ContinueWith(
                 a =>
                 {
-                    if (transferService != null)
+                    if (a.Exception != null)
+                        Container.Resolve<IDialogWindowManagerService>().ShowMessageBox(
+                            Translator.GetString("strCompanyWasntCreated"),
+                            Translator.GetString("strAttention"),
+                            MessageBoxButton.OK,
+                            MessageBoxImage.Hand);
+                    if (transferService != null && a.Status == TaskStatus.RanToCompletion && a.Result)
                         transferService.TransferEntities();
                     mainWindowService.SetBusyStatus(false, String.Empty, false);
                     createNewDatabase.Dispose();
