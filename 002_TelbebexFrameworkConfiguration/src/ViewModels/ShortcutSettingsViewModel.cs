@@ -251,6 +251,9 @@ namespace Telbebex.Framework.Configuration.ViewModels
                     {
                         this.RestoreDefaultShortcut(shortcut);
                     }
+
+                    this.IsChanged = true;
+                    SaveCommand.RaiseCanExecuteChanged();
                 }));
             }
         }
@@ -317,7 +320,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
         /// <returns> True if the Can Execute Save; otherwise false. </returns>
         private bool CanExecuteSave(object o)
         {
-            // Save stays disabled until some selected shortcut reports a change.
+            // Save stays disabled until a shortcut change is reported.
             return this.IsChanged;
         }
 
@@ -417,7 +420,7 @@ namespace Telbebex.Framework.Configuration.ViewModels
         private void RestoreDefaultShortcut(ShortcutSettingsLightViewModel shortcut)
         {
             // Read-only shortcuts are never reset.
-            if (shortcut.IsReadOnly)
+            if (shortcut == null || shortcut.IsReadOnly)
             {
                 return;
             }
