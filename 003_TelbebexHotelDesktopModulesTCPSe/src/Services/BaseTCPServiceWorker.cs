@@ -21,6 +21,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
             _name = workerName;
             _tcpPort = tcpPort;
             _exceptions = new List<Exception>();
+            Exceptions = _exceptions;
 
             Initializer = InitialzieAsync(tcpPort, address);
             _recievedMessages = new ConcurrentQueue<string>();
