@@ -202,8 +202,12 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                     && !item.StartsWith(GetMessageItemFromType(CheckInCheckOutMessageRequestTypes.GuestDataChange))
                     && !item.StartsWith(GetMessageItemFromTypeLS(CheckInCheckOutMessageRequestTypes.GuestDataChange)))
                 {
-                    // A segment shorter than two characters makes Substring throw, and a repeated
+                    // A segment shorter than two characters is skipped, and a repeated
                     // key makes Add throw.
+                    if (item.Length < 2)
+                    {
+                        continue;
+                    }
                     var key = item.Substring(0, 2);
                     var value = item.Substring(2);
                     if (!string.IsNullOrWhiteSpace(key) && !string.IsNullOrWhiteSpace(value))

@@ -22,6 +22,10 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
             Dictionary<string, object> result = new Dictionary<string, object>();
             foreach (var macro in message.Split('|').Where(p => !string.IsNullOrEmpty(p)).ToArray())
             {
+                if (macro.Length < 2)
+                {
+                    continue;
+                }
                 string key = macro.Substring(0, 2);
                 result.Add(key, macro);
             }
