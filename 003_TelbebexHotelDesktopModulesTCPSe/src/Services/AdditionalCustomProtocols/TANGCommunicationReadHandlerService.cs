@@ -254,7 +254,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                     payment.OperationAccountDetail = detail;
                     break;
                 }
-                else
+                else if (detailLeftAmount > 0.00m)
                 {
                     var type = values.ContainsKey("PM") ? values["PM"] as PaymentTypeType? ?? PaymentTypeType.Cash : PaymentTypeType.Cash;
                     var payment = GeneratePayment(detailLeftAmount, type);

@@ -91,7 +91,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                             payment.OperationAccountDetail = operationAccountDetail;
                             break;
                         }
-                        else
+                        else if (detailLeftAmount > 0.00m)
                         {
                             var payment = GeneratePayment(detailLeftAmount, keysValuesData.ContainsKey("PT") ? (keysValuesData["PT"] as PaymentTypeType?).GetValueOrDefault() : default(PaymentTypeType));
                             databaseService.CreateService<IOperationPaymentDatabaseService>().AddPayment(payment);
@@ -136,6 +136,10 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
             {
                 if (macro.StartsWith(GetMessageItemFromType(ExternalPaymentsSyncMessages.BillPaidItem)) ||
                     macro.StartsWith(GetMessageItemFromTypeAndMessageStart(ExternalPaymentsSyncMessages.BillPaidItem)))
+                {
+                    continue;
+                }
+                if (macro.Length < 2)
                 {
                     continue;
                 }
