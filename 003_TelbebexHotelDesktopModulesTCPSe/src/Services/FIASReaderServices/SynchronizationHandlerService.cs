@@ -191,15 +191,21 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                         rooms.Remove(operation.OperationItem as IRoom);
 
                         // Blocking operation
-                        resultMessage += GetGIMessageAnswerBlockingOperation(operation, operation.OperationItem, startSelector);
-                        resultMessage += Environment.NewLine;
+                        if (operation.OperationItem is IRoom)
+                        {
+                            resultMessage += GetGIMessageAnswerBlockingOperation(operation, operation.OperationItem, startSelector);
+                            resultMessage += Environment.NewLine;
+                        }
                     }
                     else
                     {
                         rooms.Remove(operationReservation.OperationItem as IRoom);
 
-                        resultMessage += GetGIMessageAnswer(operation, operation.OperationItem, startSelector);
-                        resultMessage += Environment.NewLine;
+                        if (operation.OperationItem is IRoom)
+                        {
+                            resultMessage += GetGIMessageAnswer(operation, operation.OperationItem, startSelector);
+                            resultMessage += Environment.NewLine;
+                        }
                     }
                 }
             }
