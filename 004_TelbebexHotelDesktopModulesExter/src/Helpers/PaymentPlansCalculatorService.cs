@@ -36,7 +36,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Helpers
 				return null;
 			}
 
-			var bookingItemsAmountSum = booking.BookingItems.Sum(p => p.Amount) + booking.BookingItems.SelectMany(bi => bi.Services).Sum(s => s.Price);
+			var bookingItemsAmountSum = booking.BookingItems.Sum(p => p.Amount) + booking.BookingItems.SelectMany(bi => bi.Services).Where(s => !s.IsInclusive).Sum(s => s.Price);
 			var paymentPlansPayedAmountSum = booking.PaymentPlans.Where(p => p.PaidDate.HasValue).Sum(p => p.Amount);
 			// When more has been paid than the items and services cost, the split cannot be
 			// balanced, so every paid plan is given the tourism VAT group whole.
