@@ -64,6 +64,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
         private async Task GetReservationsAsync()
         {
             using var client = new HttpClient();
+            // The pending list this poll fills; a company switch replaces it and ends the poll.
+            var pollReservations = _reservations;
 
             IHotelRunnerService _hotelRunnerService = _container.Resolve<IHotelRunnerService>();
             var locationsGroupedByHRId = (await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync())
@@ -118,6 +120,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                             foreach (ReservationDTO r in reservationsResponse.Reservations)
                             {
                                 var operations = await _container.Resolve<IOperationsDatabaseService>().GetOperationsForRevision(r.ReservationId, r.MessageUid);
+                                if (!ReferenceEquals(pollReservations, _reservations))
+                                    return;
                                 // A booking whose stored operations all carry the same update time
                                 // as the channel copy is already imported and current; it leaves
                                 // the pending list and its operations are republished so the
@@ -151,6 +155,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                                 if (operations.Any())
                                 {
                                     INotification notification = await _container.Resolve<IOperationsDatabaseService>().ReviseOperations(operations.ToList(), booking, status);
+                                    if (!ReferenceEquals(pollReservations, _reservations))
+                                        return;
 
                                     if (notification is not null)
                                     {
@@ -202,6 +208,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                                     // A booking with a saved external-source revision has already
                                     // been imported, so it is not offered again.
                                     var exOperations = await _container.Resolve<IOperationsDatabaseService>().GetOperationsFromExternalSourceRevision(booking.BookingId);
+                                    if (!ReferenceEquals(pollReservations, _reservations))
+                                        return;
                                     if (exOperations is not null)
                                         continue;
 
