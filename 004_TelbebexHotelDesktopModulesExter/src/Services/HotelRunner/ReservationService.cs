@@ -69,7 +69,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
             IHotelRunnerService _hotelRunnerService = _container.Resolve<IHotelRunnerService>();
             var locationsGroupedByHRId = (await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync())
-                .Where(l => l.IsHRActive).GroupBy(location => location.HRId)
+                .Where(l => l.IsHRActive && !string.IsNullOrEmpty(l.HRId)).GroupBy(location => location.HRId)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
             foreach (var pair in locationsGroupedByHRId)

@@ -127,7 +127,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
         public async Task SynchronizePrices(string propertyId)
         {
             var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
-            var keysAndValuesLocations = locations.Where(l => l.IsHRActive && l.HRId.Equals(propertyId)).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList());
+            var keysAndValuesLocations = locations.Where(l => l.IsHRActive && propertyId.Equals(l.HRId)).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList());
 
             foreach (var pair in keysAndValuesLocations)
             {
@@ -139,8 +139,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
         {
             var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
             var locationsByHrId = string.IsNullOrEmpty(propertyId)
-                                  ? locations.Where(l => l.IsHRActive).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList())
-                                  : locations.Where(l => l.IsHRActive && l.HRId.Equals(propertyId)).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList());
+                                  ? locations.Where(l => l.IsHRActive && !string.IsNullOrEmpty(l.HRId)).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList())
+                                  : locations.Where(l => l.IsHRActive && propertyId.Equals(l.HRId)).GroupBy(location => location.HRId).ToDictionary(group => group.Key, group => group.ToList());
 
             foreach (var pair in locationsByHrId)
             {
@@ -182,9 +182,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
 
         private async Task SendAnualRoomsQuantities(KeyValuePair<string, List<ILocation>> pair)
         {
-            // Duplicate room codes are removed before building the dictionary. Two rows with the
-            // same inventory code but different room codes would still make ToDictionary throw.
-            var keysAndValuesRoomIds = RoomService.GetAllAvailabilityUpdatableRoomsByPropertyId(pair.Key).ToList().DistinctBy(r => r.RoomCode).ToDictionary(r => r.InventoryCode.ToString(), r => r.LocalRoomId.ToString());
+            // Duplicate room codes and inventory codes are removed before building the dictionary.
+            var keysAndValuesRoomIds = RoomService.GetAllAvailabilityUpdatableRoomsByPropertyId(pair.Key).ToList().DistinctBy(r => r.RoomCode).DistinctBy(r => r.InventoryCode).ToDictionary(r => r.InventoryCode.ToString(), r => r.LocalRoomId.ToString());
 
             if (!keysAndValuesRoomIds.Any()) { return; }
 
@@ -232,7 +231,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
             var availableRooms = RoomService.GetAllAvailabilityUpdatableRoomsByPropertyId(pair.Key).ToList();
 
             //first remove duplicates
-            var distictedRooms = availableRooms.DistinctBy(r => r.RoomCode);
+            var distictedRooms = availableRooms.DistinctBy(r => r.RoomCode).DistinctBy(r => r.InventoryCode);
 
             var roomMappings = distictedRooms.ToDictionary(r => r.InventoryCode.ToString(), r => r.LocalRoomId.ToString());
             // A mapping with inventory code 0 aborts the whole daily sync for this property.
@@ -345,11 +344,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
                     }
                 }
 
-                // The file stores only the changed days from this run, so the next comparison sees
-                // just those days as the last sent state.
+                // The file stores the full merged state from this run, so the next comparison sees
+                // every known day as the last sent state.
                 if (allRoomsUpdated)
                 {
-                    var currentData = JsonConvert.SerializeObject(newRoomsUpdateDTO, Formatting.Indented);
+                    var currentData = JsonConvert.SerializeObject(roomsUpdateDTOData, Formatting.Indented);
                     if (fileData.ContainsKey(pair.Key))
                     {
                         // The data is stored as a JSON string inside the property entry. The
