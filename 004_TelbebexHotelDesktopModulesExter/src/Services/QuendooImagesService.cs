@@ -96,7 +96,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 }
                 else
                 {
-                    _imagesCache.Add(code, await response.Content.ReadAsByteArrayAsync());
+                    _imagesCache[code] = await response.Content.ReadAsByteArrayAsync();
                 }
             }
         }
