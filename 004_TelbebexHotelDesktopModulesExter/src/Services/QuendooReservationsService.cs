@@ -96,16 +96,24 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 }
 
                 List<int> bookingIds = new List<int>();
+                // The pending list this poll fills; a company switch replaces it and ends the poll.
+                var pollReservations = this.reservations;
 
                 var locations = await container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
 
                 // Active locations are grouped by API key so each key is requested once, even when
                 // several locations share it.
-                var locationGroup = locations.Where(l => l.IsActive).GroupBy(location => location.ApiKey).ToDictionary(group => group.Key, group => group.ToList());
+                var locationGroup = locations.Where(l => l.IsActive && l.ApiKey != null).GroupBy(location => location.ApiKey).ToDictionary(group => group.Key, group => group.ToList());
 
                 foreach (var groupKey in locationGroup)
                 {
                     string url = this.GenerateRequestURL("/Booking/getBookings", groupKey.Key);
+
+                    // Kept bookings for this key's locations stay out of the sweep unless this key's
+                    // revisions are read successfully.
+                    var keptForKey = this.reservations.Values.Where(b => b != null && groupKey.Value.Any(l => l.MainObjectId == b.LocationMainId)).Select(b => b.BookingId).ToList();
+                    var keptStart = bookingIds.Count;
+                    bookingIds.AddRange(keptForKey);
 
                     HttpResponseMessage response = null;
 
@@ -152,6 +160,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                         // Ids are collected from every revision before the location filter below,
                         // so bookings for properties outside this user's locations are not removed
                         // by the sweep after the loop.
+                        bookingIds.RemoveRange(keptStart, keptForKey.Count);
                         bookingIds.AddRange(data?.Revisions?.Select(r => r.BookingId));
                         var pendings = data?.Revisions?.Where(r => locationMainObjectIds.Contains(r.LocationMainId));
                         foreach (var revision in pendings)
@@ -165,6 +174,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                             }
 
                             var revisionOperations = await this.container.Resolve<IOperationsDatabaseService>().GetOperationsForRevision(revision.BookingId, revision.RevisionId);
+                            if (!ReferenceEquals(pollReservations, this.reservations))
+                                return;
 
                             // If the booking already has operations, those operations are revised
                             // directly. A returned notification means staff must review the
@@ -173,6 +184,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                             if (revisionOperations.Any())
                             {
                                 INotification not = await this.container.Resolve<IOperationsDatabaseService>().ReviseOperations(revisionOperations.ToList(), revision, status);
+                                if (!ReferenceEquals(pollReservations, this.reservations))
+                                    return;
                                 if (not != null)
                                 {
                                     IBooking booking = new WrappedBookingDTO(revision, revisionOperations);
@@ -216,6 +229,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                                 }
                                 else if (await this.container.Resolve<IOperationsDatabaseService>().GetOperationsFromExternalSourceRevision(revision.BookingId) == null)
                                 {
+                                    if (!ReferenceEquals(pollReservations, this.reservations))
+                                        return;
                                     if (status != OperationStateType.Deleted)
                                     {
                                         this.reservations.TryAdd(revision.BookingId, revision);
@@ -233,13 +248,15 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                     }
                 }
 
+                if (!ReferenceEquals(pollReservations, this.reservations))
+                    return;
                 var operationsService = container.Resolve<IOperationsDatabaseService>();
                 List<IOperation> operations = new List<IOperation>();
 
                 // Any kept booking whose id was missing from this poll's revisions is treated as
                 // handled elsewhere: its operations are collected for a status change and the
-                // booking is removed. If a property's request failed and was skipped, its ids are
-                // also missing from the list.
+                // booking is removed. If a property's request failed and was skipped, its kept ids
+                // remain in the list.
                 foreach (var idkv in this.reservations.Where(p => p.Value != null && !bookingIds.Contains(p.Value.BookingId)).ToList())
                 {
                     var operationsForBooking = await operationsService.GetOperationsForEdit(idkv.Key);
