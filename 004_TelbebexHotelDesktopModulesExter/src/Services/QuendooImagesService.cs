@@ -108,7 +108,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
                 // Active locations are grouped by ApiKey, so each distinct key is queried only
                 // once.
-                var groupedLocations = locations.Where(l => l.IsActive).GroupBy(location => location.ApiKey).ToDictionary(group => group.Key, group => group.ToList());
+                var groupedLocations = locations.Where(l => l.IsActive && l.ApiKey != null).GroupBy(location => location.ApiKey).ToDictionary(group => group.Key, group => group.ToList());
                 foreach (var locationGroup in groupedLocations)
                 {
                     var requestSource = GenerateRequestURL(PropertyGetEndPointComponent, locationGroup.Key);

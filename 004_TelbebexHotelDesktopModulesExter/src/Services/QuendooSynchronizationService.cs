@@ -80,7 +80,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
             // Locations are grouped by ApiKey. Each key gets its own requests, because the key is
             // part of the request URL.
-            var locationsByKeys = locations.Where(l => l.IsActive).GroupBy(location => location.ApiKey)
+            var locationsByKeys = locations.Where(l => l.IsActive && l.ApiKey != null).GroupBy(location => location.ApiKey)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
             foreach (var pair in locationsByKeys)
@@ -118,7 +118,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
             // The same grouping by ApiKey as the property sync, so availability goes to the same
             // URL key per group.
-            var locationsByKeys = locations.Where(l => l.IsActive).GroupBy(location => location.ApiKey)
+            var locationsByKeys = locations.Where(l => l.IsActive && l.ApiKey != null).GroupBy(location => location.ApiKey)
                 .ToDictionary(group => group.Key, group => group.ToList());
 
             foreach (var pair in locationsByKeys)
