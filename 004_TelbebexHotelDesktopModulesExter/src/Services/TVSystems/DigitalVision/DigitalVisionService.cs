@@ -312,6 +312,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
 
                     roomDTO.Titular = titular?.Name;
 
+                    if (titular == null)
+                        continue;
+
                     var country = await countriesService.GetCountryByName(titular.Nationality);
 
                     if (country == null)
@@ -406,7 +409,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.TVSyste
                 var roomNumber = (oper.OperationItem as IRoom).Number;
 
                 var groupAdvanceDetail = GetGroupAdvanceByGroupId(operations, groupId);
-                if (groupAdvanceDetail != null)
+                if (groupAdvanceDetail != null && groupAdvances.ContainsKey(groupId) && groupCount.ContainsKey(groupId))
                 {
                     BillDetail billDetail = new BillDetail
                     {
