@@ -31,6 +31,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
         private readonly SenderaImagesOperationsService _imagesService;
 
         private List<OCRImageDataViewModel> filesResults;
+        private readonly List<FileResultDTO> pendingFiles = new List<FileResultDTO>();
+        private bool filesLoaded;
         #endregion
 
         public event ReadyResultEventHandler<IOCRIdentityCardData> OnResultReady;
@@ -162,12 +164,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             if (index == -1)
                 return;
 
-            // Chooses the next selection before removal: the last item wraps to the first, and a
-            // middle item moves to the one after it. For the first item the selection is not
-            // changed.
+            // Chooses the next selection before removal: the last item wraps to the first, any
+            // other item moves to the one after it, and removing the only item clears it.
             if (index == filesResults.Count - 1)
-                SelectedImage = filesResults.FirstOrDefault();
-            else if(index != 0)
+                SelectedImage = index == 0 ? null : filesResults.FirstOrDefault();
+            else
                 SelectedImage = filesResults[index + 1];
 
             filesResults.RemoveAt(index);
@@ -204,13 +205,18 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             await SelectedImage.ChangeStatusToTaken();
             OnResultReady.Invoke(results.FirstOrDefault());
             _isLoading = false;
-            // The selection still points at the removed item, and nothing new is chosen here.
-            filesResults.Remove(SelectedImage);
+            // The selection moves on as in DeleteImageAction before the taken item is removed.
+            var taken = SelectedImage;
+            var index = filesResults.IndexOf(taken);
+            SelectedImage = index == filesResults.Count - 1 ? (index == 0 ? null : filesResults.FirstOrDefault()) : filesResults[index + 1];
+            filesResults.Remove(taken);
             await OnPropertyChangedAsync(nameof(FilesRawResults), nameof(IsLoading));
         }
 
         private async Task InitializeFilesData()
         {
+            lock (pendingFiles)
+                filesLoaded = false;
             // Images are fetched before the folder is reset, so the old local files stay in place
             // during the network call.
             var data = await _imagesService.GetImages();
@@ -234,8 +240,16 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             }
             Directory.CreateDirectory(GetDirectoryPath());
 
-            foreach (var file in data)
-                filesResults.Add(new OCRImageDataViewModel(_container, file, GetDirectoryPath()));
+            lock (pendingFiles)
+            {
+                foreach (var file in data)
+                    filesResults.Add(new OCRImageDataViewModel(_container, file, GetDirectoryPath()));
+                // A push that failed to arrive (null) or that the load already returned is skipped.
+                foreach (var file in pendingFiles.Where(f => f != null && !data.Any(d => d.Id == f.Id)))
+                    filesResults.Add(new OCRImageDataViewModel(_container, file, GetDirectoryPath()));
+                pendingFiles.Clear();
+                filesLoaded = true;
+            }
 
             // Writes the field directly, skipping the setter, so the four commands are refreshed
             // explicitly below.
@@ -261,7 +275,15 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
         {
             // Uses the same folder as the initial load, and the constructor writes the image file
             // straight away.
-            this.filesResults.Add(new OCRImageDataViewModel(_container, fileDTO, GetDirectoryPath()));
+            lock (pendingFiles)
+            {
+                if (!filesLoaded)
+                {
+                    pendingFiles.Add(fileDTO);
+                    return;
+                }
+                this.filesResults.Add(new OCRImageDataViewModel(_container, fileDTO, GetDirectoryPath()));
+            }
             OnPropertyChangedAsync(nameof(FilesRawResults)).ConfigureAwait(false);
             this.DeleteImageCommand.RaiseCanExecuteChanged();
             this.ReadImageDataCommand.RaiseCanExecuteChanged();
