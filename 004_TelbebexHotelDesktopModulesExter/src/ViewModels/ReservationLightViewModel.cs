@@ -160,9 +160,12 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
                     break;
             }
 
-            // Raised even when the type matches neither case, so the getter will request the image
-            // again.
-            await _container.Resolve<IDispatcherThreadService>().InvokeAsync(() => OnPropertyChanged(nameof(Image)));
+            // Raised only when an image was obtained, so the getter is not asked to load it again
+            // in a loop.
+            if (image != null)
+            {
+                await _container.Resolve<IDispatcherThreadService>().InvokeAsync(() => OnPropertyChanged(nameof(Image)));
+            }
         }
 
         /// <summary>
