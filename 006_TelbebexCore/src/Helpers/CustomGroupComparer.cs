@@ -27,10 +27,10 @@ namespace Telbebex.Core.Helpers
 				return 0;
 			else
 			{
-				// GroupBaseId 2 marks a group created in the view; it is kept in place relative to
+				// GroupBaseId 2 marks a group created in the view; it is sorted ahead of the
 				// others.
 				if (firstGroup.Group.GroupBaseId == 2) //новата група е създадена във view-то
-					return 0;
+					return secondGroup.Group.GroupBaseId == 2 ? 0 : -1;
 				else if (secondGroup.Group.GroupBaseId == 2)
 					return 1;
 				else
