@@ -98,11 +98,39 @@ namespace Telbebex.Core.Models
         }
 
         /// <summary>
-        /// Copies view edits back to the stored set. Only Add and Remove are handled, so Replace,
-        /// Move and Reset (for example Clear) leave AddressEmails unchanged.
+        /// Copies view edits back to the stored set. Add, Remove, Replace and Reset (for example
+        /// Clear) are mirrored; Move needs no change to the stored set.
         /// </summary>
         private void AddressEmail_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                AddressEmails.Clear();
+                foreach (var item in addressEmails)
+                {
+                    AddressEmails.Add(item as AddressEmail);
+                }
+            }
+
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+            {
+                if (e.OldItems != null)
+                {
+                    foreach (var item in e.OldItems)
+                    {
+                        AddressEmails.Remove(item as AddressEmail);
+                    }
+                }
+
+                if (e.NewItems != null)
+                {
+                    foreach (var item in e.NewItems)
+                    {
+                        AddressEmails.Add(item as AddressEmail);
+                    }
+                }
+            }
+
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
@@ -123,11 +151,39 @@ namespace Telbebex.Core.Models
         }
 
         /// <summary>
-        /// Copies view edits back to AddressPhones. Only Add and Remove are handled, so Clear or
-        /// Replace on the view are not mirrored.
+        /// Copies view edits back to AddressPhones. Add, Remove, Replace and Clear on the view are
+        /// mirrored.
         /// </summary>
         private void AddressPhones_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                AddressPhones.Clear();
+                foreach (var item in addressPhones)
+                {
+                    AddressPhones.Add(item as AddressPhone);
+                }
+            }
+
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+            {
+                if (e.OldItems != null)
+                {
+                    foreach (var item in e.OldItems)
+                    {
+                        AddressPhones.Remove(item as AddressPhone);
+                    }
+                }
+
+                if (e.NewItems != null)
+                {
+                    foreach (var item in e.NewItems)
+                    {
+                        AddressPhones.Add(item as AddressPhone);
+                    }
+                }
+            }
+
             if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)

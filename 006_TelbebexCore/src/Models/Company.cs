@@ -227,11 +227,16 @@ namespace Telbebex.Core.Models
         private bool isRelationalPropChanged;
 
         /// <summary>
-        /// Only Add and Remove are mirrored. A non-CompanyCardNumber item is added as null.
+        /// Add, Remove, Replace and Clear are mirrored. A non-CompanyCardNumber item is added as null.
         /// </summary>
         private void CardNumbers_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                CompanyCardNumbers.Clear();
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -240,7 +245,7 @@ namespace Telbebex.Core.Models
 
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -256,7 +261,12 @@ namespace Telbebex.Core.Models
         /// </summary>
         private void Addresses_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                CompanyAddresses.Clear();
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -265,7 +275,7 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -282,7 +292,12 @@ namespace Telbebex.Core.Models
         /// </summary>
         private void BankAccounts_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                CompanyBankAccounts.Clear();
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -291,7 +306,7 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -308,7 +323,12 @@ namespace Telbebex.Core.Models
         /// </summary>
         private void Branches_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                CompanyBranches.Clear();
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -316,7 +336,7 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -331,7 +351,12 @@ namespace Telbebex.Core.Models
         /// </summary>
         private void Groups_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                CompanyGroups.Clear();
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -339,7 +364,7 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Remove || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {

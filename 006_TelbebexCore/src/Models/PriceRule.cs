@@ -64,7 +64,12 @@ namespace Telbebex.Core.Models
         {
             // Unlike the group trees, changes here write through to PriceRuleParameters; a
             // non-PriceRuleParameter item is added as null.
-            if (e.Action == NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                this.PriceRuleParameters.Clear();
+            }
+
+            if ((e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -72,8 +77,7 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            // Reset events from Clear are not handled, so the mapped set keeps its items.
-            if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems != null)
+            if ((e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace) && e.OldItems != null)
             {
                 foreach (var item in e.OldItems)
                 {
