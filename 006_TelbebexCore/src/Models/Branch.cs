@@ -111,12 +111,29 @@ namespace Telbebex.Core.Models
         }
 
         /// <summary>
-        /// Mirrors only Add and Remove from the view into BranchCardNumbers. Clear, Replace and
-        /// Move are not propagated.
+        /// Mirrors Add, Remove, Replace and Clear from the view into BranchCardNumbers. Move is
+        /// not propagated.
         /// </summary>
         private void CardNumbers_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Reset)
+            {
+                BranchCardNumbers.Clear();
+                foreach (var item in cardNumbers)
+                {
+                    BranchCardNumbers.Add(item as BranchCardNumber);
+                }
+            }
+
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace && e.OldItems != null)
+            {
+                foreach (var item in e.OldItems)
+                {
+                    BranchCardNumbers.Remove(item as BranchCardNumber);
+                }
+            }
+
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
