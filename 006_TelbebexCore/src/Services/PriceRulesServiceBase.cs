@@ -155,7 +155,7 @@ namespace Telbebex.Core.Services
                     }
                 }
 
-                using (action = new PriceRuleActionBaseViewModel(Container, initalizer, priceRule))
+                action = new PriceRuleActionBaseViewModel(Container, initalizer, priceRule);
                 {
                     if (actionParameters.Count > 0 && actionScriptParameters.Count > 0)
                     {
@@ -207,7 +207,7 @@ namespace Telbebex.Core.Services
                 if (initalizer != null)
                 {
                     PriceRuleOperationBaseViewModel operation = this.Container.Resolve<IPriceRuleOperationFactoryBase>().CreatePriceRuleOperationViewModel(this.Container, initalizer, initalizer.InitAction);
-                    if (DateTime.TryParse(paramValue.ToString(), new CultureInfo("bg-BG"), DateTimeStyles.None, out DateTime outDate))
+                    if (operation is PriceRuleOperationDateTimeViewModelBase && DateTime.TryParse(paramValue.ToString(), new CultureInfo("bg-BG"), DateTimeStyles.None, out DateTime outDate))
                     {
                         operation.Value = outDate.ToString(CultureInfo.CurrentCulture);
                     }
