@@ -576,7 +576,7 @@ namespace Telbebex.Core.ViewModels
 
 			this.Save(service);
 
-			if (isNew)
+			if (isNew && this.address != null)
 			{
 				// Only a new address is added. An existing one is already in the collection.
 				sourceCollection.Add(this.address);
