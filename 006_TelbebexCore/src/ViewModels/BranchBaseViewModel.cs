@@ -133,7 +133,8 @@ namespace Telbebex.Core.ViewModels
             }
         }
         /// <summary>
-        /// A new branch always reports primary, so saving it writes IsPrimary = true.
+        /// A new branch reports primary until Save creates its model; it is then stored with the
+        /// model's own flag, not primary.
         /// </summary>
         public bool IsPrimary
         {
@@ -390,7 +391,7 @@ namespace Telbebex.Core.ViewModels
             // Captured before Save, which replaces the null model and makes IsNew false.
             bool isNew = IsNew;
             this.Save(service);
-            if (isNew)
+            if (isNew && !IsNew)
             {
                 sourceCollection.Add(branch);
             }
