@@ -371,9 +371,8 @@ namespace Telbebex.Core.ViewModels.Companies
                     break;
 
                 case 1:
-                    // Addresses go through the lazy property, but the bank account and branch
-                    // cases below read the fields directly; those fields must already have been
-                    // created, for example by BeginEdit, or these cases throw.
+                    // Addresses, bank accounts and branches all go through their lazy properties,
+                    // so the managers are created on demand.
                     if (CompanyAddresses.SelectedAddress != null)
                     {
                         CompanyAddresses.SelectedAddress.Focus();
@@ -381,16 +380,16 @@ namespace Telbebex.Core.ViewModels.Companies
                     break;
 
                 case 2:
-                    if (companyBankAccounts.SelectedBankAccount != null)
+                    if (CompanyBankAccounts.SelectedBankAccount != null)
                     {
-                        companyBankAccounts.SelectedBankAccount.Focus();
+                        CompanyBankAccounts.SelectedBankAccount.Focus();
                     }
                     break;
 
                 case 3:
-                    if (companyBranches.SelectedBranch != null)
+                    if (CompanyBranches.SelectedBranch != null)
                     {
-                        companyBranches.SelectedBranch.Focus();
+                        CompanyBranches.SelectedBranch.Focus();
                     }
                     break;
 
