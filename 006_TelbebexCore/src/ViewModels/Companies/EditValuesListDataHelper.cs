@@ -59,7 +59,7 @@ namespace Telbebex.Core.ViewModels.Companies
             }
 
             // A smaller count means snapshot rows were removed after Remember; a new view model is
-            // built for each and restored, but is not added to the list here.
+            // built for each, restored and added back to the list.
             if (viewModel.InternalItemNomenclatures.Count != values.Count)
             {
                 foreach (var nomenclatureDataHelper in values)
@@ -68,6 +68,7 @@ namespace Telbebex.Core.ViewModels.Companies
                     {
                         var phoneViewModel = viewModel.CreateNomenclature(nomenclatureDataHelper.ViewModel.NomenclatureModel);
                         nomenclatureDataHelper.ReloadData(phoneViewModel);
+                        viewModel.InternalItemNomenclatures.Add(phoneViewModel);
                     }
                 }
             }
