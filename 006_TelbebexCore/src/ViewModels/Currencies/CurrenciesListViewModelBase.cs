@@ -379,7 +379,7 @@ namespace Telbebex.Core.ViewModels.Currencies
 
         public void SaveSelectedCurrencyToDatabase(object o)
         {
-            if (!ValidateEditedCurrency())
+            if (this.Currency == null || !ValidateEditedCurrency())
             {
                 return;
             }
