@@ -468,9 +468,9 @@ namespace Telbebex.Core.ViewModels
 				this.SelectedGroup = this.Groups.FirstOrDefault(gr => gr.Group.GroupBaseId == 2);
 			}
 
-			// The getter falls back to the first group or the root, so this check only returns
-			// when that fallback also yields nothing.
-			if (this.SelectedGroup == default(GroupViewModel<TGroup>))
+			// The getter falls back to the first group or the root, so this check returns when
+			// that fallback yields nothing or a group with no parent to add under.
+			if (this.SelectedGroup == default(GroupViewModel<TGroup>) || this.SelectedGroup.Parent == null)
 			{
 				return;
 			}
