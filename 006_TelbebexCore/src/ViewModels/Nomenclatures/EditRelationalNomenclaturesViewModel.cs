@@ -291,8 +291,7 @@ namespace Telbebex.Core.ViewModels.Nomenclatures
 				if (deleteCurrenRelationalNomenclatureCommand == null)
 				{
 					// Unlike DeleteRelationalNomenclatureCommand, this has no can-execute check.
-					// With no parameter and no selection, RemoveNomenclature receives null and
-					// throws.
+					// With no parameter and no selection, nothing is removed.
 					deleteCurrenRelationalNomenclatureCommand = new DelegateCommand<object>(DeleteRelationalNomenclature);
 				}
 
@@ -579,7 +578,10 @@ namespace Telbebex.Core.ViewModels.Nomenclatures
 				return;
 			}
 
-			RemoveNomenclature(SelectedRelationalNomenclature);
+			if (SelectedRelationalNomenclature != null)
+			{
+				RemoveNomenclature(SelectedRelationalNomenclature);
+			}
 		}
 
 		/// <summary>
