@@ -503,6 +503,7 @@ namespace Telbebex.Core.ViewModels.Nomenclatures
             // list-level flag is cleared afterwards.
             NomenclatureService.Delete(nomenclatureBaseViewModel.NomenclatureModel);
             SaveToDatabase();
+            Nomenclatures.Remove(nomenclatureBaseViewModel);
 
             IsChanged = false;
         }
@@ -559,7 +560,7 @@ namespace Telbebex.Core.ViewModels.Nomenclatures
         /// </summary>
         public virtual void SaveSelectedNomenclatureToDatabase(object obj)
         {
-            if (!ValidateEditedNomenclature())
+            if (SelectedNomenclature == null || !ValidateEditedNomenclature())
             {
                 return;
             }
@@ -656,11 +657,18 @@ namespace Telbebex.Core.ViewModels.Nomenclatures
         {
             if (IsChanged)
             {
-                // Deleted items are skipped here; their removal reaches the database only through
-                // DeleteSelectedNomenclaureFromDatabase.
-                foreach (var nomenclatureBaseVM in Nomenclatures.Where(n => !n.IsDeleted && n.IsChanged))
+                // Items marked deleted in memory are removed through the service; changed items
+                // are saved.
+                foreach (var nomenclatureBaseVM in Nomenclatures.Where(n => n.IsDeleted || n.IsChanged))
                 {
-                    nomenclatureBaseVM.SaveChanges(NomenclatureService);
+                    if (nomenclatureBaseVM.IsDeleted)
+                    {
+                        NomenclatureService.Delete(nomenclatureBaseVM.NomenclatureModel);
+                    }
+                    else
+                    {
+                        nomenclatureBaseVM.SaveChanges(NomenclatureService);
+                    }
                 }
 
                 SaveToDatabase();
