@@ -173,16 +173,15 @@ namespace Telbebex.Core.ViewModels.PriceRules
 
             // remove deleted parameters
             foreach (IPriceRuleParameter priceRuleParameter in priceRuleParameters
-                .Where(n => !listParameters.Any(p => p.Identifier == n.Identifier))
+                .Where(n => !Parameters.Any(p => p.Identifier == n.Identifier))
                 .ToList())
             {
                 priceRuleParameters.Remove(priceRuleParameter);
                 priceRulesService.RemovePriceRuleParameters(priceRuleParameter);
             }
 
-            // Reads listParameters directly; if Parameters was never read, listParameters is null
-            // and this loop throws.
-            foreach (PriceRuleActionParameterBaseViewModel parameter in listParameters)
+            // Reads through Parameters, so the list is built here if it was never read before.
+            foreach (PriceRuleActionParameterBaseViewModel parameter in Parameters)
             {
                 parameter.SaveChanges(priceRuleParameters);
             }
