@@ -151,13 +151,12 @@ namespace Telbebex.Core.ViewModels.PriceRules
                 }
 
                 DateTime dateTime;
-                // Parsing is done through ToString, so a null value throws here; text that does
-                // not parse is stored as DateTime.MinValue with no error.
-                DateTime.TryParse(value.ToString(), out dateTime);
+                // Parsing is done through ToString; a null value, or text that does not parse, is
+                // stored as it is, so ValidateValue reports it.
 
-                // The stored value is always a DateTime, which is what lets GetScriptByNeighbors
+                // A parsed value is stored as a DateTime, which is what lets GetScriptByNeighbors
                 // format it with the fixed culture.
-                this.objValue = dateTime;
+                this.objValue = value == null || !DateTime.TryParse(value.ToString(), out dateTime) ? value : (object)dateTime;
                 this.OnPropertyChanged("Value", true);
             }
         }
@@ -205,10 +204,10 @@ namespace Telbebex.Core.ViewModels.PriceRules
             string strCondition = string.Empty;
 
             DateTime dateTime;
-            DateTime.TryParse(this.Value.ToString(), out dateTime);
+            DateTime.TryParse(Convert.ToString(this.Value), out dateTime);
             // A fixed culture is used so the description looks the same on every machine, whatever
             // its regional settings.
-            var date = dateTime.ToString(CultureInfo.CreateSpecificCulture("bg-BG"));
+            var date = this.Value == null ? string.Empty : dateTime.ToString(CultureInfo.CreateSpecificCulture("bg-BG"));
 
             // Without a container the operator symbols cannot be resolved, so the description is
             // empty.
