@@ -425,7 +425,7 @@ namespace Telbebex.Core.ViewModels.Companies
 
         protected virtual void SaveSelectedCompany()
         {
-            if(ValidateEditedCompany())
+            if(SelectedCompany != null && ValidateEditedCompany())
             {
                 SaveSelectedCompanyToDatabase();
 

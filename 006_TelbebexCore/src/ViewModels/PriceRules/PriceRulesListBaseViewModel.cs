@@ -368,7 +368,7 @@ namespace Telbebex.Core.ViewModels.PriceRules
         private void SaveSelectedPriceRule(object obj)
         {
             // On a failed validation the rule stays in edit mode with its changes intact.
-            if (this.ValidateEditedPriceRule())
+            if (this.SelectedPriceRule != null && this.ValidateEditedPriceRule())
             {
                 // The rule is written to the database before EndEdit clears its IsChanged flag.
                 this.SaveSelectedPriceRuleToDatabase();
