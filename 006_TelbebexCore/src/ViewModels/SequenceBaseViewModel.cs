@@ -78,6 +78,8 @@ namespace Telbebex.Core.ViewModels
 
                 numericLength = value;
                 OnPropertyChanged(nameof(NumericLength), true);
+                OnPropertyChanged(nameof(Preview));
+                SetIsValid();
             }
         }
 
