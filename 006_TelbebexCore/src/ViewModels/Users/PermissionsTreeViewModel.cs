@@ -56,13 +56,14 @@ namespace Telbebex.Core.ViewModels.Users
         }
 
         /// <summary>
-        /// Role-only tree. Only the role event is resolved, so SaveChanges must not run here with
-        /// User set, because the user event would be null.
+        /// Role-only tree. Both events are resolved, so SaveChanges can also run here after a user
+        /// is set with SetUser.
         /// </summary>
         public PermissionsTreeViewModel(IUnityContainer container, GroupViewModel<IUserRole> userRole, IPermissionsDatabaseService permissionsDbService) : base(container, permissionsDbService)
         {
             this.userRole = userRole.Group;
             this.userRolePermissionsChangedEvent = container.Resolve<IEventAggregator>().GetEvent<UserRolePermissionsChangedEvent>();
+            this.userPermissionsChangedEvent = container.Resolve<IEventAggregator>().GetEvent<UserPermissionsChangedEvent>();
         }
 
         /// <summary>
