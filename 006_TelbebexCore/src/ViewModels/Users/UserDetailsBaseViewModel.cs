@@ -461,7 +461,7 @@ namespace Telbebex.Core.ViewModels.Users
 
             // The checks run in order, and the first failure is returned, so only one password
             // message shows at a time.
-            if (!Regex.Match(this.Password, @"(?=.*[a-z])|(?=.*[а-я]).+$", RegexOptions.ECMAScript).Success)
+            if (string.IsNullOrEmpty(this.Password) || !Regex.Match(this.Password, @"(?=.*[a-z])|(?=.*[а-я]).+$", RegexOptions.ECMAScript).Success)
             {
                 return new ValidationResult(ErrorLevel.Critical, Translator.GetString("strPasswordDoesntHaveLowerLetter"));
             }
@@ -523,6 +523,7 @@ namespace Telbebex.Core.ViewModels.Users
         {
             // Each check runs even when an earlier one fails, so all problems are reported
             // together.
+            this.res.Clear();
             this.tmpRes = ValidateName();
             if (tmpRes.ErrorLevel != ErrorLevel.NoError)
             {
