@@ -285,6 +285,7 @@ namespace Telbebex.Core.ViewModels.Users
                     if (user.User.UserDetails.IsDeleted && !user.User.UserDetails.IsNew)
                     {
                         UsersDatabaseService.DeleteUser(user.User.User);
+                        UsersDatabaseService.SaveChanges();
                     }
                     // if the user is chenged
                     else if (user.User.UserDetails.IsChanged)
@@ -560,7 +561,7 @@ namespace Telbebex.Core.ViewModels.Users
         public virtual void AddNewUserInSelectedGroup(object obj)
         {
             var user = CreateUserViewModel(null);
-            using (var newUser = new UserTreeViewModel(Container, user, this))
+            var newUser = new UserTreeViewModel(Container, user, this);
             {
                 // The new user's role is taken from the selected role node. CanAddNewUser only
                 // allows this when a role root is selected.
@@ -682,16 +683,15 @@ namespace Telbebex.Core.ViewModels.Users
             foreach (var group in copyTo.Permissions.FirstOrDefault().Subgroups)
             {
                 var fromGroup = copyFrom.Permissions.FirstOrDefault().Subgroups.FirstOrDefault(s => s.Name == group.Name);
-                // IsChecked is nullable here, and .Value assumes every matched source node holds a
-                // definite checked state.
-                group.IsChecked = fromGroup.IsChecked.Value;
+                // IsChecked is nullable here, and the indeterminate state is copied as it is.
+                group.IsChecked = fromGroup.IsChecked;
                 foreach (var subgroup in group.Subgroups)
                 {
                     var fromSubgroup = fromGroup.Subgroups.FirstOrDefault(s => s.Name == subgroup.Name);
-                    subgroup.IsChecked = fromSubgroup.IsChecked.Value;
+                    subgroup.IsChecked = fromSubgroup.IsChecked;
                     foreach (var subSubgroup in subgroup.Subgroups)
                     {
-                        subSubgroup.IsChecked = fromSubgroup.Subgroups.FirstOrDefault(s => s.Name == subSubgroup.Name).IsChecked.Value;
+                        subSubgroup.IsChecked = fromSubgroup.Subgroups.FirstOrDefault(s => s.Name == subSubgroup.Name).IsChecked;
                     }
                 }
             }
