@@ -51,6 +51,27 @@ namespace Telbebex.Tests.Fias
         }
 
         [Fact]
+        public void DatabaseResyncWithAStayOnSpaPremisesStillListsTheRooms()
+        {
+            using (FiasProgram program = FiasProgram.Start())
+            using (FiasClient client = program.Connect())
+            {
+                FiasHotel hotel = FiasHotel.Seed(program.Container);
+                IDataContext context = program.Container.Resolve<IDataContext>();
+                var sauna = new Premises { OperationItemId = 800, Number = "S1", Name = "Sauna", Capacity = 2 };
+                context.Set<Premises>().Add(sauna);
+                context.Set<Operation>().Add(new Operation { OperationId = 800, Number = "0000000800", MainObjectId = 800, State = hotel.Stay.State, OperationStateId = hotel.Stay.OperationStateId, OperationItem = sauna, OperationItemId = 800, FromDate = hotel.Stay.FromDate, ToDate = hotel.Stay.ToDate, AdultsNumber = 1 });
+                context.SaveChanges();
+
+                IList<string> replies = client.Exchange("DR|DA" + Today + "|TI120000|", "DE");
+
+                Assert.Single(replies, r => r.StartsWith("GI|RN102|"));
+                Assert.Contains("GO|RN101|SGN|SF|", replies);
+                Assert.DoesNotContain(replies, r => r.Contains("|RNS1|"));
+            }
+        }
+
+        [Fact]
         public void BillRequestGivesAnItemPerChargeAndTheBalance()
         {
             using (FiasProgram program = FiasProgram.Start())
@@ -158,6 +179,7 @@ namespace Telbebex.Tests.Fias
 
                 var payments = hotel.Stay.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments).ToList();
                 Assert.Equal(100m, payments.Sum(p => p.Amount));
+                Assert.DoesNotContain(payments, p => p.Amount == 0m);
                 Assert.All(payments, p => Assert.Equal((int)StatusCodeId.Current, p.EntityStatus.Identifier));
             }
         }
