@@ -56,6 +56,29 @@ namespace Telbebex.Tests.External
         }
 
         [Fact]
+        public void QuendooPollThatCannotReachTheServerKeepsThePendingBookings()
+        {
+            using (var quendoo = new QuendooServer())
+            {
+                quendoo.Start();
+                quendoo.AddBooking(HotelRows.ApiKey, QuendooBooking(507, "r1", "CREATED"));
+                Run(quendoo, null, null, container =>
+                {
+                    var feed = container.Resolve<IQuendooReservationService>();
+                    feed.Start();
+                    WaitFor(() => feed.Bookings.Any(b => b.BookingId == 507));
+
+                    quendoo.Dispose();
+                    feed.Start();
+                    Thread.Sleep(3000);
+
+                    Assert.Contains(feed.Bookings, b => b.BookingId == 507);
+                    return Task.CompletedTask;
+                });
+            }
+        }
+
+        [Fact]
         public void QuendooCancelledRevisionOfAnImportedBookingCancelsTheStay()
         {
             using (var quendoo = new QuendooServer())
@@ -189,9 +212,12 @@ namespace Telbebex.Tests.External
                 hotelRunner.Start();
                 Run(quendoo, hotelRunner, null, async container =>
                 {
+                    // A second active location is set up for neither channel manager.
+                    container.Resolve<IDataContext>().Set<Location>().Add(new Location { LocationId = 101, MainObjectId = 112, Name = "Annex", IsActive = true, IsHRActive = true });
+                    container.Resolve<IDataContext>().SaveChanges();
                     // Two rooms of the type; one is taken for the nights of days +1 and +2.
                     var room = container.Resolve<IDataContext>().Set<Room>().First();
-                    await container.Resolve<IOperationsServices>().MakeReservation(room, new Customer { Name = "Stay" }, DateTime.Today.AddDays(1), DateTime.Today.AddDays(3), OperationStateType.ConfirmedReservation, 0m);
+                    var stay = await container.Resolve<IOperationsServices>().MakeReservation(room, new Customer { Name = "Stay" }, DateTime.Today.AddDays(1), DateTime.Today.AddDays(3), OperationStateType.ConfirmedReservation, 0m);
 
                     await container.Resolve<IQuendooSyncronizationService>().SendRoomTypesSyncByQuantitiesAndDatesData();
                     var hotelRunnerSync = container.Resolve<IHotelRunnerSynchronizationService>();
@@ -206,6 +232,14 @@ namespace Telbebex.Tests.External
                     var ranges = hotelRunner.Received(HotelRows.HRId, "range");
                     Assert.Contains(ranges, r => (string)r["room_code"] == HotelRows.RoomCode && (string)r["availability"] == "2");
                     Assert.Contains(ranges, r => (string)r["rate_code"] == HotelRows.RateCode && (string)r["price"] == "100.00");
+
+                    // A run that changes only day +5, then the stay is cancelled: its nights go back to both rooms.
+                    await container.Resolve<IOperationsServices>().MakeReservation(room, new Customer { Name = "Later" }, DateTime.Today.AddDays(5), DateTime.Today.AddDays(6), OperationStateType.ConfirmedReservation, 0m);
+                    await hotelRunnerSync.SendSynchronizationData();
+                    ((Operation)stay).State = new Telbebex.Hotel.Core.Models.OperationState { OperationStateId = 199, Identifier = (int)OperationStateType.Deleted };
+                    await hotelRunnerSync.SendSynchronizationData();
+                    var freed = hotelRunner.Received(HotelRows.HRId, "daily").Last()["rooms"].SelectMany(r => r["dates"]).ToList();
+                    Assert.Equal(new[] { "2", "2" }, new[] { Day(1), Day(2) }.Select(d => (string)freed.Single(x => (string)x["date"] == d)["availability"]));
                 });
             }
         }
