@@ -11,6 +11,7 @@ using Telbebex.Hotel.Core.Interfaces.Services;
 using Telbebex.Hotel.Core.Interfaces.Services.ExternalServices;
 using Telbebex.Hotel.Core.Models;
 using Telbebex.Hotel.Desktop.Core.Common.Constants;
+using Telbebex.Hotel.Desktop.Modules.ExternalCommunications.DataTransferObjects;
 using Telbebex.Stubs.OutsideServers;
 using Telbebex.Tests.WebApi;
 using Unity;
@@ -76,6 +77,22 @@ namespace Telbebex.Tests.External
                     return Task.CompletedTask;
                 });
             }
+        }
+
+        [Fact]
+        public void APaymentAboveTheRoomsAndChargedServicesGoesWholeToTheTourismGroup()
+        {
+            Run(null, null, null, async container =>
+            {
+                var booking = JObject.Parse(QuendooBooking(508, "r1", "CREATED"));
+                // The inclusive 20 is part of the room price of 200, so 210 paid is above what is charged.
+                booking["booking_items"][0]["services"] = new JArray(new JObject { ["service_id"] = 1, ["ext_service_id"] = 101, ["qty"] = 1, ["price"] = 20m, ["is_inclusive"] = true });
+                booking["payments_plans"] = new JArray(new JObject { ["id"] = 1, ["amount"] = 210m, ["currency"] = "EUR", ["paid_date"] = Day(0) });
+
+                var plans = await container.Resolve<IPaymentPlansCalculatorService>().GetExtendedPaymentPlansSeparatedByBookingVatGroupAmounts(booking.ToObject<BookingDTO>());
+
+                Assert.Equal(210m, plans.Sum(p => p.Amount));
+            });
         }
 
         [Fact]
