@@ -11,9 +11,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
     /// </summary>
     public class QuendooBaseService
     {
-        protected readonly IUnityContainer ji;
-        protected IUnityContainer container => ji;
-        protected IUnityContainer _container => ji;
+        protected readonly IUnityContainer container;
         protected readonly JsonSerializerSettings _jsonSerializerSettings;
 
         public const string BaseURL = "https://www.platform.quendoo.com/api/pms/v1";
@@ -28,7 +26,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
         public QuendooBaseService(IUnityContainer container)
         {
-            ji = container;
+            this.container = container;
             // Dates serialize as yyyy-MM-dd with no time part, matching the query argument format
             // below.
             _jsonSerializerSettings = new JsonSerializerSettings() { DateFormatString = "yyyy-MM-dd" };
@@ -54,7 +52,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         /// The local setting QuendooBaseUrl, or BaseURL when it is not set.
         /// </summary>
         private string QuendooBaseUrl
-            => (this.ji.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(ConfigurationKey.QuendooBaseUrl) as string) ?? BaseURL;
+            => (this.container.Resolve<IConfigurationServiceBase>().GetLocalConfiguration(ConfigurationKey.QuendooBaseUrl) as string) ?? BaseURL;
 
         /// <summary>
         /// Meant to be appended after GenerateRequestURL; dates use only the day part, e.g.

@@ -16,7 +16,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
     /// <see cref="IQuendooImagesService"/>
     public class QuendooImagesService : QuendooBaseService, IQuendooImagesService
     {
-        private readonly IUnityContainer _container;
+        private readonly IUnityContainer container;
         private readonly List<ImageSourceDTO> _imageSources;
 
         // Quendoo images cache
@@ -28,7 +28,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         /// <param name="container">Unity container.</param>
         public QuendooImagesService(IUnityContainer container) : base(container)
         {
-            _container = container;
+            container = container;
             // A ConcurrentDictionary is used for the cache. The source list is a plain List and is
             // not thread-safe.
             _imagesCache = new ConcurrentDictionary<string, byte[]>();
@@ -105,7 +105,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         {
             using (var client = new HttpClient())
             {
-                var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
+                var locations = await container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
                 // Active locations are grouped by ApiKey, so each distinct key is queried only
                 // once.
                 var groupedLocations = locations.Where(l => l.IsActive && l.ApiKey != null).GroupBy(location => location.ApiKey).ToDictionary(group => group.Key, group => group.ToList());

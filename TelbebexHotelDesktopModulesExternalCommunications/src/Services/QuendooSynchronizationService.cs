@@ -30,10 +30,10 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         {
             List<LocationSyncronizationDTO> syncDtoCollection = new List<LocationSyncronizationDTO>();
 
-            IEnumerable<IRoom> rooms = await _container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
-            var packages = await _container.Resolve<IPackagesDatabaseService>().GetAllAsync(System.Threading.CancellationToken.None);
-            var priceLists = await _container.Resolve<IPricelistDatabaseService>().GetAllPricelistsAsync(System.Threading.CancellationToken.None);
-            var serviceAndItems = await _container.Resolve<IServiceAndItemsDatabaseService>().GetAllAsync(System.Threading.CancellationToken.None);
+            IEnumerable<IRoom> rooms = await container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
+            var packages = await container.Resolve<IPackagesDatabaseService>().GetAllAsync(System.Threading.CancellationToken.None);
+            var priceLists = await container.Resolve<IPricelistDatabaseService>().GetAllPricelistsAsync(System.Threading.CancellationToken.None);
+            var serviceAndItems = await container.Resolve<IServiceAndItemsDatabaseService>().GetAllAsync(System.Threading.CancellationToken.None);
 
             // All locations in the group share one API key, so their rooms and price lists are
             // sent together as one property.
@@ -76,7 +76,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
      
         public async Task SendSyncronizationData()
         {
-            var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
+            var locations = await container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
 
             // Locations are grouped by ApiKey. Each key gets its own requests, because the key is
             // part of the request URL.
@@ -114,7 +114,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
         public async Task SendRoomTypesSyncByQuantitiesAndDatesData()
         {
-            var locations = await _container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
+            var locations = await container.Resolve<ILocationsDatabaseService>().GetAllActiveByUserAsync();
 
             // The same grouping by ApiKey as the property sync, so availability goes to the same
             // URL key per group.
@@ -160,7 +160,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
             var roomTypeQuantities = new List<RoomTypeQuantityByDateSyncronizationDTO>();
             // Remaining quantity from 1 year from current date
-            IEnumerable<IRoom> rooms = await _container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
+            IEnumerable<IRoom> rooms = await container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
 
             roomTypeQuantities.AddRange(GenerateAdditionalRoomTypesData(rooms.Where(p => locationMainObjectIds.Contains(p.Location.MainObjectId))));
             
@@ -171,9 +171,9 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
         {
             var roomTypeQuantities = new List<RoomTypeQuantityByDateSyncronizationDTO>();
 
-            IEnumerable<IRoom> rooms = await _container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
+            IEnumerable<IRoom> rooms = await container.Resolve<IRoomsDatabaseService>().GetAllRoomsAsync(System.Threading.CancellationToken.None);
             // Operations are loaded from today onward, so past stays never reduce availability.
-            IEnumerable<IOperation> operations = await _container.Resolve<IOperationsDatabaseService>().GetAllOperationsAsync(
+            IEnumerable<IOperation> operations = await container.Resolve<IOperationsDatabaseService>().GetAllOperationsAsync(
                 DateTime.Now.Date, DateTime.MaxValue, System.Threading.CancellationToken.None);
 
             roomTypeQuantities.AddRange(await GenerateAdditionalRoomTypesData(operations, rooms, locations));
@@ -231,8 +231,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
                 .Select(p => p.ServiceAndItem.RoomTypeSchema.RoomExtendedType).Distinct().ToList();
 
             List<IRoomExtendedType> roomExtendedTypes = new List<IRoomExtendedType>();
-            var roomTypeDBService = _container.Resolve<IRoomExtendedTypeDatabaseService>();
-            var roomsDBService = _container.Resolve<IRoomsDatabaseService>();
+            var roomTypeDBService = container.Resolve<IRoomExtendedTypeDatabaseService>();
+            var roomsDBService = container.Resolve<IRoomsDatabaseService>();
             
             foreach (var roomType in firstDetailPerRoomType)
             {
@@ -243,7 +243,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
             // All blocking operations are loaded once. The copy below is trimmed as room types
             // consume them, while the original list stays whole for the first pass.
-            var blockingOperations = await _container.Resolve<IOperationsDatabaseService>().GetBlockingOperationsAsync();
+            var blockingOperations = await container.Resolve<IOperationsDatabaseService>().GetBlockingOperationsAsync();
             List<IBlockingOperation> blockingOperationsEdited = blockingOperations.ToList();
 
             if (firstDetailPerRoomType != null && firstDetailPerRoomType.Any())
