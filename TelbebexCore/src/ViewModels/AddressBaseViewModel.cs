@@ -38,7 +38,7 @@ namespace Telbebex.Core.ViewModels
 		private int purposeType;
 
 		private EditAddressEmailsBaseViewModel addressEmails;
-		private EditAddressPhonesBaseViewModel аddressPhones;
+		private EditAddressPhonesBaseViewModel addressPhones;
 
 		/// <summary>
 		/// Иниициализира новата инстанция на класа.
@@ -435,15 +435,15 @@ namespace Telbebex.Core.ViewModels
 		{
 			get
 			{
-				if (this.аddressPhones == null)
+				if (this.addressPhones == null)
 				{
 					// Created on first access. A new address gets a manager over no stored phones,
 					// and the hook runs once, right after creation.
-					this.аddressPhones = this.CreatePhones(this.IsNew ? null : this.address.AddressPhones);
-					this.AddressPhonesInitialized(this.аddressPhones);
+					this.addressPhones = this.CreatePhones(this.IsNew ? null : this.address.AddressPhones);
+					this.AddressPhonesInitialized(this.addressPhones);
 				}
 
-				return this.аddressPhones;
+				return this.addressPhones;
 			}
 		}
 

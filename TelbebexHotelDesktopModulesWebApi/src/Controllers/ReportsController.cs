@@ -19,7 +19,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 
         [HttpGet]
         [Route("api/reports/busyness/fromDate={fromDate}&toDate={toDate}")]
-        public async Task<IHttpActionResult> GetБusynessByPeriod(string fromDate, string toDate)
+        public async Task<IHttpActionResult> GetBusynessByPeriod(string fromDate, string toDate)
         {
             DateTime from;
             // A failed parse leaves the default DateTime, which has year 1; the check below relies

@@ -238,11 +238,11 @@ namespace Telbebex.Core.ViewModels.Currencies
 
             // The reference is kept so the deleted currency can still be committed after
             // DeleteCurrency changes the selection.
-            var clonedCurrency = SelectedCurrency;
+            var deletedCurrency = SelectedCurrency;
             this.DeleteCurrency(this.SelectedCurrency);
             // ApplyChanges deletes through the service only when the view model's IsDeleted is
             // set, which DeleteCurrency must do in a derived class.
-            clonedCurrency.ApplyChanges();
+            deletedCurrency.ApplyChanges();
             SaveToDatabase();
             IsChanged = false;
             RefreshCommands();

@@ -809,11 +809,11 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.HotelRu
             {
                 // Each channel inventory code mapped to this local room type gets the full room
                 // count of that type as its yearly availability.
-                foreach (var roomOnRing in roomIds.Where(v => !string.IsNullOrEmpty(v.Value) && v.Value == roomType.Key.RoomExtendedTypeId.ToString()))
+                foreach (var mappedRoom in roomIds.Where(v => !string.IsNullOrEmpty(v.Value) && v.Value == roomType.Key.RoomExtendedTypeId.ToString()))
                 {
                     var dto = new DateRangeUpdateDTO
                     {
-                        RoomCode = roomOnRing.Key,
+                        RoomCode = mappedRoom.Key,
                         StartDate = DateTime.Now.Date,
                         EndDate = DateTime.Now.Date.AddYears(1),
                         Availability = roomType.Count().ToString()

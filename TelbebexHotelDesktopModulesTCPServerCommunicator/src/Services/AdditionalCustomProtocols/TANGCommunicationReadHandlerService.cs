@@ -68,8 +68,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             var toDate = values["GD"] as DateTime? ?? fromDate?.AddDays(1);
             if (!values.ContainsKey("GN"))
                 return "ERMissingCustomersTag|";
-            var customerInCucuTime = _container.Resolve<IConfigurationServiceBase>().GetDatabaseConfigurationWithoutUser(ConfigurationKey.CheckoutTime);
-            var checkoutTime = customerInCucuTime != null ? Convert.ToDateTime(customerInCucuTime, new DateTimeFormatInfo() { ShortTimePattern = "HH:mm" }) : DateTime.Today.AddHours(11);
+            var checkoutTimeSetting = _container.Resolve<IConfigurationServiceBase>().GetDatabaseConfigurationWithoutUser(ConfigurationKey.CheckoutTime);
+            var checkoutTime = checkoutTimeSetting != null ? Convert.ToDateTime(checkoutTimeSetting, new DateTimeFormatInfo() { ShortTimePattern = "HH:mm" }) : DateTime.Today.AddHours(11);
             if (fromDate.HasValue
                 && fromDate.Value.Date == checkoutTime.Date
                 && fromDate.Value.TimeOfDay < checkoutTime.TimeOfDay)
@@ -84,9 +84,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             if (values.ContainsKey("A8"))
                 operationStateType = values["A8"] as OperationStateType? ?? OperationStateType.CheckedIn;
 
-            var canAccomModateCompanyCode = await _container.Resolve<IRoomsDatabaseService>().CanAccomodateOnConcreteOperationItemAsync(null, room, fromDate.Value, toDate.Value);
+            var roomAvailability = await _container.Resolve<IRoomsDatabaseService>().CanAccomodateOnConcreteOperationItemAsync(null, room, fromDate.Value, toDate.Value);
 
-            if (canAccomModateCompanyCode != RoomAvailabilityType.Available)
+            if (roomAvailability != RoomAvailabilityType.Available)
             {
                 if (values.ContainsKey("G#"))
                 {
