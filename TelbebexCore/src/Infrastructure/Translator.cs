@@ -1,3 +1,4 @@
+using Telbebex.Core.Common.Constants;
 using Telbebex.Core.Resources;
 using System;
 using System.Collections.Generic;
@@ -193,32 +194,32 @@ namespace Telbebex.Core.Infrastructure
 			DateTimeFormatInfo dateInfo = CultureInfo.CurrentCulture.DateTimeFormat;
 
 			//Форматите за дата и час се добавят в речника, за да не се налага преводача да ги задава
-			if (localDict.ContainsKey("sysDateShortFormat"))
+			if (localDict.ContainsKey(TranslatorSystemConstants.ShortDateFormat))
 			{
-				localDict["sysDateShortFormat"] = dateInfo.ShortDatePattern;
+				localDict[TranslatorSystemConstants.ShortDateFormat] = dateInfo.ShortDatePattern;
 			}
 			else
 			{
-				localDict.Add("sysDateShortFormat", dateInfo.ShortDatePattern);
+				localDict.Add(TranslatorSystemConstants.ShortDateFormat, dateInfo.ShortDatePattern);
 			}
 
-			if (localDict.ContainsKey("sysTimeShortFormat"))
+			if (localDict.ContainsKey(TranslatorSystemConstants.ShortTimeFormat))
 			{
-				localDict["sysTimeShortFormat"] = dateInfo.ShortTimePattern;
+				localDict[TranslatorSystemConstants.ShortTimeFormat] = dateInfo.ShortTimePattern;
 			}
 			else
 			{
-				localDict.Add("sysTimeShortFormat", dateInfo.ShortTimePattern);
+				localDict.Add(TranslatorSystemConstants.ShortTimeFormat, dateInfo.ShortTimePattern);
 			}
 
-			if (localDict.ContainsKey("sysDateSeparator"))
+			if (localDict.ContainsKey(TranslatorSystemConstants.DateSeparator))
 			{
 				// The separator is fixed to "." whatever the culture.
-				localDict["sysDateSeparator"] = ".";
+				localDict[TranslatorSystemConstants.DateSeparator] = ".";
 			}
 			else
 			{
-				localDict.Add("sysDateSeparator", ".");
+				localDict.Add(TranslatorSystemConstants.DateSeparator, ".");
 			}
 		}
 

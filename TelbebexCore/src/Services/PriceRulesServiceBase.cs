@@ -1,4 +1,5 @@
 using Telbebex.Core.Common;
+using Telbebex.Core.Common.Constants;
 using Telbebex.Core.Common.ExpressionEvaluator;
 using Telbebex.Core.Helpers;
 using Telbebex.Core.Infrastructure;
@@ -54,8 +55,8 @@ namespace Telbebex.Core.Services
         {
             return new List<PriceRuleOperationInitalizer>()
             {
-                new PriceRuleOperationInitalizer(PriceRuleOperationType.Value, "PriceValue", Translator.GetString("strPriceRulePriceValue"), null),
-                new PriceRuleOperationInitalizer(PriceRuleOperationType.Value, "total_amount", Translator.GetString("strPriceRuleOperationAmount"), null)
+                new PriceRuleOperationInitalizer(PriceRuleOperationType.Value, PriceRulesFieldsBase.PriceValue, Translator.GetString("strPriceRulePriceValue"), null),
+                new PriceRuleOperationInitalizer(PriceRuleOperationType.Value, PriceRulesFieldsBase.TotalAmount, Translator.GetString("strPriceRuleOperationAmount"), null)
             };
         }
 

@@ -107,7 +107,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
                 foreach (var groupKey in locationGroup)
                 {
-                    string url = this.GenerateRequestURL("/Booking/getBookings", groupKey.Key);
+                    string url = this.GenerateRequestURL(BookingsGetEndPointComponenet, groupKey.Key);
 
                     // Kept bookings for this key's locations stay out of the sweep unless this key's
                     // revisions are read successfully.

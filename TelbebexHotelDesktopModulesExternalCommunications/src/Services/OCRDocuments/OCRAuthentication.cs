@@ -24,7 +24,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
         /// </summary>
         public OCRAuthentication(string tokenUrl)
         {
-            _tokenUrl = tokenUrl ?? "https://login.microsoftonline.com/YOUR_TENANT_ID/oauth2/v2.0/token";
+            _tokenUrl = tokenUrl ?? Constants.TOKEN_OCR_URL;
         }
 
         public async Task<AuthenticationToken> GetToken(bool overideCache=false)
