@@ -70,8 +70,7 @@ namespace Telbebex.Core.Cryptography
 					cipher = padding == null ? new PaddedBufferedBlockCipher(blockCipher) : new PaddedBufferedBlockCipher(blockCipher, padding);
 					byte[] keyBytes = encoding.GetBytes(key);
 					cipher.Init(forEncrypt, new ParametersWithIV(new KeyParameter(keyBytes), iv));
-					byte[] bytes = cipher.DoFinal(input);
-					return bytes;
+					return cipher.DoFinal(input);
 				}
 				catch (CryptoException error)
 				{

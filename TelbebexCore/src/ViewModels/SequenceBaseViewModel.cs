@@ -261,9 +261,7 @@ namespace Telbebex.Core.ViewModels
         {
             // Both results are always added, including NoError ones, unlike the filtering used for
             // VAT groups.
-            List<ValidationResult> errorList = new List<ValidationResult> { ValidateNumber(), ValidatePrefix() };
-
-            return errorList;
+            return new List<ValidationResult> { ValidateNumber(), ValidatePrefix() };
         }
         #endregion
     }

@@ -106,7 +106,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
             foreach (var guest in bookingItem.Guests)
             {
                 // A guest with IsAdult null is looked up as an adult.
-                var customer = await customerService.GetCustomerByNameAndAge(guest.Name, (bool)(guest.IsAdult ?? true), guest.Age);
+                var customer = await customerService.GetCustomerByNameAndAge(guest.Name, guest.IsAdult ?? true, guest.Age);
                 // Newly created customers are not yet saved, so the database lookup misses them.
                 // Falling back to this call's own list means two identical guests in one item
                 // share a single record.

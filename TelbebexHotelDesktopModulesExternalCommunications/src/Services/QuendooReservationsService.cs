@@ -566,8 +566,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services
 
             var locationId = roomTypeLocationIds.FirstOrDefault(l => locationIds.Contains(l));
             var locationMainId = locationDb.GetLocationMainObjId(locationId);
-            var loc = locationDb.GetLocationById(locationMainId);
-            return loc;
+            return locationDb.GetLocationById(locationMainId);
         }
 
         private string GenerateSelfCheckinCode(IOperation operation)

@@ -81,9 +81,7 @@ namespace Telbebex.Core.ViewModels.Users
 
             // This node is passed as the parent, so the child can take over its inherited
             // read-only state.
-            var permissionsGroupViewModel = new PermissionViewModel(Container, permissionsHelper, PermissionsDbService, subgroup, isChecked, this);
-
-            return permissionsGroupViewModel;
+            return new PermissionViewModel(Container, permissionsHelper, PermissionsDbService, subgroup, isChecked, this);
         }
 
         protected override void SetIsChecked(IPermission currGroup, bool value)

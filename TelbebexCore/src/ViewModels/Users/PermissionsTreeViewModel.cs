@@ -159,9 +159,7 @@ namespace Telbebex.Core.ViewModels.Users
                 isChecked = group == null || PermissionDbService.GetIsCheckedByUser(group, User);
             }
 
-            var permissionsGroupViewModel = new PermissionViewModel(Container, this, PermissionDbService, group, isChecked, parent);
-
-            return permissionsGroupViewModel;
+            return new PermissionViewModel(Container, this, PermissionDbService, group, isChecked, parent);
         }
 
         public override void SaveChanges()

@@ -55,8 +55,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
 
                 if (responseMessage.IsSuccessStatusCode)
                 {
-                    var result = JsonConvert.DeserializeObject<List<ReadedDocumentData>>(await responseMessage.Content.ReadAsStringAsync());
-                    return result;
+                    return JsonConvert.DeserializeObject<List<ReadedDocumentData>>(await responseMessage.Content.ReadAsStringAsync());
                 }
                 else if(responseMessage.StatusCode== HttpStatusCode.Unauthorized)
                 {
@@ -65,8 +64,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.OCRDocu
                     responseMessage = await client.PostAsync(_serviceUrl, CreateFilesContent());
                     if (responseMessage.IsSuccessStatusCode)
                     {
-                        var result = JsonConvert.DeserializeObject<List<ReadedDocumentData>>(await responseMessage.Content.ReadAsStringAsync());
-                        return result;
+                        return JsonConvert.DeserializeObject<List<ReadedDocumentData>>(await responseMessage.Content.ReadAsStringAsync());
                     }
                 }
             }

@@ -59,9 +59,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.Services.Sendera
                 
                 if (response.IsSuccessStatusCode)
                 {
-                    IEnumerable<FileResultDTO> imageList = JsonConvert.DeserializeObject<IEnumerable<FileResultDTO>>(await response.Content.ReadAsStringAsync());
-                    
-                    return imageList;
+                    return JsonConvert.DeserializeObject<IEnumerable<FileResultDTO>>(await response.Content.ReadAsStringAsync());
                 }
             }
             catch (Exception ex)

@@ -51,8 +51,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
         {
             message = message.Replace('\u0002'.ToString(), "");
             var convertedMessages = await GenerateKeysValuesData(message);
-            var returnMessge = await ProcessConvertedMessages(convertedMessages);
-            return returnMessge;
+            return await ProcessConvertedMessages(convertedMessages);
         }
 
         private async Task<string> ProcessConvertedMessages(IDictionary<string, object> values)
