@@ -464,7 +464,7 @@ namespace Telbebex.Core.Models
 
             // EntityStatus must be set once CompanyId is non-zero, or this line throws. An
             // Identifier of 1 reports Cancellation, and any other value reports Edit.
-            if (this.EntityStatus.Identifier == 1)
+            if (this.EntityStatus.Identifier == (int)StatusCodeId.Delete)
             {
                 return Telbebex.Core.Common.ActivityTypeEnum.Cancellation;
             }

@@ -144,7 +144,7 @@ namespace Telbebex.Core.Models
                 return ActivityTypeEnum.Add;
             // Status identifier 1 counts as cancellation; EntityStatus must be loaded here or this
             // throws.
-            if (this.EntityStatus.Identifier == 1)
+            if (this.EntityStatus.Identifier == (int)StatusCodeId.Delete)
                 return ActivityTypeEnum.Cancellation;
             return ActivityTypeEnum.Еdit;
         }

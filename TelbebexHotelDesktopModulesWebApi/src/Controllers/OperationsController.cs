@@ -1,3 +1,4 @@
+using Telbebex.Core.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -144,10 +145,10 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
             operationWithPackageModel.Number = ctxOperation.Number;
             // PackageModels is only assigned when at least one active account has a package.
             // Otherwise the model carries just the id and number.
-            if (ctxOperation.Accounts.Any(a => a.Package != null && a.Status.Identifier == 3))
+            if (ctxOperation.Accounts.Any(a => a.Package != null && a.Status.Identifier == (int)StatusCodeId.Current))
             {
                 var packageModel = new List<OperationPackageModel>();
-                foreach (var ctxOperationAccount in ctxOperation.Accounts.Where(a => a.Package != null && a.Status.Identifier == 3))
+                foreach (var ctxOperationAccount in ctxOperation.Accounts.Where(a => a.Package != null && a.Status.Identifier == (int)StatusCodeId.Current))
                 {
                     var operationGuestBaseModel = new OperationGuestBaseModel
                     {
@@ -166,7 +167,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                     var operationPackageDetailModels = new List<OperationPackageDetailModel>();
                     // Keeps active details that came from the package and whose service has no
                     // room type schema.
-                    foreach (var ctxOperationDetail in ctxOperationAccount.AccountDetails.Where(a => a.Status.Identifier == 3 && a.IsFromPackage && (a.OperationItem.ServiceAndItem.RoomTypeSchema == null)))
+                    foreach (var ctxOperationDetail in ctxOperationAccount.AccountDetails.Where(a => a.Status.Identifier == (int)StatusCodeId.Current && a.IsFromPackage && (a.OperationItem.ServiceAndItem.RoomTypeSchema == null)))
                     {
                         var operationPackageDetailModel = GenerateOperationPackageDetailModelByOperationAccountDetail(ctxOperationDetail);
                         operationPackageDetailModels.Add(operationPackageDetailModel);
@@ -206,7 +207,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 
             // Only accounts with status 3 get an entry in the bill. Each one reads Customer
             // without a null check, so an active account needs a customer.
-            foreach (var ctxOperationAccount in ctxOperation.Accounts.Where(p => p.Status.Identifier == 3))
+            foreach (var ctxOperationAccount in ctxOperation.Accounts.Where(p => p.Status.Identifier == (int)StatusCodeId.Current))
             {
                 var operationAccountModel = new OperationAccountModel { AccountId = ctxOperationAccount.MainObjectId };
                 operationAccountModel.AccountType = (int)ctxOperationAccount.OperationAccountType;
@@ -215,14 +216,14 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 // Sums every active detail that is not tied to a prepayment: the custom price wins
                 // over the list price, times the quantity, plus any price-rule amount. Example:
                 // custom price 80, list price 100, quantity 3 and rule amount 15 give 255.
-                operationAccountModel.FullAmount = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == 3).Where(p => p.Prepayment == null).Sum(p => (p.CustomPrice ?? p.Price) * p.Quantity + (p.PriceRulesAmount ?? 0.00M));
+                operationAccountModel.FullAmount = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == (int)StatusCodeId.Current).Where(p => p.Prepayment == null).Sum(p => (p.CustomPrice ?? p.Price) * p.Quantity + (p.PriceRulesAmount ?? 0.00M));
 
                 #region Формирование оплаты
 
                 // Only active, non-void payments count toward Paid, and hand prepayments are left
                 // out. Detail and payment must both have status 3, or the payment is ignored.
-                operationAccountModel.Paid = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == 3)
-                        .Sum(p => p.Payments.Where(pint => pint.Status.Identifier == 3 && !pint.IsVoid && pint.PaymentType != PaymentType.HandPrepayment).Sum(pint => pint.Amount));
+                operationAccountModel.Paid = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == (int)StatusCodeId.Current)
+                        .Sum(p => p.Payments.Where(pint => pint.Status.Identifier == (int)StatusCodeId.Current && !pint.IsVoid && pint.PaymentType != PaymentType.HandPrepayment).Sum(pint => pint.Amount));
 
                 #endregion Формирование оплаты
 
@@ -230,7 +231,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
 
                 // Advances are summed from the prepayment of each active detail. Those same
                 // details are left out of FullAmount, so an advance is never counted as a charge.
-                operationAccountModel.AdvancePayment = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == 3).Where(p => p.Prepayment != null).Sum(p => p.Prepayment.Amount);
+                operationAccountModel.AdvancePayment = ctxOperationAccount.AccountDetails.Where(p => p.Status.Identifier == (int)StatusCodeId.Current).Where(p => p.Prepayment != null).Sum(p => p.Prepayment.Amount);
                 #endregion
 
                 operationBillModel.Accounts.Add(operationAccountModel);
@@ -254,7 +255,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                 operationId = p.MainObjectId,
                 nights = nightsStrategy.GetNights(p),
                 state = (OperationStateType)p.State.Identifier,
-                Title = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
+                Title = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == (int)StatusCodeId.Current && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
                 Guests = p.OperationDetails?.Where(d => d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Accommodation && d.Customer != null)?.Select(c => c.Customer)?.Distinct()?.Select(c => new OperationGuestModel { Name = c?.Name, BirthDate = c?.Birthdate, IsChild = (c?.IsChild ?? false) })
             }).ToList();
         }
@@ -277,7 +278,7 @@ namespace Telbebex.Hotel.Desktop.Modules.WebApi.Controllers
                     ToDate = p.CheckoutDate ?? p.ToDate,
                     RoomId = (p.OperationItem as IRoom).MainObjectId,
                     State = (OperationStateType)p.State.Identifier,
-                    TitularName = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == 3 && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
+                    TitularName = p.Accounts?.FirstOrDefault(a => a.Status.Identifier == (int)StatusCodeId.Current && a.OperationAccountType == OperationAccountType.Room)?.Customer?.Name,
                     Guests = p.OperationDetails?.Where(d => d.OperationItem.ServiceAndItem.Identifier == ServiceAndItemsType.Accommodation && d.Customer != null)?.Select(c => c.Customer)?.Distinct()?.Select(c => new OperationGuestModel { Name = c?.Name, BirthDate = c?.Birthdate, IsChild = (c?.IsChild ?? false) })
                 }).ToList();
         }

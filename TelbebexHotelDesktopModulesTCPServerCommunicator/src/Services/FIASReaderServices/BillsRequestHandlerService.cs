@@ -1,3 +1,4 @@
+using Telbebex.Core.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,8 +99,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
       var operation = await operationService.GetOperationByNumber(operationNumber);
 
       var accountDetails = operation.Accounts
-          .Where(p => p.Status.Identifier == 3)
-          .SelectMany(p => p.AccountDetails.Where(pint=>pint.Status.Identifier == 3));
+          .Where(p => p.Status.Identifier == (int)StatusCodeId.Current)
+          .SelectMany(p => p.AccountDetails.Where(pint=>pint.Status.Identifier == (int)StatusCodeId.Current));
       return accountDetails;
     }
 

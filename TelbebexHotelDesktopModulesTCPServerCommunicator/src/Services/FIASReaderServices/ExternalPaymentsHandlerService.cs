@@ -1,3 +1,4 @@
+using Telbebex.Core.Common;
 using Telbebex.Core.Interfaces.Common;
 using Telbebex.Core.Interfaces.DatabaseServices;
 using Telbebex.Hotel.Core.Common;
@@ -74,11 +75,11 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                     }
                     IOperationsDatabaseService databaseService = _container.Resolve<IOperationsDatabaseService>();
                     operation = await databaseService.GetContextOperationIncludingDocumentsAsync(operation);
-                    foreach (var operationAccountDetail in operation.Accounts.Where(p => p.Status.Identifier == 3).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == 3))
+                    foreach (var operationAccountDetail in operation.Accounts.Where(p => p.Status.Identifier == (int)StatusCodeId.Current).SelectMany(p => p.AccountDetails).Where(p => p.Status.Identifier == (int)StatusCodeId.Current))
                     {
                         decimal detailLeftAmount = (operationAccountDetail.CustomPrice ?? operationAccountDetail.Price) * operationAccountDetail.Quantity +
                             (operationAccountDetail.PriceRulesAmount ?? 0.00m) - operationAccountDetail.Payments
-                            .Where(p => p.Status.Identifier == 3)
+                            .Where(p => p.Status.Identifier == (int)StatusCodeId.Current)
                             .Sum(p => p.Amount * p.Sign);
                         if (detailLeftAmount >= paymentAmountLeft)
                         {

@@ -287,7 +287,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                    "|GN" + customerLastName +
                    "|GA" + (operation.CheckinDate ?? operation.FromDate).ToString("yyMMddHHmm") +
                    "|GD" + (operation.CheckoutDate ?? operation.ToDate).ToString("yyMMddHHmm") +
-                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == 3)?.MainObjectId ?? 1) + "GT" + operationAccount.Customer.PersonalNumber +
+                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == (int)StatusCodeId.Current)?.MainObjectId ?? 1) + "GT" + operationAccount.Customer.PersonalNumber +
                    "|A0" + roomCapacity +
                    "|A1" + paidOperation +
                    "|A3" + amountToPay.ToString("#.00") +
@@ -318,7 +318,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASRead
                    "|TI" + ApplicationDate.Now.ToString("HHmmss") +
                    "|GA" + (operation.CheckinDate ?? operation.FromDate).ToString("yyMMddHHmm") +
                    "|GD" + (operation.CheckoutDate ?? operation.ToDate).ToString("yyMMddHHmm") +
-                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == 3)?.MainObjectId ?? 1) +
+                   "|" + string.Format("GG{0}|", operation?.Accounts?.FirstOrDefault(p => p.OperationAccountType == OperationAccountType.Room && p.Status.Identifier == (int)StatusCodeId.Current)?.MainObjectId ?? 1) +
                    "A0" + roomCapacity +
                    "|A3" + operation.Amount.ToString("#.00") +
                    "|A8" + operationTypeMessage +

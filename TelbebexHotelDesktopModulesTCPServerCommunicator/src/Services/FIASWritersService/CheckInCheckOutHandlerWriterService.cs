@@ -1,3 +1,4 @@
+using Telbebex.Core.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +31,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASWrit
     private async Task OnOperationGuestChangedHandler(IOperation operation, IRoom oldRoom)
     {
       var message = GenerateGuestChangeMessage(operation.Accounts
-          .FirstOrDefault(p=>p.OperationAccountType == Telbebex.Hotel.Core.Common.OperationAccountType.Room && p.Status.Identifier != 1)?.Customer, operation, oldRoom);
+          .FirstOrDefault(p=>p.OperationAccountType == Telbebex.Hotel.Core.Common.OperationAccountType.Room && p.Status.Identifier != (int)StatusCodeId.Delete)?.Customer, operation, oldRoom);
       foreach (var point in _communicationPoints)
       {
         await point.SendMessage(message);
@@ -79,7 +80,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.FIASWrit
             + $"|GD{operation.CheckoutDate ?? operation.ToDate:yyMMddHHmm}"
             + $"|DT{operation.CheckoutDate ?? operation.ToDate:HH:mm}"
             + "|"
-            + $"GG{(operation?.Accounts?.FirstOrDefault(p=>p.OperationAccountType == Telbebex.Hotel.Core.Common.OperationAccountType.Room && p.Status.Identifier == 3)?.MainObjectId ?? 1)}|"
+            + $"GG{(operation?.Accounts?.FirstOrDefault(p=>p.OperationAccountType == Telbebex.Hotel.Core.Common.OperationAccountType.Room && p.Status.Identifier == (int)StatusCodeId.Current)?.MainObjectId ?? 1)}|"
             + $"GN{customerLastName}"
             + "|SGN|";
 
