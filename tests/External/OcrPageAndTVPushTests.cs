@@ -133,14 +133,21 @@ namespace Telbebex.Tests.External
                     account.AccountDetails.Add(detail);
                     var stay = new Operation { OperationId = 100, FromDate = DateTime.Today.AddDays(-1), ToDate = DateTime.Today.AddDays(1), State = new OperationState { OperationStateId = 100, Identifier = (int)Telbebex.Hotel.Core.Common.OperationState.Paid }, OperationStateId = 100, OperationItem = room, OperationItemId = 100 };
                     stay.Accounts.Add(account);
+                    // A stay in room 102 with no room account has no titular.
+                    var other = new Room { OperationItemId = 101, Number = "102", ServiceAndItem = nights, ServiceAndItemId = 100 };
+                    var untitled = new Operation { OperationId = 101, FromDate = stay.FromDate, ToDate = stay.ToDate, State = stay.State, OperationStateId = 100, OperationItem = other, OperationItemId = 101 };
+                    untitled.Accounts.Add(new OperationAccount { OperationAccountId = 101, OperationAccountType = OperationAccountType.Customer, Customer = ivan, CustomerId = 100, StatusId = CommonStatuses.Active });
                     context.Set<Country>().Add(new Country { CountryId = 100, Name = "Bulgaria", Code = "BG", FullCode = "BGR" });
                     context.Set<Room>().Add(room);
+                    context.Set<Room>().Add(other);
                     context.Set<Operation>().Add(stay);
+                    context.Set<Operation>().Add(untitled);
                     context.SaveChanges();
 
                     container.Resolve<IEventAggregator>().GetEvent<ActiveCompanyChangedEvent>().Publish(null);
-                    Assert.True(SpinWait.SpinUntil(() => tv.Rooms.ContainsKey("101") && tv.Bills.Count == 1, 10000));
+                    Assert.True(SpinWait.SpinUntil(() => tv.Rooms.ContainsKey("102") && tv.Bills.Count == 2, 10000));
                     Assert.Equal(("Ivan Petrov", "BGR", "г-н"), ((string)tv.Rooms["101"]["Titular"], (string)tv.Rooms["101"]["isFinal"], (string)tv.Rooms["101"]["Charge"]));
+                    Assert.Null((string)tv.Rooms["102"]["Titular"]);
                     Assert.Equal(("Nights", 160m, 2), ((string)tv.Bills["101"][0]["Name"], (decimal)tv.Bills["101"][0]["Price"], (int)tv.Bills["101"][0]["Quantity"]));
                 }
             }
