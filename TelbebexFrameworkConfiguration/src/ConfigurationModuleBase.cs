@@ -152,12 +152,10 @@ namespace Telbebex.Framework.Configuration
         {
             container.Resolve<IStatusBarManagerService>().DisplayMessage(Translator.GetString("strLoadShortcuts"), true);
             var viewModel = new ShortcutSettingsViewModel(container);
-            {
-                var view = container.Resolve<ShortcutSettingsView>();
-                view.DataContext = viewModel;
-                viewModel.View = view;
-                container.Resolve<IPageManagerService>().Add(viewModel);
-            }
+            var view = container.Resolve<ShortcutSettingsView>();
+            view.DataContext = viewModel;
+            viewModel.View = view;
+            container.Resolve<IPageManagerService>().Add(viewModel);
 
             container.Resolve<IStatusBarManagerService>().DisplayMessage(string.Empty, false);
         }

@@ -157,17 +157,15 @@ namespace Telbebex.Core.Services
                 }
 
                 action = new PriceRuleActionBaseViewModel(Container, initalizer, priceRule);
+                if (actionParameters.Count > 0 && actionScriptParameters.Count > 0)
                 {
-                    if (actionParameters.Count > 0 && actionScriptParameters.Count > 0)
+                    int actionTokenStartValueShift = actionParameters.Count() - actionScriptParameters.Count();
+                    foreach (PriceRuleActionParameterBaseViewModel par in action.Parameters)
                     {
-                        int actionTokenStartValueShift = actionParameters.Count() - actionScriptParameters.Count();
-                        foreach (PriceRuleActionParameterBaseViewModel par in action.Parameters)
+                        int actionTokenStartValue = actionScriptParameters.IndexOf(actionScriptParameters.FirstOrDefault(a => a == par.Identifier));
+                        if (actionTokenStartValue > -1 && actionParameters.Count() > actionTokenStartValue + actionTokenStartValueShift)
                         {
-                            int actionTokenStartValue = actionScriptParameters.IndexOf(actionScriptParameters.FirstOrDefault(a => a == par.Identifier));
-                            if (actionTokenStartValue > -1 && actionParameters.Count() > actionTokenStartValue + actionTokenStartValueShift)
-                            {
-                                par.Value = actionParameters[actionTokenStartValue + actionTokenStartValueShift];
-                            }
+                            par.Value = actionParameters[actionTokenStartValue + actionTokenStartValueShift];
                         }
                     }
                 }

@@ -562,16 +562,14 @@ namespace Telbebex.Core.ViewModels.Users
         {
             var user = CreateUserViewModel(null);
             var newUser = new UserTreeViewModel(Container, user, this);
-            {
-                // The new user's role is taken from the selected role node. CanAddNewUser only
-                // allows this when a role root is selected.
-                newUser.User.UserDetails.SelectedUserRole = newUser.User.UserDetails.UserRoles.
-                    FirstOrDefault(ur => ur.UserRoleId == SelectedUserTreeItem.UserRole.UserRoleId);
-                SelectedUserTreeItem.Users.Add(newUser);
-                newUser.UserRole = SelectedUserTreeItem.UserRole;
-                this.SelectedUserTreeItem = newUser;
-                OnPropertyChanged(nameof(UserRoles));
-            }
+            // The new user's role is taken from the selected role node. CanAddNewUser only
+            // allows this when a role root is selected.
+            newUser.User.UserDetails.SelectedUserRole = newUser.User.UserDetails.UserRoles.
+                FirstOrDefault(ur => ur.UserRoleId == SelectedUserTreeItem.UserRole.UserRoleId);
+            SelectedUserTreeItem.Users.Add(newUser);
+            newUser.UserRole = SelectedUserTreeItem.UserRole;
+            this.SelectedUserTreeItem = newUser;
+            OnPropertyChanged(nameof(UserRoles));
 
             // The new user is only held in memory until SaveChanges, which inserts it because its
             // details are marked changed.
