@@ -112,26 +112,15 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace && e.OldItems != null)
             {
-                if (e.OldItems != null)
+                foreach (var item in e.OldItems)
                 {
-                    foreach (var item in e.OldItems)
-                    {
-                        AddressEmails.Remove(item as AddressEmail);
-                    }
-                }
-
-                if (e.NewItems != null)
-                {
-                    foreach (var item in e.NewItems)
-                    {
-                        AddressEmails.Add(item as AddressEmail);
-                    }
+                    AddressEmails.Remove(item as AddressEmail);
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
@@ -165,26 +154,15 @@ namespace Telbebex.Core.Models
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
+            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace && e.OldItems != null)
             {
-                if (e.OldItems != null)
+                foreach (var item in e.OldItems)
                 {
-                    foreach (var item in e.OldItems)
-                    {
-                        AddressPhones.Remove(item as AddressPhone);
-                    }
-                }
-
-                if (e.NewItems != null)
-                {
-                    foreach (var item in e.NewItems)
-                    {
-                        AddressPhones.Add(item as AddressPhone);
-                    }
+                    AddressPhones.Remove(item as AddressPhone);
                 }
             }
 
-            if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add && e.NewItems != null)
+            if ((e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Add || e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace) && e.NewItems != null)
             {
                 foreach (var item in e.NewItems)
                 {
