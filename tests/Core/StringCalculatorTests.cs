@@ -15,7 +15,9 @@ namespace Telbebex.Tests.Core
         [InlineData("1,5*2", 3)]
         [InlineData("2^10", 1024)]
         [InlineData("5!", 120)]
+        [InlineData("5-0+1", 6)]
         [InlineData("2)+1", 0)]
+        [InlineData("(1+2", 0)]
         [InlineData("", 0)]
         public void CalculatesTheExpression(string expression, double expected)
         {

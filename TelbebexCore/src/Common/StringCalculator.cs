@@ -39,6 +39,12 @@ namespace Telbebex.Core.Common
                 i = 1;
                 while (expr.Contains("("))
                 {
+                    // A '(' that is never closed ends evaluation with 0, as a stray ')' does.
+                    if (i > expr.Length)
+                    {
+                        return calcString;
+                    }
+
                     chr = expr.Substring(Convert.ToInt32(i - 1), 1);
 
                     if (chr == "(")
@@ -180,8 +186,8 @@ namespace Telbebex.Core.Common
 
                     func = GetNumFrom(prevExpr.Length + 1, expr);
                     // + and - are worked left to right. The second number is read with its sign,
-                    // and that sign picks the operation: "5-2+1" becomes "3+1".
-                    if (Math.Sign(Convert.ToDecimal(func)) < 0)
+                    // and that sign picks the operation: "5-2+1" becomes "3+1", "5-0+1" "5+1".
+                    if (func.StartsWith("-"))
                     {
                         sign = "-";
                     }
