@@ -380,9 +380,9 @@ namespace Telbebex.Core.Models
         }
 
         /// <summary>
-        /// Copies the scalar fields and makes new link rows that point to the same Address,
-        /// BankAccount, Branch and CompanyGroup objects. CompanyId is left at 0, so GetActivityType
-        /// reports the clone as Add.
+        /// Copies the scalar fields and the card numbers, and makes new link rows that point to the
+        /// same Address, BankAccount, Branch and CompanyGroup objects. CompanyId is left at 0, so
+        /// GetActivityType reports the clone as Add.
         /// </summary>
         public virtual object Clone()
         {
@@ -425,11 +425,12 @@ namespace Telbebex.Core.Models
                 c.Company = clone;
                 clone.CompanyBranches.Add(c);
             }
-            // Card numbers are not copied. The existing entities are repointed to the clone but
-            // not added to clone.CompanyCardNumbers, and they stay in this company's set.
             foreach (CompanyCardNumber companyCardNumber in CompanyCardNumbers)
             {
-                companyCardNumber.Company = clone;
+                var c = new CompanyCardNumber();
+                c.CardNumber = companyCardNumber.CardNumber;
+                c.Company = clone;
+                clone.CompanyCardNumbers.Add(c);
             }
             foreach (CompanyCompanyGroup companyGroup in CompanyGroups)
             {

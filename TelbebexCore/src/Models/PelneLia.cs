@@ -56,11 +56,13 @@ namespace Telbebex.Core.Models
                 clone.CompanyBranches.Add(clonedBranch);
             }
 
-            // Card numbers are not copied: the original rows are moved to the clone, and the
-            // clone's own card number list is not filled.
+            // Card numbers are copied into new rows of the clone.
             foreach (var cardNumber in this.CompanyCardNumbers)
             {
-                cardNumber.Company = clone;
+                var clonedCardNumber = new CompanyCardNumber();
+                clonedCardNumber.CardNumber = cardNumber.CardNumber;
+                clonedCardNumber.Company = clone;
+                clone.CompanyCardNumbers.Add(clonedCardNumber);
             }
 
             // Group links are recreated against the same CompanyGroup instances.
