@@ -65,7 +65,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
             if (!values.ContainsKey("GD"))
                 return "ERMissingToDateTag|";
             var toDate = values["GD"] as DateTime? ?? fromDate?.AddDays(1);
-            if (!values.ContainsKey("GN"))
+            if (!values.ContainsKey("GN") || !((IEnumerable<ICustomer>)values["GN"]).Any())
                 return "ERMissingCustomersTag|";
             var checkoutTimeSetting = _container.Resolve<IConfigurationServiceBase>().GetDatabaseConfigurationWithoutUser(ConfigurationKey.CheckoutTime);
             var checkoutTime = checkoutTimeSetting != null ? Convert.ToDateTime(checkoutTimeSetting, new DateTimeFormatInfo() { ShortTimePattern = "HH:mm" }) : DateTime.Today.AddHours(11);
@@ -156,10 +156,11 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                             }
                         }
 
-                        foreach (var item in contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Current
-                       && a.OperationAccountType == OperationAccountType.Customer).ToList())
+                        var customerAccounts = contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Current
+                       && a.OperationAccountType == OperationAccountType.Customer).ToList();
+                        foreach (var item in customerAccounts)
                         {
-                            var customerIndex = contextOperation.Accounts.ToList().IndexOf(item);
+                            var customerIndex = customerAccounts.IndexOf(item);
                             if (customerIndex >= 0 && customerIndex < attachedCustomers.Count)
                                 item.Customer = attachedCustomers[customerIndex];
                         }
@@ -227,7 +228,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                 return string.Empty;
             }
 
-            var advanceAmount = values["A3"] as decimal? ?? 0.00m;
+            var advanceAmount = values.ContainsKey("A3") ? values["A3"] as decimal? ?? 0.00m : 0.00m;
             IOperation operationEntry = await _container.Resolve<IOperationsServices>().MakeReservation(room, customers, fromDate.Value, toDate.Value, operationStateType, advanceAmount);
             await GeneratePayments(operationEntry, values);
             return string.Concat(GetMessageItemFromType(LinkControlMessages.LinkAlive), "|DA", DateTime.Now.ToString("yyMMdd"), "|TI", DateTime.Now.ToString("HHmmss"), "|");
@@ -235,6 +236,9 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
 
         private async Task GeneratePayments(IOperation operation, IDictionary<string, object> values)
         {
+            // A message without an advance amount has nothing to pay.
+            if (!values.ContainsKey("A3"))
+                return;
 
             var customerPayments = (await _container.Resolve<IOperationsDatabaseService>().CreateService<IOperationsDatabaseService>().GetContextOperationIncludingDocumentsAsync(operation, false)).Accounts.SelectMany(p => p.AccountDetails.Where(pp => pp.Prepayment != null).Select(pp => pp.Prepayment));
             decimal paymentAmountLeft = values["A3"] as decimal? ?? 0.00m;
