@@ -78,6 +78,18 @@ namespace Telbebex.Tests.Fias
         }
 
         /// <summary>
+        /// Sends the record in two writes two seconds apart, so the server reads it in two parts; the
+        /// first part is its first given number of bytes.
+        /// </summary>
+        public void SendInTwoParts(string record, int firstPartBytes)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(Stx + record + Etx);
+            this.stream.Write(bytes, 0, firstPartBytes);
+            System.Threading.Thread.Sleep(2000);
+            this.stream.Write(bytes, firstPartBytes, bytes.Length - firstPartBytes);
+        }
+
+        /// <summary>
         /// The next reply without its STX, ETX or line end; null when none comes within the time.
         /// </summary>
         public string Read(int milliseconds = 5000)

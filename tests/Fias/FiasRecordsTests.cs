@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using Telbebex.Core.Common;
 using Telbebex.Hotel.Core.Common;
 using Telbebex.Hotel.Core.DataContext;
@@ -207,6 +208,33 @@ namespace Telbebex.Tests.Fias
                 var payments = stay.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments).ToList();
                 Assert.Equal(100m, payments.Sum(p => p.Amount));
                 Assert.All(payments, p => Assert.Equal((int)StatusCodeId.Current, p.EntityStatus.Identifier));
+            }
+        }
+
+        [Fact]
+        public void TangWithTheNumberOfABookingChecksItInWithItsNewGuestsOnItsAccountsInOrder()
+        {
+            using (FiasProgram program = FiasProgram.Start())
+            using (FiasClient client = program.Connect())
+            {
+                FiasHotel.Seed(program.Container);
+                string dates = "|GA" + Today + "140000|GD" + DateTime.Today.AddDays(1).ToString("yyMMdd") + "110000|";
+                // No advance amount (A3): the booking is made and nothing is paid.
+                Assert.StartsWith("LA|DA", client.Exchange(
+                    "TANG|RN101" + dates + "GFBG;Ivan;Petrov;Ivanov;M;;;19800101;8001011111|GFBG;Maria;Petrova;Ivanova;F;;;19820202;8202022222|A8R|", "LA").Single());
+                Operation booking = program.Container.Resolve<IDataContext>().Set<Operation>().Single(o => ((Room)o.OperationItem).Number == "101");
+                string tang = "TANG|RN101|G#" + booking.Number + dates;
+                Assert.Equal("ERMissingCustomersTag|", client.Exchange(tang + "GFBG;Petar|", "ER").Single());
+
+                // The record is read in two parts, cut between the two bytes of its first Cyrillic letter.
+                client.SendInTwoParts(tang + "GFBG;Петър;Kolev;Kolev;M;;;19900101;9001011111|GFBG;Elena;Koleva;Koleva;F;;;19910101;9101011111|",
+                    Encoding.UTF8.GetByteCount("\x02" + tang + "GFBG;") + 1);
+
+                Assert.StartsWith("LA|DA", client.Read());
+                Assert.Equal((int)OperationStateType.CheckedIn, booking.State.Identifier);
+                Assert.Equal(new[] { "Петър Kolev Kolev", "Elena Koleva Koleva" },
+                    booking.Accounts.Where(a => a.OperationAccountType == OperationAccountType.Customer).Select(a => a.Customer.Name));
+                Assert.Empty(booking.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments));
             }
         }
 

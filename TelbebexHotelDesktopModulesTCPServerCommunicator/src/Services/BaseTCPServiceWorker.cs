@@ -75,6 +75,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
                     Trace.WriteLine($"Client waiting to connect Name: {_name} Port:{this._endPoint.Address.ToString()} Remote: {_cachedHandler?.RemoteEndPoint}");
                     var handler = await this._listener.AcceptAsync();
                     _cachedHandler = handler;
+                    _decoder = Encoding.UTF8.GetDecoder();
+                    _pendingText = string.Empty;
                     Trace.WriteLine($"Client Connected Name: {_name} Port:{this._endPoint.Address.ToString()} Remote: {_cachedHandler?.RemoteEndPoint}");
                     connectionState = true;
                 }
@@ -94,9 +96,15 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
                     {
                         invalidValidationCounter = 0;
 
-                        var result = Encoding.UTF8.GetString(data.Array, 0, readResult).Split('\n', '\r', '\x03');
+                        // A message may arrive over several reads: the bytes of a character cut at the end
+                        // of a read wait in the decoder, and a record opened with STX but not yet ended
+                        // (ETX or line end) waits for the next read.
+                        char[] chars = new char[_decoder.GetCharCount(data.Array, 0, readResult)];
+                        _decoder.GetChars(data.Array, 0, readResult, chars, 0);
+                        var result = (_pendingText + new string(chars)).Split('\n', '\r', '\x03');
+                        _pendingText = result.Last().StartsWith("\x02") ? result.Last() : string.Empty;
                         LogReading(result);
-                        foreach (var item in result.Where(p => !string.IsNullOrWhiteSpace(p)))
+                        foreach (var item in result.Take(result.Length - (_pendingText.Length > 0 ? 1 : 0)).Where(p => !string.IsNullOrWhiteSpace(p)))
                         {
                             _recievedMessages.Enqueue(item);
                             _groupOfMessages.Push(item);
@@ -257,6 +265,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services
         private Socket _listener;
 
         private Socket _cachedHandler;
+        private Decoder _decoder;
+        private string _pendingText;
 
         #endregion
     }
