@@ -92,8 +92,7 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             // filter.
             this.filteredReservationsView.Filter = new Predicate<object>(this.FilterReservations);
             this.InitializeAutomaticReservationsUpdate();
-            // With no bookings at all, the type falls back to the enum's default value. That case
-            // is not one of the two listed below, so no change events are subscribed.
+            // With no bookings at all, the type falls back to the enum's default value, Quendoo.
             this.type = this.Reservations?.FirstOrDefault()?.Reservation?.Type ?? default;
 
             switch (this.type)
@@ -129,6 +128,28 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             }
             // Stops further timer ticks from calling back into this instance.
             this.automaticUpdateTimer?.Dispose();
+        }
+
+        /// <summary>
+        /// The channel events and the running update timer hold this page, so it is never finalized
+        /// while they do; closing the page releases them.
+        /// </summary>
+        protected override void OnCloseCommandExecute(object parameter)
+        {
+            switch (this.type)
+            {
+                case OnlineReservationType.Quendoo:
+                    this.container.Resolve<IQuendooReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
+                    this.container.Resolve<IQuendooReservationService>().ReservationConfirmationChanged -= this.CancelReservation;
+                    break;
+                case OnlineReservationType.HotelRunner:
+                    this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
+                    break;
+                default: break;
+            }
+
+            this.automaticUpdateTimer?.Dispose();
+            base.OnCloseCommandExecute(parameter);
         }
 
         /// <summary>
@@ -306,19 +327,21 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
         private void OnOnlineReservationsChange(object sender, EventArgs eventArgs)
         {
             // Refills the list the filtered view wraps from the current bookings of both services,
-            // whichever service raised the event.
-            this.reservations.Clear();
-            var hotelRunnerReservations = this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().Bookings;
-
-            foreach (var item in this.container.Resolve<Core.Interfaces.Services.ExternalServices.IQuendooReservationService>().Bookings.Union(hotelRunnerReservations))
+            // whichever service raised the event. Not awaited; the refill and the refresh are queued
+            // on the dispatcher thread, where the view reads the list, and this handler returns at once.
+            this.container.Resolve<IDispatcherThreadService>().InvokeAsync(() =>
             {
-                var reservation = this.MapBookingItemToReservation(item);
-                this.reservations.Add(reservation);
-            }
+                this.reservations.Clear();
+                var hotelRunnerReservations = this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().Bookings;
 
-            // Not awaited; the refresh is queued on the dispatcher thread and this handler returns
-            // at once.
-            this.container.Resolve<IDispatcherThreadService>().InvokeAsync(this.RefreshBookings).ConfigureAwait(false);
+                foreach (var item in this.container.Resolve<Core.Interfaces.Services.ExternalServices.IQuendooReservationService>().Bookings.Union(hotelRunnerReservations))
+                {
+                    var reservation = this.MapBookingItemToReservation(item);
+                    this.reservations.Add(reservation);
+                }
+
+                this.RefreshBookings();
+            }).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -333,14 +356,14 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
             }
 
             int? itemId = booking.BookingId;
-            // If no row matches, this yields null and the Remove below changes nothing.
-            var removableItem = this.reservations.FirstOrDefault(r => r.Reservation.Booking.BookingId == itemId);
-            this.reservations.Remove(removableItem);
 
-            // The view refresh is sent to the dispatcher thread because this event may be raised
-            // off the UI thread.
+            // The row removal and the view refresh are sent to the dispatcher thread because this
+            // event may be raised off the UI thread.
             this.container.Resolve<IDispatcherThreadService>().InvokeAsync(() =>
             {
+                // If no row matches, this yields null and the Remove below changes nothing.
+                var removableItem = this.reservations.FirstOrDefault(r => r.Reservation.Booking.BookingId == itemId);
+                this.reservations.Remove(removableItem);
                 this.filteredReservationsView.Refresh();
             });
 
@@ -363,10 +386,15 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
                     break;
                 default: break;
             }
-            // The list the filtered view wraps is refilled, so the filter keeps acting on it.
-            this.reservations.Clear();
-            this.InitializeReservations();
-            await this.container.Resolve<IDispatcherThreadService>().InvokeAsync(this.RefreshBookings);
+            // The list the filtered view wraps is refilled, so the filter keeps acting on it. The timer
+            // calls this off the UI thread, so the refill runs on the dispatcher thread, where the view
+            // reads the list.
+            await this.container.Resolve<IDispatcherThreadService>().InvokeAsync(() =>
+            {
+                this.reservations.Clear();
+                this.InitializeReservations();
+                this.RefreshBookings();
+            });
         }
 
         private void InitializeAutomaticReservationsUpdate()
@@ -392,8 +420,8 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
 
                 this.automaticUpdateTimer = new Timer(timeInterval.TotalMilliseconds);
                 this.automaticUpdateTimer.AutoReset = true;
-                // System.Timers.Timer raises Elapsed on a thread-pool thread, so each update runs
-                // off the UI thread and repeats while AutoReset is true.
+                // System.Timers.Timer raises Elapsed on a thread-pool thread, so each channel fetch
+                // runs off the UI thread and repeats while AutoReset is true.
                 this.automaticUpdateTimer.Elapsed += async (s, e) => await this.UpdateReservationsAction();
                 this.automaticUpdateTimer.Start();
             }
