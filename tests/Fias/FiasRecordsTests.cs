@@ -218,8 +218,8 @@ namespace Telbebex.Tests.Fias
             using (FiasClient client = program.Connect())
             {
                 FiasHotel.Seed(program.Container);
-                string dates = "|GA" + Today + "140000|GD" + DateTime.Today.AddDays(1).ToString("yyMMdd") + "110000|";
-                // No advance amount (A3): the booking is made and nothing is paid.
+                string dates = "|GA" + Today + "140000|GD" + DateTime.Today.AddDays(2).ToString("yyMMdd") + "110000|";
+                // Two nights, no advance amount (A3): the booking is made and nothing is paid.
                 Assert.StartsWith("LA|DA", client.Exchange(
                     "TANG|RN101" + dates + "GFBG;Ivan;Petrov;Ivanov;M;;;19800101;8001011111|GFBG;Maria;Petrova;Ivanova;F;;;19820202;8202022222|A8R|", "LA").Single());
                 Operation booking = program.Container.Resolve<IDataContext>().Set<Operation>().Single(o => ((Room)o.OperationItem).Number == "101");
@@ -235,6 +235,9 @@ namespace Telbebex.Tests.Fias
                 Assert.Equal(new[] { "Петър Kolev Kolev", "Elena Koleva Koleva" },
                     booking.Accounts.Where(a => a.OperationAccountType == OperationAccountType.Customer).Select(a => a.Customer.Name));
                 Assert.Empty(booking.Accounts.SelectMany(a => a.AccountDetails).SelectMany(d => d.Payments));
+                // Each night keeps its room charge and both guests' places.
+                Assert.Equal(4, booking.OperationDetails.Count(d => d.StatusId == (int)StatusCodeId.Current));
+                Assert.All(booking.Accounts.SelectMany(a => a.AccountDetails), d => Assert.Equal((int)StatusCodeId.Current, d.StatusId));
             }
         }
 

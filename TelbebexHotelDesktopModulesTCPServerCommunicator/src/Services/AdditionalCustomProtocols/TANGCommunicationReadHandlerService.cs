@@ -106,7 +106,8 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                     contextOperation.State = await context.GetOperationStateAsync(OperationStateType.CheckedIn);
                     contextOperation.Reservation.PersonName = titular.Name;
                     var countInOperation = contextOperation.AdultsNumber + contextOperation.ChildrenNumber;
-                    foreach (var extraItem in contextOperation.OperationDetails.Skip(attachedCustomers.Count))
+                    // Each night keeps the places of the guests given; the other places of that night are extra.
+                    foreach (var extraItem in contextOperation.OperationDetails.Where(opd => opd.StatusId == (int)StatusCodeId.Current).GroupBy(opd => opd.Date).SelectMany(night => night.Skip(attachedCustomers.Count)))
                     {
                         extraItem.Status = context.CreateService<IStatusDatabaseService>().GetContextStatusObject(StatusCodeId.New);
                         extraItem.StatusId = (int)StatusCodeId.New;
@@ -116,7 +117,7 @@ namespace Telbebex.Hotel.Desktop.Modules.TCPServerCommunicator.Services.Addition
                             extraItem.OperationAccountDetail.StatusId = (int)StatusCodeId.New;
                         }
                     }
-                    foreach (var otherAccounts in contextOperation.Accounts.Where(a => a.OperationAccountType == OperationAccountType.Customer).Skip(attachedCustomers.Count))
+                    foreach (var otherAccounts in contextOperation.Accounts.Where(a => a.StatusId == (int)StatusCodeId.Current && a.OperationAccountType == OperationAccountType.Customer).Skip(attachedCustomers.Count))
                     {
                         otherAccounts.Status = context.CreateService<IStatusDatabaseService>().GetContextStatusObject(StatusCodeId.New);
                         otherAccounts.StatusId = (int)StatusCodeId.New;
