@@ -132,22 +132,14 @@ namespace Telbebex.Hotel.Desktop.Modules.ExternalCommunications.ViewModels
 
         /// <summary>
         /// The channel events and the running update timer hold this page, so it is never finalized
-        /// while they do; closing the page releases them.
+        /// while they do; closing the page releases them. Removing a handler that the type did not
+        /// subscribe changes nothing.
         /// </summary>
         protected override void OnCloseCommandExecute(object parameter)
         {
-            switch (this.type)
-            {
-                case OnlineReservationType.Quendoo:
-                    this.container.Resolve<IQuendooReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
-                    this.container.Resolve<IQuendooReservationService>().ReservationConfirmationChanged -= this.CancelReservation;
-                    break;
-                case OnlineReservationType.HotelRunner:
-                    this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
-                    break;
-                default: break;
-            }
-
+            this.container.Resolve<IQuendooReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
+            this.container.Resolve<IQuendooReservationService>().ReservationConfirmationChanged -= this.CancelReservation;
+            this.container.Resolve<Core.Interfaces.Services.IHotelRunnerReservationService>().ReservationDataChanged -= this.OnOnlineReservationsChange;
             this.automaticUpdateTimer?.Dispose();
             base.OnCloseCommandExecute(parameter);
         }
